@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Drawing.Printing;
 using System.Runtime.InteropServices;
 using System.IO;
+using PrintWindow;
 
 namespace Printing
 {
@@ -198,13 +199,13 @@ namespace Printing
                     else
                     {
                         // With default settings no dialog is shown. Margins and orientation go
-                        // straight onto the document's current printer settings.
-                        objPrintDocumentToPrint.PrinterSettings.DefaultPageSettings.Margins.Left = leftMargin;
-                        objPrintDocumentToPrint.PrinterSettings.DefaultPageSettings.Margins.Top = topMargin;
-                        objPrintDocumentToPrint.PrinterSettings.DefaultPageSettings.Margins.Right = rightMargin;
-                        objPrintDocumentToPrint.PrinterSettings.DefaultPageSettings.Margins.Bottom = bottomMargin;
+                        // straight onto the page settings the document prints with.
+                        objPrintDocumentToPrint.DefaultPageSettings.Margins.Left = leftMargin;
+                        objPrintDocumentToPrint.DefaultPageSettings.Margins.Top = topMargin;
+                        objPrintDocumentToPrint.DefaultPageSettings.Margins.Right = rightMargin;
+                        objPrintDocumentToPrint.DefaultPageSettings.Margins.Bottom = bottomMargin;
 
-                        objPrintDocumentToPrint.PrinterSettings.DefaultPageSettings.Landscape = landscape;
+                        objPrintDocumentToPrint.DefaultPageSettings.Landscape = landscape;
                     }
 
                     if (docName == null)
@@ -328,8 +329,9 @@ namespace Printing
         private void PrintPage(object sender, PrintPageEventArgs e)
         {
 
-            // Takes the Graphics supplied with the event and disposes it once the page is drawn.
-            using (Graphics objImageToPrint = e.Graphics)
+            // Draws on the Graphics supplied with the event; the print controller owns and
+            // disposes it.
+            Graphics objImageToPrint = e.Graphics;
             {
 
                 switch (selectedPrintMode)

@@ -273,7 +273,8 @@ namespace PrintWindow
 
         private void PrintPage(Object sender, PrintPageEventArgs e)
         {
-            using (Graphics g = e.Graphics)
+            // The print controller owns e.Graphics and disposes it.
+            Graphics g = e.Graphics;
             {
                 // set graphic quality
                 g.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;

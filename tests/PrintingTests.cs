@@ -1,0 +1,11 @@
+using System;
+using Xunit;
+
+namespace Tests
+{
+    public class PrintingTests
+    {
+        [Fact]
+        public void Smoke() { Assert.True(true); }
+    }
+}
