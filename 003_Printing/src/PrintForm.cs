@@ -84,6 +84,11 @@ namespace Printing
             this.includeFormCaption = includeFormCaption;
             GrabScreen();
 
+            if (invertBlackAndWhiteState == true)
+            {
+                InvertBlackAndWhitePixels();
+            }
+
             if (title == null)
             {
                 title = formToPrint.Text;
@@ -232,8 +237,7 @@ namespace Printing
                     if (printerName.StartsWith("\\\\adprint") & printerName.EndsWith("log"))
                     {
                         // Passes the caller's original invert flag. PrintToLogBook captures the
-                        // screen again, so the inversion already applied to the bitmap here is not
-                        // carried over.
+                        // screen again and applies the inversion to that capture.
                         PrintToLogBook(objPrintDocumentToPrint.PrinterSettings.PrinterName, null, PrintForm.LogbookSeverity_ENUM.Info, docName, null, true, invertBlackAndWhite, includeFormCaption);
                     }
                     else

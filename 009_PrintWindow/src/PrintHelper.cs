@@ -219,11 +219,11 @@ namespace PrintWindow
 
         private void checkPrinter()
         {
-            fullLogbookPrinterName = fullLogbookPrinterName.ToLower();
-            // Lower-cases the stored name, so every later use gets the lower-case form. Logbook
-            // mode needs a name that starts with \\adprint and ends with log; any other printer
-            // falls to the normal printing path.
-            if (fullLogbookPrinterName.StartsWith(@"\\adprint") & fullLogbookPrinterName.EndsWith("log"))
+            string lowerName = fullLogbookPrinterName.ToLower();
+            // Compares a lower-case copy; the stored name keeps its case for the print document.
+            // Logbook mode needs a name that starts with \\adprint and ends with log; any other
+            // printer falls to the normal printing path.
+            if (lowerName.StartsWith(@"\\adprint") & lowerName.EndsWith("log"))
                 toLog = true;
             else
                 toLog = false;
@@ -261,6 +261,9 @@ namespace PrintWindow
             using (PrintDocument pd = new PrintDocument())
             {
                 pd.PrintPage += new PrintPageEventHandler(PrintPage);
+                // "Default" (the list's first entry) keeps the system default printer.
+                if (fullLogbookPrinterName != "Default")
+                    pd.PrinterSettings.PrinterName = fullLogbookPrinterName;
                 pd.PrinterSettings.DefaultPageSettings.Margins.Left = 100;
                 pd.PrinterSettings.DefaultPageSettings.Margins.Top = 100;
                 pd.PrinterSettings.DefaultPageSettings.Margins.Right = 100;

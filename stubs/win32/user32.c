@@ -1,6 +1,6 @@
 /* Stand-in for the user32.dll calls of PrintWindow (SetForegroundWindow, ShowWindow,
  * GetForegroundWindow, GetWindowRect) under Mono on X11. A window handle is an X window id; the
- * foreground window is the top-level X window that holds the input focus. */
+ * foreground window is the top-level X window that holds the input focus (see topmost). */
 #include <stdint.h>
 #include <X11/Xlib.h>
 
@@ -28,6 +28,23 @@ static Window top_level(Display *d, Window w)
         w = parent;
     }
     return 0;
+}
+
+/* With no window manager the focus follows the pointer; the front window is then the topmost
+ * mapped child of the root (XQueryTree lists children bottom to top). */
+static Window topmost(Display *d)
+{
+    Window root, parent, *children, found = 0;
+    unsigned int count, i;
+    XWindowAttributes attr;
+    if (!XQueryTree(d, DefaultRootWindow(d), &root, &parent, &children, &count))
+        return 0;
+    for (i = count; i > 0 && !found; i--)
+        if (XGetWindowAttributes(d, children[i - 1], &attr) && attr.map_state == IsViewable)
+            found = children[i - 1];
+    if (children)
+        XFree(children);
+    return found;
 }
 
 int SetForegroundWindow(void *hwnd)
@@ -63,7 +80,9 @@ void *GetForegroundWindow(void)
     if (!d)
         return 0;
     XGetInputFocus(d, &focus, &revert);
-    if (focus == None || focus == PointerRoot)
+    if (focus == PointerRoot)
+        return (void *)topmost(d);
+    if (focus == None)
         return 0;
     return (void *)top_level(d, focus);
 }
