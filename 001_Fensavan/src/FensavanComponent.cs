@@ -4,6 +4,7 @@ using System.ComponentModel.Design;
 using System.Windows.Forms;
 using FensavanTransport;
 using FensavanControl;
+using FensavanLink = FensavanControl.FensavanLink;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -349,6 +350,16 @@ namespace Fensavan
         }
 
         /// <summary>
+        /// The designer's form of construction: the component joins the form's container and is
+        /// disposed with it.
+        /// </summary>
+        public FensavanComponent(IContainer container)
+            : this()
+        {
+            container.Add(this);
+        }
+
+        /// <summary>
         /// Detaching clears the component's link table so no further updates arrive.
         /// </summary>
         protected override void Dispose(bool disposing)
@@ -369,7 +380,7 @@ namespace Fensavan
             this.Detach();
         }
 
-        protected bool IsDesignMode()
+        protected internal bool IsDesignMode()
         {
             return this.isDesignMode;
         }
@@ -378,12 +389,12 @@ namespace Fensavan
             update = notifier;
         }
 
-        protected Component GetComponentInstance()
+        protected internal Component GetComponentInstance()
         {
             return this.component;
         }
 
-        protected void SetComponentInstance(Component control)
+        protected internal void SetComponentInstance(Component control)
         {
             this.component = control;
         }
@@ -1068,7 +1079,7 @@ namespace Fensavan
         /// <summary>
         /// Suspended until the first server assignment completes.
         /// </summary>
-        protected bool IsSuspended()
+        protected internal bool IsSuspended()
         {
             return !this.initialPassDone;
         }
@@ -1814,7 +1825,7 @@ namespace Fensavan
             return this.Execute(DataOut, Offset, Length, DataIn, flags, timeout);
         }
 
-        protected bool needsAutoAttach()
+        protected internal bool needsAutoAttach()
         {
             return this.autoAttach && !this.hasAutoAttached;
         }
@@ -1851,7 +1862,7 @@ namespace Fensavan
         /// Returns the first display setting for the address and property, or null when the
         /// transport returns none.
         /// </summary>
-        protected DisplaySettings acquireAndApplyDisplaySettings(string address, string property, ref string[] labels, bool acquireLabels)
+        protected internal DisplaySettings acquireAndApplyDisplaySettings(string address, string property, ref string[] labels, bool acquireLabels)
         {
             // Cached settings are reused unless the link is grouped. Grouped links fetch on every
             // call.
@@ -2125,18 +2136,18 @@ namespace Fensavan
             return this.units;
         }
 
-        protected void setUnits(string value)
+        protected internal void setUnits(string value)
         {
             if (value != null)
                 this.units = value;
         }
 
-        protected int getPrecision()
+        protected internal int getPrecision()
         {
             return this.precision;
         }
 
-        protected void setPrecision(int value)
+        protected internal void setPrecision(int value)
         {
             if (value >= 0)
                 this.precision = value;
@@ -2146,39 +2157,39 @@ namespace Fensavan
         {
             return this.readbackValue;
         }
-        private void SetReadbackValue(double value)
+        internal void SetReadbackValue(double value)
         {
             this.readbackValue = value;
         }
 
-        protected double GetResetValue()
+        protected internal double GetResetValue()
         {
             return this.resetValue;
         }
 
-        protected bool getValueIsInteger()
+        protected internal bool getValueIsInteger()
         {
             return this.valueIsInteger;
         }
 
-        protected bool getValueIsNumber()
+        protected internal bool getValueIsNumber()
         {
             return this.valueIsNumber;
         }
 
-        protected void SetResetValue(double value)
+        protected internal void SetResetValue(double value)
         {
             this.resetValue = value;
         }
 
         // defines a string which represents the intended data object and 
         // ErrorString, if the link update message carries an error condition.
-        private string getErrorValue()
+        internal string getErrorValue()
         {
             return errorValue;
         }
 
-        private void setErrorValue(string value)
+        internal void setErrorValue(string value)
         {
             if (value == null)
                 value = "";
@@ -2217,11 +2228,11 @@ namespace Fensavan
             lnk.FillDataObjectFromString(lnk.GetProtocol(), this.errorValue);
         }
 
-        protected Type getValueType()
+        protected internal Type getValueType()
         {
             return this.valueType;
         }
-        protected string getLabelString(double v, int width)
+        protected internal string getLabelString(double v, int width)
         {
 
             // Integer values drop the fraction, so 3.7 shows as "3".
@@ -2243,7 +2254,7 @@ namespace Fensavan
             return 'F' + this.precision.ToString();
         }
 
-        protected bool ValueIsNumber()
+        protected internal bool ValueIsNumber()
         {
             // A null valueType gives TypeCode.Empty and so false. Bool, byte, char and decimal
             // count as non-numbers.
@@ -2271,7 +2282,7 @@ namespace Fensavan
             }
         }
 
-        protected double getValueAsDouble(FensavanLink lnk)
+        protected internal double getValueAsDouble(FensavanLink lnk)
         {
             double val = 0;
             try
@@ -2335,14 +2346,14 @@ namespace Fensavan
             return val;
         }
 
-        private string getDescription()
+        internal string getDescription()
         {
             if (this.description != null)
                 return this.description;
             return "";
         }
 
-        private void setDescription(string description)
+        internal void setDescription(string description)
         {
             this.description = description;
         }
@@ -2399,7 +2410,7 @@ namespace Fensavan
         public defaultUpdaterType updater;
 
         private fensavanUpdate lnkUpdInvkrDelegate;
-        protected void notifyLinkUpdate(Object sender, FensavanLink lnk)
+        protected internal void notifyLinkUpdate(Object sender, FensavanLink lnk)
         {
             // This is checked before taking the lock, so suspended callbacks never block and never
             // alter the group count.

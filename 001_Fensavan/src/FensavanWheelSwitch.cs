@@ -11,6 +11,7 @@ using System.Drawing;
 using System.Text;
 using System.Globalization;
 using FensavanControl;
+using FensavanLink = FensavanControl.FensavanLink;
 using FensavanTransport;
 
 namespace Fensavan

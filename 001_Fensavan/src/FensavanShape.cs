@@ -1,0 +1,432 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+namespace Fensavan
+{
+    /// <summary>
+    /// Base of the linked indicator shapes. It keeps the per-shape settings, draws the shape its
+    /// subclass selects with FensavanShapeUtils, and colours it from the linked value: the fill and
+    /// text colours switch to the high or low warning colours outside the thresholds, and may blink.
+    /// </summary>
+    [ToolboxItem(false)]
+    public class FensavanShape : FensavanUserComponent
+    {
+        public enum ShapeTypes { rectangle, oval, line, ring, cavity, jaw }
+        public enum GradientEnum { None, Tint, Shade }
+        /// <summary>Values follow the gradient styles of FensavanShapeUtils (0 none, 5 radial).</summary>
+        public enum GradientStyleEnum { None, Horizontal, Vertical, ForwardDiagonal, BackwardDiagonal, Radial }
+        /// <summary>Values are the quadrilateral types of FensavanShapeUtils.</summary>
+        public enum QuadrilateralType { Rectangle, Trapezoid, LeftUpright, RightUpright, LeftSlant, RightSlant, Sideways }
+
+        public class SpotLinkPropertyConverter : FensavanComponent.LinkPropertyConverter { }
+        public class SpotLinkDeviceConverter : FensavanComponent.LinkDeviceConverter { }
+
+        private enum WarnState { Normal, High, Low }
+
+        internal Spot hotSpot;
+        protected ShapeTypes shapeType = ShapeTypes.rectangle;
+        protected Color borderColor = Color.Black;
+        protected bool botToTop;
+        protected int lineArrowSize = 5;
+        protected bool lineLeftArrow;
+        protected bool lineRightArrow;
+        protected int extraHeight;
+        protected int extraWidth;
+        protected float arcStartAngle;
+        protected float arcSweepAngle;
+        protected int ncells = 1;
+        protected int gap = 4;
+        protected int ringWidth = 10;
+        internal Dictionary<string, FensavanShapeUtils.RingSection> ringSections = new Dictionary<string, FensavanShapeUtils.RingSection>();
+        protected QuadrilateralType quadType = QuadrilateralType.Rectangle;
+        protected int quadTop = 50;
+        protected int quadBot = 100;
+        protected float relFilled = 1.0f;
+
+        private int straightLineAspect = 8;
+        private FensavanSpot fensavanSpot;
+        private Region shapeRegion;
+        private WarnState warnState = WarnState.Normal;
+        private TripMessage tripMessage;
+        private bool blinkOn;
+        private readonly Timer blinkTimer = new Timer();
+        private readonly ContextMenu shapeMenu = new ContextMenu();
+        private readonly MenuItem infoItem;
+        private readonly MenuItem panelItem;
+
+        public FensavanShape() : base()
+        {
+            SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
+            BackColor = Color.Transparent;
+            SetDefaultUpdater(defaultUpdate);
+            blinkTimer.Tick += (s, e) => { blinkOn = !blinkOn; Invalidate(); };
+            infoItem = new MenuItem("Information", (s, e) => showInformation());
+            panelItem = new MenuItem("Control Panel", (s, e) => startControlPanel());
+            shapeMenu.MenuItems.AddRange(new MenuItem[] { infoItem, panelItem });
+            shapeMenu.Popup += (s, e) =>
+            {
+                infoItem.Visible = !IgnoreInformationMenuItem;
+                panelItem.Visible = ControlPanelApplication.Length > 0;
+                panelItem.Text = ControlPanelMenuText.Length > 0 ? ControlPanelMenuText : "Control Panel";
+            };
+            ContextMenu = shapeMenu;
+            StartLateInitialization();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) { blinkTimer.Dispose(); shapeMenu.Dispose(); }
+            base.Dispose(disposing);
+        }
+
+        #region designer properties
+
+        [Category("Fensavan.Display")] public Color FillColor { get; set; } = Color.LightGreen;
+        [Category("Fensavan.Display")] public Color BorderColor { get { return borderColor; } set { setBorderColor(value); } }
+        [Category("Fensavan.Display")] public Color TextColor { get; set; } = Color.Black;
+        [Category("Fensavan.Display")] public Color HiWarnFillColor { get; set; } = Color.Red;
+        [Category("Fensavan.Display")] public Color HiWarnTextColor { get; set; } = Color.White;
+        [Category("Fensavan.Display")] public Color LowWarnFillColor { get; set; } = Color.Yellow;
+        [Category("Fensavan.Display")] public Color LowWarnTextColor { get; set; } = Color.Black;
+        [Category("Fensavan.Display")] public int BorderWidth { get; set; } = 1;
+        [Category("Fensavan.Display")] public int RotationAngle { get; set; }
+        [Category("Fensavan.Display")] public int CornerRadius { get; set; }
+        [Category("Fensavan.Display")] public GradientEnum Gradient { get; set; }
+        [Category("Fensavan.Display")] public GradientStyleEnum GradientStyle { get; set; }
+        [Category("Fensavan.Display")] public bool DisplayText { get; set; } = true;
+        [Category("Fensavan.Display")] public bool RotateText { get; set; }
+        [Category("Fensavan.Display")] public Point DisplayTextOffset { get; set; }
+        [Category("Fensavan.Display")] public Font TextFont { get; set; } = SystemFonts.DefaultFont;
+        [Category("Fensavan.Display"), Description("the text shown; a link update replaces it with the value")]
+        public string DisplayValue { get; set; } = "";
+        [Category("Fensavan.Display"), Description("the text of the Information menu item")]
+        public string DisplayInformation { get; set; } = "";
+        [Category("Fensavan.Display")] public bool IgnoreInformationMenuItem { get; set; }
+        [Category("Fensavan.Display")] public bool LinkInformationAsToolTip { get; set; }
+        [Category("Fensavan.Display")] public bool AllowMultiplePanelApplications { get; set; }
+        [Category("Fensavan.Display"), Description("the program started from the context menu")]
+        public string ControlPanelApplication { get; set; } = "";
+        [Category("Fensavan.Display")] public string ControlPanelMenuText { get; set; } = "";
+        [Category("Fensavan.Display"), Description("the shown value is value * ValueScale + ValueOffset")]
+        public double ValueOffset { get; set; }
+        [Category("Fensavan.Display")] public double ValueScale { get; set; } = 1.0;
+
+        #endregion
+
+        #region per-shape state
+
+        protected void setShapeType(ShapeTypes type) { shapeType = type; Invalidate(); }
+        protected void setBorderColor(Color value) { borderColor = value; Invalidate(); }
+        protected void SetBottomToTop(bool value) { botToTop = value; Invalidate(); }
+        protected void setLineArrowSize(int value) { lineArrowSize = Math.Max(1, value); Invalidate(); }
+        protected void setLineLeftArrow(bool value) { lineLeftArrow = value; Invalidate(); }
+        protected void setLineRightArrow(bool value) { lineRightArrow = value; Invalidate(); }
+        protected void setExtraHeight(int value) { extraHeight = Math.Max(0, value); Invalidate(); }
+        protected void setExtraWidth(int value) { extraWidth = Math.Max(0, value); Invalidate(); }
+        protected void setStartAngle(float value) { arcStartAngle = ((value % 360) + 360) % 360; Invalidate(); }
+        protected void setSweepAngle(float value) { arcSweepAngle = Math.Max(0, Math.Min(180, value)); Invalidate(); }
+        protected int getStraightLineAspect() { return straightLineAspect; }
+        protected void setStraightLineAspect(int value) { straightLineAspect = Math.Max(1, value); Invalidate(); }
+        protected void setQuadrilateralType(QuadrilateralType value) { quadType = value; Invalidate(); }
+        protected void setQuadTop(int value) { quadTop = value; Invalidate(); }
+        protected void setQuadBottom(int value) { quadBot = value; Invalidate(); }
+        protected void setFractionFilled(float value) { relFilled = Math.Max(0, Math.Min(1, value)); Invalidate(); }
+
+        protected FensavanSpot getFensavanHotSpot()
+        {
+            if (fensavanSpot == null) fensavanSpot = new FensavanSpot(this);
+            return fensavanSpot;
+        }
+
+        protected void setFensavanHotSpot(FensavanSpot value)
+        {
+            if (value != null) fensavanSpot = value;
+        }
+
+        internal void SetHotSpot(Point point, int radius)
+        {
+            Color spot = hotSpot != null ? hotSpot.GetSpotColor() : Color.Red;
+            Color hot = hotSpot != null ? hotSpot.GetHotColor() : Color.Yellow;
+            FensavanShapeUtils.SetHotSpot(this, point, spot, hot, radius);
+        }
+
+        internal Rectangle getShapeRectangle()
+        {
+            int b = Math.Max(1, BorderWidth);
+            return new Rectangle(b, b, Math.Max(1, Width - 2 * b - 1), Math.Max(1, Height - 2 * b - 1));
+        }
+
+        /// <summary>Ring sections are kept by their start and sweep angles.</summary>
+        internal void AddRingSection(FensavanRing.RingOctant octant)
+        {
+            RemoveRingSection(octant.startAngle, octant.sweepAngle);
+            if (octant.visible)
+                ringSections[sectionKey(octant.startAngle, octant.sweepAngle)] = new FensavanShapeUtils.RingSection(octant);
+        }
+
+        internal void RemoveRingSection(float startAngle, float sweepAngle)
+        {
+            string key = sectionKey(startAngle, sweepAngle);
+            FensavanShapeUtils.RingSection rs;
+            if (ringSections.TryGetValue(key, out rs))
+            {
+                rs.SetRegion(null);
+                ringSections.Remove(key);
+            }
+        }
+
+        private static string sectionKey(float startAngle, float sweepAngle)
+        {
+            return startAngle.ToString("R") + ":" + sweepAngle.ToString("R");
+        }
+
+        internal bool isPointOnShape(Point p)
+        {
+            return shapeRegion != null && shapeRegion.IsVisible(p);
+        }
+
+        internal bool isPointOnRingSection(Point p, FensavanShapeUtils.RingSection rs)
+        {
+            return rs.rgn != null && rs.rgn.IsVisible(p);
+        }
+
+        #endregion
+
+        #region link update
+
+        /// <summary>
+        /// Shows the value (scaled and offset when numeric) and switches to the warning colours
+        /// outside ThresholdLowWarn..ThresholdHighWarn, or when the text equals ThresholdMatch.
+        /// </summary>
+        private void defaultUpdate(FensavanControl.FensavanLink lnk)
+        {
+            if (!getAutoUpdate() || !lateInitializationDone) return;
+            if (lnk.GetStatus() != 0)
+            {
+                DisplayValue = lnk.GetStatusString();
+                applyToolTipText(DisplayValue);
+                Invalidate();
+                return;
+            }
+            double v = getValueAsDouble(lnk);
+            string text;
+            WarnState state = WarnState.Normal;
+            if (getValueAvailableAsNumber())
+            {
+                v = v * ValueScale + ValueOffset;
+                text = getLabelString(v, 6);
+                if (v > ThresholdHighWarn) state = WarnState.High;
+                else if (v < ThresholdLowWarn) state = WarnState.Low;
+            }
+            else
+            {
+                string[] s = lnk.GetOutputDataAsString();
+                text = s != null && s.Length > 0 ? s[0] : "";
+            }
+            if (ThresholdMatch.Length > 0 && text.Trim().Equals(ThresholdMatch, StringComparison.OrdinalIgnoreCase))
+                state = WarnState.High;
+            DisplayValue = Units.Length > 0 ? text + " " + Units : text;
+            if (LinkInformationAsToolTip) applyToolTipText(getLinkAddressToolTip(DisplayInformation));
+            setWarnState(state, text);
+            Invalidate();
+        }
+
+        private void setWarnState(WarnState state, string text)
+        {
+            if (state == warnState) return;
+            warnState = state;
+            if (state != WarnState.Normal && needsTripLogSetting)
+            {
+                if (tripMessage != null) tripMessage.SetInactive();
+                tripMessage = new TripMessage(Name + ": " + LinkAddress + " [" + LinkProperty + "] = " + text
+                    + (state == WarnState.High ? " above " + ThresholdHighWarn : " below " + ThresholdLowWarn));
+                FensavanUtils.AddTripMessage(tripMessage);
+            }
+            else if (state == WarnState.Normal && tripMessage != null)
+            {
+                tripMessage.SetInactive();
+                tripMessage = null;
+            }
+            blinkOn = false;
+            if (state != WarnState.Normal && Blink != BlinkMode.None)
+            {
+                blinkTimer.Interval = Math.Max(50, BlinkInterval);
+                blinkTimer.Start();
+            }
+            else
+                blinkTimer.Stop();
+        }
+
+        #endregion
+
+        #region menu
+
+        private void showInformation()
+        {
+            string info = DisplayInformation.Length > 0 ? DisplayInformation : Name;
+            MessageBox.Show(getLinkAddressToolTip(info) + Environment.NewLine + DisplayValue, Name);
+        }
+
+        private Process panelProcess;
+
+        /// <summary>Starts the control panel program, once unless several are allowed.</summary>
+        private void startControlPanel()
+        {
+            if (!AllowMultiplePanelApplications && panelProcess != null && !panelProcess.HasExited) return;
+            string[] parts = ControlPanelApplication.Trim().Split(new char[] { ' ' }, 2);
+            try
+            {
+                panelProcess = Process.Start(parts[0], parts.Length > 1 ? parts[1] : "");
+            }
+            catch (Exception ex)
+            {
+                FensavanUtils.AddExceptionToList(ex);
+            }
+        }
+
+        #endregion
+
+        #region drawing
+
+        private Color currentFill()
+        {
+            if (warnState == WarnState.Normal || blinkOn) return FillColor;
+            return warnState == WarnState.High ? HiWarnFillColor : LowWarnFillColor;
+        }
+
+        private Color currentText()
+        {
+            if (warnState == WarnState.Normal || blinkOn) return TextColor;
+            return warnState == WarnState.High ? HiWarnTextColor : LowWarnTextColor;
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            Graphics g = e.Graphics;
+            g.SmoothingMode = SmoothingMode.AntiAlias;
+            Rectangle r = getShapeRectangle();
+            int gs = Gradient == GradientEnum.None ? 0 : (int)GradientStyle;
+            int gr = Gradient == GradientEnum.Shade ? 1 : 0;
+            Region rgn = null;
+            try
+            {
+                using (SolidBrush brush = new SolidBrush(currentFill()))
+                using (Pen pen = new Pen(borderColor, Math.Max(1, BorderWidth)))
+                {
+                    switch (shapeType)
+                    {
+                        case ShapeTypes.oval:
+                            g.FillEllipse(brush, r, gs, gr, RotationAngle, ref rgn);
+                            g.DrawEllipse(pen, r, RotationAngle);
+                            break;
+                        case ShapeTypes.rectangle:
+                            if (quadType == QuadrilateralType.Rectangle)
+                            {
+                                g.FillRoundedRectangle(brush, r, CornerRadius, gs, gr, RotationAngle, relFilled, ref rgn);
+                                g.DrawRoundedRectangle(pen, r, CornerRadius, RotationAngle);
+                            }
+                            else
+                            {
+                                g.FillQuadrilateral(brush, r, quadTop * r.Width / 100, quadBot * r.Width / 100, (int)quadType, CornerRadius, gs, gr, RotationAngle);
+                                g.DrawQuadrilateral(pen, r, quadTop * r.Width / 100, quadBot * r.Width / 100, (int)quadType, CornerRadius, RotationAngle);
+                                rgn = new Region(r);
+                            }
+                            break;
+                        case ShapeTypes.cavity:
+                            g.FillCavity(brush, r, ncells, gap, gs, gr, RotationAngle, ref rgn);
+                            g.DrawCavity(pen, r, ncells, gap, RotationAngle);
+                            break;
+                        case ShapeTypes.ring:
+                            paintRing(g, brush, pen, r, ref rgn);
+                            break;
+                        case ShapeTypes.line:
+                            paintLine(g, pen);
+                            rgn = new Region(ClientRectangle);
+                            break;
+                        default:
+                            g.FillRectangle(brush, r);
+                            rgn = new Region(r);
+                            break;
+                    }
+                }
+                if (shapeRegion != null) shapeRegion.Dispose();
+                shapeRegion = rgn;
+                if (hotSpot != null && hotSpot.GetActive()) g.DrawHotSpot(r, hotSpot);
+                if (DisplayText) paintText(g, r);
+            }
+            catch (Exception ex)
+            {
+                FensavanUtils.AddExceptionToList(ex);
+            }
+        }
+
+        private void paintRing(Graphics g, Brush brush, Pen pen, Rectangle r, ref Region rgn)
+        {
+            FensavanRing ring = this as FensavanRing;
+            int ext = ring == null ? 0 : (int)ring.GetRingExtension();
+            g.FillRing(brush, r, ringWidth, ext, ref rgn);
+            g.DrawRing(pen, r, ringWidth, ext);
+            foreach (FensavanShapeUtils.RingSection rs in ringSections.Values)
+            {
+                FensavanRing.RingOctant o = rs.octant;
+                Region srgn = null;
+                g.FillRingSection(rs.brush, pen, r, ringWidth, ext, o.startAngle, o.sweepAngle + o.sweepAngleAdjustment, o.border, ref srgn);
+                rs.SetRegion(srgn);
+            }
+        }
+
+        /// <summary>A straight line (sweep 0) or an arc; text areas of extraWidth/extraHeight are left free.</summary>
+        private void paintLine(Graphics g, Pen pen)
+        {
+            int w = Math.Max(1, Width - extraWidth - 1);
+            int h = Math.Max(1, Height - extraHeight - 1);
+            if (lineLeftArrow) pen.CustomStartCap = new AdjustableArrowCap(lineArrowSize, lineArrowSize);
+            if (lineRightArrow) pen.CustomEndCap = new AdjustableArrowCap(lineArrowSize, lineArrowSize);
+            if (arcSweepAngle == 0)
+                g.DrawLine(pen, new Rectangle(0, 0, w, h), botToTop, 0, 0, straightLineAspect);
+            else
+                g.DrawArc(pen, new Rectangle(0, 0, w, h), arcStartAngle, arcSweepAngle);
+        }
+
+        private void paintText(Graphics g, Rectangle r)
+        {
+            if (DisplayValue == null || DisplayValue.Length == 0) return;
+            using (SolidBrush tb = new SolidBrush(currentText()))
+            using (StringFormat sf = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+            {
+                PointF c = new PointF(r.X + r.Width / 2f + DisplayTextOffset.X, r.Y + r.Height / 2f + DisplayTextOffset.Y);
+                if (RotateText && RotationAngle != 0)
+                {
+                    g.TranslateTransform(c.X, c.Y);
+                    g.RotateTransform(RotationAngle);
+                    g.DrawString(DisplayValue, TextFont, tb, 0, 0, sf);
+                    g.ResetTransform();
+                }
+                else
+                    g.DrawString(DisplayValue, TextFont, tb, c, sf);
+            }
+        }
+
+        protected override void OnMouseClick(MouseEventArgs e)
+        {
+            base.OnMouseClick(e);
+            FensavanRing ring = this as FensavanRing;
+            if (ring == null) return;
+            foreach (FensavanShapeUtils.RingSection rs in ringSections.Values)
+                if (isPointOnRingSection(e.Location, rs))
+                {
+                    rs.octant.callClick(this, e);
+                    ring.CallOctantClicked(this, rs.octant);
+                    return;
+                }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Fensavan
+{
+    /// <summary>
+    /// Status bar of a Fensavan screen with buttons that open its commands, alarms and trend
+    /// viewers. Each viewer keeps the address it is started with (SetStartupList). The transport
+    /// has no source of command or alarm records yet, so those viewers list their addresses only.
+    /// </summary>
+    [ToolboxItem(true)]
+    public class FensavanStatusBar : StatusStrip
+    {
+        public FensavanTrendViewer trendview = new FensavanTrendViewer();
+        private readonly FensavanTrendViewer commandsView = new FensavanTrendViewer();
+        private readonly FensavanTrendViewer alarmsView = new FensavanTrendViewer();
+
+        public FensavanStatusBar()
+        {
+            Dock = DockStyle.Bottom;
+            Items.Add(viewerButton("Commands", commandsView));
+            Items.Add(viewerButton("Alarms", alarmsView));
+            Items.Add(viewerButton("Trends", trendview));
+        }
+
+        private ToolStripButton viewerButton(string text, FensavanTrendViewer viewer)
+        {
+            ToolStripButton b = new ToolStripButton(text);
+            b.Click += (s, e) => showViewer(text, viewer);
+            return b;
+        }
+
+        private void showViewer(string title, FensavanTrendViewer viewer)
+        {
+            if (viewer.Parent is Form) { ((Form)viewer.Parent).Activate(); return; }
+            Form f = new Form { Text = title, ClientSize = new Size(300, 200) };
+            viewer.Dock = DockStyle.Fill;
+            f.Controls.Add(viewer);
+            f.FormClosing += (s, e) => f.Controls.Remove(viewer);
+            f.Show(FindForm());
+        }
+
+        public FensavanTrendViewer GetCommandsViewer() { return commandsView; }
+        public FensavanTrendViewer GetAlarmsViewer() { return alarmsView; }
+        public FensavanTrendViewer GetTrendViewer() { return trendview; }
+    }
+}

@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FensavanTransport;
+
+namespace Fensavan
+{
+    /// <summary>
+    /// Static helpers of the Fensavan controls: the application's exception, manifest and trip
+    /// logs, callback suspension, form scaling and gradients, and the browse and data helpers,
+    /// which are answered by FensavanControl.FensavanLink.
+    /// </summary>
+    public static class FensavanUtils
+    {
+        private const int MAX_LOG = 1000;
+        private static readonly List<Exception> exceptions = new List<Exception>();
+        private static readonly List<string> manifest = new List<string>();
+        private static readonly List<TripMessage> trips = new List<TripMessage>();
+        private static readonly Dictionary<Control, ScaleableControl[]> panels = new Dictionary<Control, ScaleableControl[]>();
+        private static volatile bool callbacksSuspended;
+
+        /// <summary>Set while an application shows the trip log; the chart then checks its thresholds.</summary>
+        public static bool isMonitoringTrips;
+
+        private static void addBounded<T>(List<T> list, T item)
+        {
+            lock (list)
+            {
+                list.Add(item);
+                if (list.Count > MAX_LOG) list.RemoveAt(0);
+            }
+        }
+
+        /// <summary>Records an exception that a control or handler caught instead of throwing.</summary>
+        public static void AddExceptionToList(Exception ex)
+        {
+            if (ex == null) return;
+            addBounded(exceptions, ex);
+            System.Diagnostics.Trace.WriteLine("Fensavan: " + ex.Message);
+        }
+
+        public static Exception[] GetExceptionList()
+        {
+            lock (exceptions) return exceptions.ToArray();
+        }
+
+        /// <summary>Records a step of a component's life, with the time and the component's name.</summary>
+        public static void AddToManifest(object component, string message)
+        {
+            string name = component is Control ? ((Control)component).Name : component == null ? "" : component.GetType().Name;
+            addBounded(manifest, DateTime.Now.ToString("HH:mm:ss.fff") + " " + name + ": " + message);
+        }
+
+        public static string[] GetManifest()
+        {
+            lock (manifest) return manifest.ToArray();
+        }
+
+        public static void AddTripMessage(TripMessage message)
+        {
+            if (message != null) addBounded(trips, message);
+        }
+
+        public static TripMessage[] GetTripMessages()
+        {
+            lock (trips) return trips.ToArray();
+        }
+
+        public static bool CallbacksSuspended()
+        {
+            return callbacksSuspended;
+        }
+
+        /// <summary>While suspended, link updates are dropped (e.g. while a form rescales its controls).</summary>
+        public static void CallbacksSuspended(bool value)
+        {
+            callbacksSuspended = value;
+        }
+
+        /// <summary>Every Fensavan control on the control, in nested containers too.</summary>
+        public static FensavanUserComponent[] GetAcops(Control parent)
+        {
+            List<FensavanUserComponent> list = new List<FensavanUserComponent>();
+            if (parent != null) collectAcops(parent, list);
+            return list.ToArray();
+        }
+
+        private static void collectAcops(Control parent, List<FensavanUserComponent> list)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is FensavanUserComponent) list.Add((FensavanUserComponent)c);
+                else collectAcops(c, list);
+            }
+        }
+
+        /// <summary>
+        /// Paints the form with a linear gradient from left to right colour at the given angle; the
+        /// gradient spans extent percent of the form, the rest keeps the right colour.
+        /// </summary>
+        public static void ApplyColorGradient(Form form, Graphics g, Color left, Color right, int angle, int extent)
+        {
+            Rectangle r = form.ClientRectangle;
+            if (r.Width <= 0 || r.Height <= 0) return;
+            int e = Math.Max(1, Math.Min(100, extent));
+            Rectangle gr = new Rectangle(r.X, r.Y, Math.Max(1, r.Width * e / 100), Math.Max(1, r.Height * e / 100));
+            using (SolidBrush back = new SolidBrush(right))
+                g.FillRectangle(back, r);
+            using (LinearGradientBrush brush = new LinearGradientBrush(gr, left, right, angle))
+            {
+                brush.WrapMode = WrapMode.TileFlipXY;
+                g.FillRectangle(brush, gr);
+            }
+        }
+
+        /// <summary>Records the present bounds of the panel's children as the base of later scaling.</summary>
+        public static void AddScaleableControlsToPanel(Control panel)
+        {
+            if (panel == null) return;
+            ScaleableControl[] list = new ScaleableControl[panel.Controls.Count];
+            for (int i = 0; i < list.Length; i++)
+                list[i] = new ScaleableControl(panel.Controls[i], panel.Controls.GetChildIndex(panel.Controls[i]));
+            Array.Sort(list, new ScaleableControlComparer());
+            lock (panels) panels[panel] = list;
+        }
+
+        /// <summary>Scales the panel's children by sx, sy relative to their recorded bounds.</summary>
+        public static void ScaleControlsOnPanel(Control panel, float sx, float sy)
+        {
+            if (panel == null) return;
+            ScaleableControl[] list;
+            lock (panels)
+                if (!panels.TryGetValue(panel, out list)) list = null;
+            if (list == null)
+            {
+                AddScaleableControlsToPanel(panel);
+                lock (panels) list = panels[panel];
+            }
+            foreach (ScaleableControl c in list) c.Scale(sx, sy);
+        }
+
+        public static string GetConnectionAddress(string prot, string ctx, string sub, string srv, string dev)
+        {
+            return FensavanControl.FensavanLink.GetConnectionAddress(prot, ctx, sub, srv, dev);
+        }
+
+        /// <summary>Local time of a UTC time given in seconds since 1970.</summary>
+        public static DateTime GetLocalTimefromUtc(double utc)
+        {
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(utc).ToLocalTime();
+        }
+
+        #region browse and data helpers
+
+        public static string[] GetProtocolList() { return FensavanControl.FensavanLink.GetProtocolList(); }
+        public static string GetDefaultProtocol() { return FensavanControl.FensavanLink.GetDefaultProtocol(); }
+        public static string[] GetContextList(string prot) { return FensavanControl.FensavanLink.GetContextList(prot); }
+        public static string[] GetSubSystemList(string prot, string ctx) { return FensavanControl.FensavanLink.GetSubSystemList(prot, ctx); }
+        public static string[] GetServerList(string prot, string ctx, string sub) { return FensavanControl.FensavanLink.GetServerList(prot, ctx, sub); }
+        public static string[] GetDeviceList(string prot, string ctx, string sub, string srv, string prop) { return FensavanControl.FensavanLink.GetDeviceList(prot, ctx, sub, srv, prop); }
+        public static string[] GetPropertyList(string prot, string ctx, string sub, string srv, string dev) { return FensavanControl.FensavanLink.GetPropertyList(prot, ctx, sub, srv, dev); }
+        public static bool HasPropertyQueryPrecedence(string prot, string ctx, string sub, string srv) { return FensavanControl.FensavanLink.HasPropertyQueryPrecedence(prot, ctx, sub, srv); }
+        public static bool HasDeviceQueryPrecedence(string prot, string ctx, string sub, string srv) { return FensavanControl.FensavanLink.HasDeviceQueryPrecedence(prot, ctx, sub, srv); }
+
+        /// <summary>The names of the protocol's connection flags (e.g. READ, WRITE).</summary>
+        public static string[] GetConnectionFlags(string prot)
+        {
+            IDictionary<string, int> flags = FensavanControl.FensavanLink.GetFlagsList(prot);
+            return flags == null ? new string[0] : flags.Keys.ToArray();
+        }
+
+        public static object GetDataObjectFromStringArray(string prot, Type type, string[] data)
+        {
+            return FensavanControl.FensavanLink.GetDataObjectFromStringArray(new FensavanControl.FensavanLink(prot), type, data);
+        }
+
+        /// <summary>Sets a property of a control on the control's UI thread.</summary>
+        public static void SetComponentValue(object component, string propertyName, object value)
+        {
+            Control c = component as Control;
+            if (c != null && c.InvokeRequired)
+            {
+                c.BeginInvoke(new Action<object, string, object>(SetComponentValue), component, propertyName, value);
+                return;
+            }
+            PropertyInfo p = component.GetType().GetProperty(propertyName);
+            if (p == null) throw new ArgumentException(component.GetType().Name + " has no property " + propertyName);
+            p.SetValue(component, value == null || p.PropertyType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, p.PropertyType), null);
+        }
+
+        #endregion
+    }
+}
