@@ -11,6 +11,7 @@ using Microsoft.Win32.SafeHandles;
 using System.Text;
 using System.Net.Sockets;
 using System.Threading;
+using System.Configuration;
 
 namespace AttachFec
 {
@@ -126,6 +127,9 @@ namespace AttachFec
 			{
 				statusLabel.Text = "error sending request ! " + Conversion.Str(Marshal.GetLastWin32Error());
 				Module1.CloseHandle(pipeHandle);
+				// The closed handle is dropped, so that the next command opens the pipe again.
+				pipeHandle.SetHandleAsInvalid();
+				pipeHandle = new SafeFileHandle(IntPtr.Zero, true);
 				return;
 			}
 			
@@ -167,6 +171,36 @@ namespace AttachFec
 				
 			} while (! (bytesToRead <= 0));
 			
+		}
+
+		/// <summary>
+		/// Picks the mode from the name: "/context/server" is a remote stream over TCP to the
+		/// address (host:port) that the setting of that name in AttachFec.exe.config gives; any
+		/// other name is the local pipe \\.\pipe\name, which SendCmdToFec opens on its first
+		/// command. Then Timer1 starts showing what the FEC writes.
+		/// </summary>
+		private void openServicePipe(string fecName)
+		{
+			if (fecName.StartsWith("/"))
+			{
+				pipePortName = fecName;
+				var settings = ConfigurationManager.OpenExeConfiguration(GetType().Assembly.Location).AppSettings.Settings;
+				string[] address = settings[fecName].Value.Split(':');
+				pipePort = int.Parse(address[1]);
+				dbgClient = new TcpClient(address[0], pipePort);
+				dbgStream = dbgClient.GetStream();
+			}
+			else
+			{
+				PipeName = PipePath + fecName;
+			}
+			Timer1.Enabled = true;
+		}
+
+		private void appendOutput(string text)
+		{
+			outputText.AppendText(text);
+			outputText.ScrollToCaret();
 		}
 
 		private TcpClient dbgClient = null;
