@@ -23,7 +23,7 @@ namespace Instant_Client
 		private void Switch_Drawmode(dynamic dm)
 		{
 			// 変更が無い場合はスルー
-			if (plotMode == dm)
+			if (plotMode == dm && Pn_video.Visible == (Cb_Drawmode.SelectedItem.ToString() == "video"))
 			{
 				return;
 			}
@@ -42,7 +42,7 @@ namespace Instant_Client
 			else
 			{
 				// Text表示
-				if (dm == FensavanChart.FensavanPlotMode.Text)
+				if (dm == FensavanChart.FensavanPlotMode.textbox)
 				{
 					Pn_textbox.Visible = true;
 					Chart.Visible = false;
@@ -97,9 +97,8 @@ namespace Instant_Client
 				this.drawmode = (FensavanChart.FensavanPlotMode)Enum.Parse(typeof(FensavanChart.FensavanPlotMode), Cb_Drawmode.SelectedItem.ToString(),true);
 
 			}
-			// When "video" is chosen, drawmode keeps the last chart mode, so Switch_Drawmode gets
-			// the same value and returns early unless plotMode differs; the video branch is
-			// reached only when the mode also changed.
+			// When "video" is chosen, drawmode keeps the last chart mode; Switch_Drawmode still
+			// switches, because the video panel does not match the choice yet.
 			Switch_Drawmode(drawmode);
 		}
 
@@ -115,14 +114,14 @@ namespace Instant_Client
 				Chart.AutoScale (true);
 				// CurrentData rescales to the data as it arrives instead of enlarging once right
 				// after opening.
-				Chart.AutoScaleUpdate = FensavanChart.AutoScaleMode.CurrentData;		// オープン直後の自動拡大をやめる
+				Chart.AutoScaleUpdate = FensavanChart.AutoScaleMode.always;		// オープン直後の自動拡大をやめる
 
 			// AutoScaleのチェックを外した場合の処理
 			}
 			else
 			{
 				Chart.AutoScale(false);
-				Chart.AutoScaleUpdate = FensavanChart.AutoScaleMode.None;
+				Chart.AutoScaleUpdate = FensavanChart.AutoScaleMode.off;
 			}
 		}
 
@@ -135,13 +134,13 @@ namespace Instant_Client
 			// チェックをONにした場合
 			if (ChB_logscale.Checked)
 			{
-				Chart.GraphStyle = FensavanChart.FensavanGraphStyle.LogGraph;
+				Chart.GraphStyle = FensavanChart.FensavanGraphStyle.LIN_LOG;
 
 			// チェックをOFFにした場合
 			}
 			else
 			{
-				Chart.GraphStyle = FensavanChart.FensavanGraphStyle.Normal;
+				Chart.GraphStyle = FensavanChart.FensavanGraphStyle.LIN_LIN;
 			}
 		}
 
@@ -284,8 +283,7 @@ namespace Instant_Client
 		{
 			protocol_list = FensavanUtils.GetProtocolList();
 			protocol = default_protocol;
-			// Items are added without clearing the list first, so each reload appends the protocol
-			// names again.
+			Cb_Protocol.Items.Clear();
 			foreach (string provocol in protocol_list)
 			{
 				Cb_Protocol.Items.Add(provocol);

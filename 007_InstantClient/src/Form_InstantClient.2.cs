@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Newtonsoft.Json;
 
 using Fensavan;
+using FensavanTransport;
 
 
 namespace Instant_Client
@@ -84,7 +85,7 @@ namespace Instant_Client
             if (p == 0)
                 context = context_list[0];
 
-            populateCombo(Cb_Context, context_list);
+            populateCombo(Cb_Context, context_list, context);
         }
 
         private void Init_CB_Subsystem(int p)
@@ -93,12 +94,12 @@ namespace Instant_Client
             if (p == 0)
                 subsystem = subsystem_list[0];
 
-            populateCombo(Cb_Subsystem, subsystem_list);
+            populateCombo(Cb_Subsystem, subsystem_list, subsystem);
         }
         /// <summary>
-        /// Items are replaced by the new list, and its first entry becomes the displayed text.
+        /// Items are replaced by the new list, and the current value becomes the displayed text.
         /// </summary>
-        void populateCombo(ComboBox cb, string[] list)
+        void populateCombo(ComboBox cb, string[] list, string text)
         {
 
             if (list == null || list.Length == 0)
@@ -106,7 +107,7 @@ namespace Instant_Client
             while (cb.Items.Count > 0)
                 cb.Items.RemoveAt(0);
             cb.Items.AddRange(list);
-            cb.Text = list[0];
+            cb.Text = text;
 
         }
 
@@ -116,7 +117,7 @@ namespace Instant_Client
 
             if (p == 0)
                 server = server_list[0];
-            populateCombo(Cb_Server, server_list);
+            populateCombo(Cb_Server, server_list, server);
 
         }
 
@@ -148,7 +149,7 @@ namespace Instant_Client
 
             if (p == 0)
                 device = device_list[0];
-            populateCombo(Cb_Device, device_list);
+            populateCombo(Cb_Device, device_list, device);
 
             setGlobalAddressParams();
 
@@ -169,7 +170,7 @@ namespace Instant_Client
 
                 if (p == 0)
                     property = property_list[0];
-                populateCombo(Cb_Property, property_list);
+                populateCombo(Cb_Property, property_list, property);
                 setGlobalAddressParams();
 
                 // prop_info holds one entry per property overload; the other Init methods index it

@@ -137,7 +137,7 @@ namespace Instant_Client
 
             else
             {
-                if (drawmode == FensavanChart.FensavanPlotMode.PlotModeNothing)
+                if (drawmode == FensavanChart.FensavanPlotMode.textbox)
                 {
                     Pn_textbox.Visible = true;
 
@@ -175,7 +175,7 @@ namespace Instant_Client
             if (Array.Exists(primitiveTypes, x => x.Equals(datatype)))
             {
                 Cb_singlecharttype.Enabled = true;
-                drawmode = FensavanChart.FensavanPlotMode.PlotModeNothing;
+                drawmode = FensavanChart.FensavanPlotMode.textbox;
                 Cb_Drawmode.Text = "textbox";
                 Switch_Drawmode(drawmode);
 
@@ -265,10 +265,6 @@ namespace Instant_Client
                 alwaysOnTopToolStripMenuItem.Checked = json.alwaysontop;
                 deviceQueryPrecedenceToolStripMenuItem.Checked = json.DQP;
                 propertyQueryPrecedenceToolStripMenuItem.Checked = json.PQP;
-                // This checkbox was already set from showsystemstamp, and showdatastamp now
-                // overwrites it. Json_save never writes showdatastamp, so the value read here
-                // comes from the JSON alone.
-                showSystemToolStripMenuItem.Checked = json.showdatastamp;
                 showLinesNumbersInTextModeToolStripMenuItem.Checked = json.showlinenumber;
                 keepInputSettingsToolStripMenuItem.Checked = json.keepinput;
                 clone = json.clone;
@@ -441,7 +437,7 @@ namespace Instant_Client
                 return;
 
             // Only textbox mode makes text. Chart modes are drawn in the link update instead.
-            if (drawmode != FensavanChart.FensavanPlotMode.PlotModeNothing)
+            if (drawmode != FensavanChart.FensavanPlotMode.textbox)
                 return;
 
             string final_string = "";
@@ -512,27 +508,27 @@ namespace Instant_Client
         /// </summary>
         private bool isHistogram(FensavanChart.FensavanPlotMode mode)
         {
-            if (FensavanChart.FensavanPlotMode.DrawingModeSingleChannelDoubleBarChart == mode)
+            if (FensavanChart.FensavanPlotMode.histogram == mode)
                 return true;
 
   
-            if (FensavanChart.FensavanPlotMode.DrawingModeSingleChannelIntensityGraph == mode)
+            if (FensavanChart.FensavanPlotMode.histogram_rastering == mode)
                 return true;
                         
-            if (FensavanChart.FensavanPlotMode.DrawingModeSingleChannelhistogramImageGraphGrayScale == mode)
+            if (FensavanChart.FensavanPlotMode.histogram_dots == mode)
                 return true;
    
 
                         
-            if (FensavanChart.FensavanPlotMode.DrawingModeSinglechannelBarchart == mode)
+            if (FensavanChart.FensavanPlotMode.histogram_rastering_dots == mode)
                 return true;
 
 
             
-            if (FensavanChart.FensavanPlotMode.DrawingModeSinglechannelYXplot == mode)
+            if (FensavanChart.FensavanPlotMode.barline_histo == mode)
                 return true;
 
-            if (FensavanChart.FensavanPlotMode.DrawingModeSinglechannelYplot == mode)
+            if (FensavanChart.FensavanPlotMode.barline_histo_dots == mode)
                 return true;
 
 
@@ -560,7 +556,7 @@ namespace Instant_Client
             temptimestamp = lnk.GetTimeStamp();
 
             // A struct always goes through the chart branch, even in textbox mode.
-            if (drawmode == FensavanChart.FensavanPlotMode.PlotModeNothing && datatype != "STRUCT")
+            if (drawmode == FensavanChart.FensavanPlotMode.textbox && datatype != "STRUCT")
             {
                 Create_Data(tempdata, null);
             }
@@ -697,11 +693,11 @@ namespace Instant_Client
         {
             if (ChB_TTT.Checked)
             {
-                Chart.AutoMouseMoveToolTip = FensavanChart.FensavanAutoMouseMoveToolTip.UpdateOnLeftMouseClick;
+                Chart.AutoMouseMoveToolTip = FensavanChart.FensavanAutoMouseMoveToolTip.drawn_data;
             }
             else
             {
-                Chart.AutoMouseMoveToolTip = FensavanChart.FensavanAutoMouseMoveToolTip.UpdateOnAnyMouseMove;
+                Chart.AutoMouseMoveToolTip = FensavanChart.FensavanAutoMouseMoveToolTip.off;
 
             }
         }

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 
 using Fensavan;
-using Fensavan.Stomp;
 using Newtonsoft.Json;
 
 

@@ -8,9 +8,7 @@ using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using static Fensavan.FensavanUtils;
-using static Fensavan.FensavanBuffer;
-using static Fensavan.FensavanComponent;
-using static Fensavan.FensavanRectangle;
+using FensavanTransport;
 using System.Windows;
 
 namespace Instant_Client
@@ -86,6 +84,7 @@ namespace Instant_Client
         public Form_InstantClient(string[] args)
         {
             InitializeComponent();
+            browseables = new ComboBox[] { Cb_Protocol, Cb_Context, Cb_Subsystem, Cb_Server, Cb_Device, Cb_Property };
             try
             {
                 if (args != null && args.Length > 0)
@@ -131,7 +130,6 @@ namespace Instant_Client
 
         private void Form_InstantClient_Load(object sender, EventArgs e)
         {
-            browseables = new ComboBox[] { Cb_Protocol, Cb_Context, Cb_Subsystem, Cb_Server, Cb_Device, Cb_Property };
             // A cloned form already holds its address state, so it only rebuilds the dropdowns
             // instead of reading the settings files.
             if (!clone)
@@ -174,7 +172,7 @@ namespace Instant_Client
                 }
                 else
                 {
-                    if (drawmode == FensavanChart.FensavanPlotMode.SCREEN)
+                    if (drawmode == FensavanChart.FensavanPlotMode.textbox)
                     {
                         Pn_textbox.Visible = true;
                         Chart.Visible = false;
@@ -269,11 +267,11 @@ namespace Instant_Client
             }
             if (ChB_logscale.Checked)
             {
-                Chart.GraphStyle = FensavanChart.FensavanGraphStyle.SEMILOG;
+                Chart.GraphStyle = FensavanChart.FensavanGraphStyle.LIN_LOG;
             }
             else
             {
-                Chart.GraphStyle = FensavanChart.FensavanGraphStyle.LINEAR;
+                Chart.GraphStyle = FensavanChart.FensavanGraphStyle.LIN_LIN;
             }
             if (ChB_inputpanel.Checked)
             {

@@ -12,7 +12,8 @@ namespace FensavanTransport
         {
             unmonitored = 0x00000000, // Alarm is unmonitored
             stale = 0x00000001, // Alarm monitoring has not been able to connect
-            synchronized = 0x00000002  // Alarm monitoring is working (but the alarm instance is not necessarily active)
+            synchronized = 0x00000002, // Alarm monitoring is working (but the alarm instance is not necessarily active)
+            FENSAVAN_MP_DISABLED = 0x00000003 // Alarm monitoring is switched off by the client
         }
 
         /// <summary>
