@@ -930,7 +930,7 @@ namespace Fensavan
                     }
                     else // linked (including group)
                     {
-                        Fensavan.FensavanControl.FensavanLink[] lnkTable = (Fensavan.FensavanControl.FensavanLink[])Fensavan.FensavanControl.FensavanLink.GetFensavanLinkTable(this);
+                        FensavanControl.FensavanLink[] lnkTable = (FensavanControl.FensavanLink[])FensavanControl.FensavanLink.GetFensavanLinkTable(this);
 
                         checkUdpLists(lnkTable.Length);
 

@@ -8,7 +8,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows.Forms;
 using Fensavan.FensavanChartUtil;
-using Fensavan.FensavanTransport;
+using FensavanTransport;
 using Printing;
 
 namespace Fensavan

@@ -1,9 +1,6 @@
 namespace Fensavan
 {
     using Fensavan.FensavanChartUtil;
-    using Fensavan.CustomEventArgs;
-    using Fensavan.Drawables;
-    using Fensavan.Util;
     using System;
     using System.Collections.Concurrent;
     using System.ComponentModel;

@@ -133,13 +133,6 @@ namespace Fensavan
 			symbol = 19
 		}
 
-		public enum FensavanZoomModes
-		{
-			NONE = 0,
-			BOTH = 1,
-			XAXIS = 2,
-			YAXIS = 3
-		}
 		public enum FensavanBarLineFilledStyle
 		{
 			/// <summary>

@@ -7,8 +7,6 @@ using Fensavan.FensavanChartUtil;
 using System.Diagnostics;
 
 namespace Fensavan{
-	[ToolboxItem(true)]
-	[ToolboxBitmap(typeof(PerformanceCounter))]
 	public partial class FensavanChart: FensavanUserComponent, INotifyPropertyChanged
 	{
 		#region INotify handler region

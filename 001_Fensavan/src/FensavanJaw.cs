@@ -185,7 +185,7 @@ namespace Fensavan
         internal string[] infoDescriptions;
 
         private IContainer components;
-        private FensavanLink splLink;
+        private FensavanComponent splLink;
 
         public FensavanJaw()
         {
@@ -433,14 +433,13 @@ namespace Fensavan
             FensavanTable.TableRow row;
             MoveableJaw jaw;
 
-            int i, jaw_i;
-            for( i=0, jaw_i=0; i<infoFrm.infoTable.NumberRows; i++)
+            int i, jaw_i, k;
+            for( i=0, jaw_i=0, k=0; i<infoFrm.infoTable.NumberRows && k<jaws.Length; k++)
             {
-                // get the i_th row
-                row = infoFrm.infoTable.tblLst.ElementAt(i);
-                // Row i is taken to be jaws[i]. This matches only while every jaw before it is
-                // visible, because the table holds visible jaws alone.
-                jaw = jaws[i];
+                // The table holds visible jaws alone, so row i belongs to the i_th visible jaw.
+                jaw = jaws[k];
+                if (!jaw.Visible) continue;
+                row = infoFrm.infoTable.tblLst.ElementAt(i++);
 
                 if (jaw.Active)
                 {
@@ -729,7 +728,7 @@ namespace Fensavan
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.splLink = new FensavanLink(this.components);
+            this.splLink = new FensavanComponent(this.components);
             this.SuspendLayout();
             // 
             // splLink
