@@ -2167,6 +2167,15 @@ namespace lanronia
                 tdts.data = GetIntPtrFromManagedDataObject(data, GetSizeOfStringData((String[])(Object)data));
                 this.gchRef = data; // hang on to the data object. 
             }
+            else if (data is char[])
+            {
+                // Chars travel as single bytes, as in TDataType(Object).
+                sbyte[] data2 = Array.ConvertAll((char[])data, c => (sbyte)c);
+                gchData = GCHandle.Alloc(data2, GCHandleType.Pinned);
+                gchDataObject = data2;
+                tdts.data = gchData.AddrOfPinnedObject();
+                gchRef = data;
+            }
             else
             {
                 gchData = GCHandle.Alloc(data, GCHandleType.Pinned);
@@ -2656,15 +2665,15 @@ namespace lanronia
                     String[] stringArray = (String[])data;
                     unsafe
                     {
-                        sbyte** ptr = (sbyte**)(sPtr.ToPointer());
+                        sbyte** tptr = (sbyte**)(sPtr.ToPointer());
                         sbyte* cptr;
                         int i;
                         // Reads at most min(array length, dArrayLength) strings and stops at the
                         // first null pointer; any remaining entries keep their old values.
                         for (i = 0; i < stringArray.Length && i < tdts.dArrayLength; i++)
                         {
-                            if (*(IntPtr*)ptr == IntPtr.Zero) break;
-                            cptr = (sbyte*)(*(IntPtr*)ptr++);
+                            if (*(IntPtr*)tptr == IntPtr.Zero) break;
+                            cptr = (sbyte*)(*(IntPtr*)tptr++);
                             if (cptr == null) break;
                             stringArray[i] = new String(cptr);
                         }

@@ -365,7 +365,7 @@ namespace lanronia {
 			// SendTrigger uses the same form.
 			string cm = Comment + " @" + EventTime.ToString();
 
-			TLink l=new TLink(dev, "ANNOTATE", new TDataType(), new TDataType(cm), 130);
+			TLink l=new TLink(dev, "ANNOTATE", new TDataType(), new TDataType(cm.ToCharArray()), 130);
 			return l.Execute(500);
 		}
 
