@@ -21,6 +21,8 @@ namespace FensavanControl
         public delegate void fensavanTransportUpdate(object sender, FensavanLink lnk);
 
         public event fensavanTransportUpdate fensavanUpdated;
+
+        public const int LINK_OK = 0;             // link status of a link whose last call succeeded
         /// <summary>
         /// Adapts transport callbacks to the owning control. When that control is a UserControl,
         /// the event is raised on its UI thread.
@@ -649,11 +651,30 @@ namespace FensavanControl
             return alnk.GetLinkTag();
         }
 
-        public static FensavanTransport.DisplaySettings GetDisplaySettings(string protocol, string address, string property)
+        public static FensavanTransport.DisplaySettings[] GetDisplaySettings(string protocol, string address, string property)
         {
             if (anchor == null) anchor = new FensavanLink();
             if (anchor.alnk == null) return null;
-            return anchor.alnk.GetDisplaySettings(protocol, address, property);
+            FensavanTransport.DisplaySettings ds = anchor.alnk.GetDisplaySettings(protocol, address, property);
+            return ds == null ? null : new FensavanTransport.DisplaySettings[] { ds };
+        }
+
+        /// <summary>
+        /// The labels of the protocol's browsing levels (context, subsystem, server, device,
+        /// property, flags); null when the transport names none.
+        /// </summary>
+        public static string[] GetBrowsingHierarchy(string protocol)
+        {
+            if (anchor == null) anchor = new FensavanLink(protocol);
+            if (anchor.alnk == null) return null;
+            return anchor.alnk.GetBrowsingHierarchy(protocol);
+        }
+
+        public static bool GetAddrBrowsing()
+        {
+            if (anchor == null) anchor = new FensavanLink();
+            if (anchor.alnk == null) return false;
+            return anchor.alnk.GetAddrBrowsing();
         }
 
         public double[] GetOutputXAxis()
@@ -672,6 +693,16 @@ namespace FensavanControl
         {
             if (alnk == null) return null;
             return alnk.GetDataAsString();
+        }
+
+        /// <summary>
+        /// With a delimiter, the values come joined by it as one element.
+        /// </summary>
+        public string[] GetOutputDataAsString(string delimiter)
+        {
+            string[] data = GetOutputDataAsString();
+            if ((data == null) || (delimiter == null)) return data;
+            return new string[] { string.Join(delimiter, data) };
         }
 
         public double[] GetOutputDataAsDouble()
@@ -693,6 +724,7 @@ namespace FensavanControl
         public string[] GetOutputChannelNames()
         {
             if (alnk == null) return null;
+            FensavanTransport.FensavanLink flnk = alnk;
             if (!alnk.IsInitialized())
             {
                 /* 
@@ -701,18 +733,18 @@ namespace FensavanControl
                  * That may fail if no suitable registry entries are found in the factory table, because of an incomplete constructor (dout or din are null) 
                  * Solution: look up the Fensavan Link from the Hash Table ...
                  */
-                alnk = FensavanLinkFactory.GetFensavanLink(linkKey);
+                flnk = FensavanLinkFactory.GetFensavanLink(linkKey);
                 // The factory had no entry for this key, so this falls back to the first
                 // initialised link registered for the same control.
-                if (alnk == null)
+                if (flnk == null)
                 {
                     FensavanLink lnk = GetFensavanLink(GetFensavanControl());
                     if (lnk != null) return lnk.GetOutputChannelNames();
                 }
             }
             if (channelNames != null) return channelNames;
-            if (alnk == null) return null;
-            string[] chNames = alnk.GetChannelNames();
+            if (flnk == null) return null;
+            string[] chNames = flnk.GetChannelNames();
             if (chNames != null) channelNames = chNames;
             return chNames;
         }
@@ -999,6 +1031,23 @@ namespace FensavanControl
             lock (lnkTbl) { res = lnkTbl.Values.ToArray(); }
             return res;
         }
+
+        /// <summary>
+        /// With ignoreCache the control's cached list is rebuilt from the table.
+        /// </summary>
+        public static FensavanLink[] GetFensavanLinkTable(Component target, bool ignoreCache)
+        {
+            if (ignoreCache && (target != null))
+            {
+                lock (lnkTbl)
+                {
+                    lnkTblStale = true;
+                    lstStale[target] = true;
+                }
+            }
+            return GetFensavanLinkTable(target);
+        }
+
         /*
          * provide the list of Fensavan Links that are associated with the specified control
          * all table entries are returned if control ref is null!

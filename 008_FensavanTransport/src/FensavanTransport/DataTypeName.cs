@@ -26,6 +26,11 @@ namespace FensavanTransport
             this.isArrayType = isArrayType;
         }
         
+        public Boolean GetIsArrayType()
+        {
+            return isArrayType;
+        }
+
         public String GetAssemblyName()
         {
             return assemblyName;
