@@ -134,6 +134,11 @@ namespace Tests
             var p = TQuery.GetDeviceProperties("TEST", "SineServer", "SINEDEV_0").First(x => x.GetName() == "Info");
             Assert.Equal("SineInfo", p.GetTag());
             Assert.Equal(Formats.Struct, p.prpFormat);
+            Assert.Contains("DEVICES", TQuery.GetStockProperties("TEST", "CAS"));
+            Assert.Contains("Sine.DESC", TQuery.GetMetaProperties("TEST", "SineServer", "SINEDEV_0"));
+            var desc = new char[80];
+            Assert.Equal(0, new TLink(Dev + 0, "Sine.DESC", new TDataType(desc), null, Read).Execute());
+            Assert.StartsWith("sine curve", new string(desc));
         }
 
         [Fact]

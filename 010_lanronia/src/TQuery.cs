@@ -33,6 +33,19 @@ namespace lanronia
             return Names("/" + context + "/" + server + "/#0", "DEVICES");
         }
 
+        /// <summary>The stock properties every server answers.</summary>
+        public static string[] GetStockProperties(string context, string server)
+        {
+            return Names("/" + context + "/" + server + "/#0", "PROPERTIES.STOCK");
+        }
+
+        /// <summary>The meta properties (P.DESC, P.FORMAT, P.SIZE, P.ACCESS) of the device's
+        /// properties.</summary>
+        public static string[] GetMetaProperties(string context, string server, string device)
+        {
+            return Names("/" + context + "/" + server + "/" + device, "PROPERTIES.META");
+        }
+
         /// <summary>Name, size, format, access (1 read, 2 write), tag and description of each
         /// property of the device; null when the device cannot be asked.</summary>
         public static PrpQueryStruct[] GetDeviceProperties(string context, string server, string device)

@@ -7,8 +7,9 @@
 //   EVENTSTORE   trigger device SINE_EVENTS: triggers store the SineServer values, with comments
 //   EVENTS       the event archive reader over what EVENTSTORE stored
 // and the name server /ENS (contexts, subsystems, servers). Every server answers the stock
-// properties DEVICES, PROPERTIES, SERVEROS, ALARMS, NALARMS and ALMDEFS. Every reply is computed
-// from this table and the caller's input.
+// properties DEVICES, PROPERTIES(.STOCK, .META), SERVEROS, ALARMS, NALARMS and ALMDEFS, and the
+// meta properties P.DESC, P.FORMAT, P.SIZE and P.ACCESS of each of its properties P. Every reply
+// is computed from this table and the caller's input.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -474,6 +475,18 @@ namespace lanronia
 
             public override string[] Devices() { return new[] { Trigger }; }
 
+            public override PrpQueryStruct[] Properties(string device)
+            {
+                return new[]
+                {
+                    Prop("TRIGGER", Formats.Long, 1, 3, "store an event: level, delay ms / 1000, range after, before, over; replies its time"),
+                    Prop("STOP", Formats.Long, 1, 3, "close the open events"),
+                    Prop("ANNOTATE", Formats.AChar, 256, 3, "comment of an event: \"text @time\""),
+                    Prop("COMMENT", Formats.AChar, 1024, 1, "comment of the event at the time given"),
+                    Prop("REMOVE", Formats.Long, 1, 3, "delete the event at the time given"),
+                };
+            }
+
             public override int Call(Req r, out Reply rep)
             {
                 rep = null;
@@ -538,6 +551,12 @@ namespace lanronia
             public EventArchive() { name = "EVENTS"; subsystem = "EVT"; }
 
             public override string[] Devices() { return new[] { Trigger, sine.name }; }
+
+            public override PrpQueryStruct[] Properties(string device)
+            {
+                return new[] { "NumDeviceEvents", "DeviceEvents", "StoredServers", "NumStoredDevices", "StoredDevices", "StoredProperties", "StoredContexts", "StoredData", "DataHeader" }
+                    .Select(n => Prop(n, Formats.Empty, 0, 1, "event archive query")).ToArray();
+            }
 
             private static IEnumerable<string> Part(StoredEvent e, int i)
             {
@@ -661,6 +680,8 @@ namespace lanronia
         {
             { "TEST", new Server[] { sine, new AlarmServer(), new AlarmArchive(), new EventStore(), new EventArchive() }.ToDictionary(s => s.name) },
         };
+        private static readonly string[] stock = { "DEVICES", "PROPERTIES", "PROPERTIES.STOCK", "PROPERTIES.META", "SERVEROS", "ALARMS", "NALARMS", "ALMDEFS" };
+        private static readonly string[] meta = { "DESC", "FORMAT", "SIZE", "ACCESS" };
         private static readonly Dictionary<string, Server> addressCache = new Dictionary<string, Server>();
 
         private static readonly Dictionary<string, Type> structs = new[]
@@ -712,12 +733,23 @@ namespace lanronia
             if (cc != Errors.OK) return cc;
             var r = new Req { ctx = parts[0], server = s.name, device = parts.Length > 2 ? parts[2] : "", property = prop ?? "", access = access, din = din, dout = dout };
             if (s == ens) return s.Call(r, out rep);
+            var prp = s.Properties(r.device);
+            string[] pm = r.property.Split('.');
+            if (pm.Length == 2 && meta.Contains(pm[1]) && prp.Any(x => x.GetName() == pm[0]))
+            {
+                var q = prp.First(x => x.GetName() == pm[0]);
+                rep = pm[1] == "DESC" ? R(q.GetDescription()) : pm[1] == "FORMAT" ? R(Formats.ToString((byte)q.prpFormat))
+                    : R(new[] { pm[1] == "SIZE" ? q.prpSize : q.prpAccess });
+                return Errors.OK;
+            }
             switch (r.property)
             {
                 case "DEVICES": rep = Names64(s.Devices()); return Errors.OK;
                 case "PROPERTIES":
-                    rep = R(s.Properties(r.device));
+                    rep = R(prp);
                     return Errors.OK;
+                case "PROPERTIES.STOCK": rep = Names64(stock); return Errors.OK;
+                case "PROPERTIES.META": rep = Names64(prp.SelectMany(x => meta.Select(m => x.GetName() + "." + m))); return Errors.OK;
                 case "SERVEROS": rep = R("Linux"); return Errors.OK;
                 case "ALARMS":
                 case "NALARMS":
