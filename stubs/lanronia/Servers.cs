@@ -750,7 +750,7 @@ namespace lanronia
                     return Errors.OK;
                 case "PROPERTIES.STOCK": rep = Names64(stock); return Errors.OK;
                 case "PROPERTIES.META": rep = Names64(prp.SelectMany(x => meta.Select(m => x.GetName() + "." + m))); return Errors.OK;
-                case "SERVEROS": rep = R("Linux"); return Errors.OK;
+                case "SERVEROS": rep = R(Environment.OSVersion.Platform == PlatformID.Unix ? "Linux" : "Windows"); return Errors.OK; // the servers run on this machine
                 case "ALARMS":
                 case "NALARMS":
                     var ams = s.Alarms().Where(a => r.device == "" || r.device == "*" || a.GetDevice() == r.device).ToArray();
