@@ -108,6 +108,10 @@ namespace Tests
             Assert.Equal(4f, Amplitude(3));
             Assert.Equal(new[] { "SINEDEV_3", "4", "2", "256" }, TDataType.GetDataAsStringArray(back));
             Assert.Equal(new[] { "device", "amplitude", "frequency", "points" }, TDataType.GetChannelNames(back));
+            // a client that knows only the tag, as a browser reads it
+            object tagged = TDataType.MakeDataObject(Formats.Struct, 1, "SineInfo");
+            Assert.Equal(0, new TLink(Dev + 3, "Info", new TDataType(tagged), null, Read).Execute());
+            Assert.Equal(new[] { "SINEDEV_3", "4", "2", "256" }, TDataType.GetDataAsStringArray(tagged));
             // image: header and frame of the computed picture
             var img = new DIMAGE(64 * 48);
             var idt = new TDataType(new[] { img });
