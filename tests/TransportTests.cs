@@ -27,6 +27,7 @@ namespace Tests
             Assert.Equal(new[] { "ALL", "SYS:SINE" }, FensavanLink.GetDeviceList(P, "TEST", "ALM", "CAS", "SERVERS").Take(2));
             Assert.Contains("Amplitude", FensavanLink.GetPropertyList(P, "TEST", "TST", "SineServer", "SINEDEV_1"));
             Assert.Contains("DEVICES", FensavanLink.GetPropertyList(P, "TEST", "STOCK", "SineServer", "SINEDEV_1"));
+            Assert.Contains("Amplitude.DESC", FensavanLink.GetPropertyList(P, "TEST", "META", "SineServer", "SINEDEV_1"));
             Assert.True(FensavanLink.HasPropertyQueryPrecedence(P, "TEST", "TST", "SineServer"));
             Assert.False(FensavanLink.HasDeviceQueryPrecedence(P, "TEST", "TST", "SineServer"));
             Assert.Equal("Server", FensavanLink.GetBrowsingHierarchy("$DEFAULT")[2]);
@@ -75,6 +76,11 @@ namespace Tests
             int n = calls;
             Assert.InRange(n, 6, 12);
             Assert.Equal(256, lnk.GetOutputDataAsDouble().Length);
+            double now = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+            double[][] tp = { new double[50], new double[50] };
+            int len = 50;
+            Assert.Equal(0, lnk.GetHistoryPoints(tp, ref len, now - 10, now + 1, 0, 1000));
+            Assert.Equal(n, len);
             Thread.Sleep(200);
             Assert.Equal(n, calls);
         }
@@ -92,6 +98,19 @@ namespace Tests
             var flags = FensavanLink.GetFlagsList(P);
             Assert.Equal(2, flags["WRITE"]);
             Assert.Equal(196608, flags["TIMER_UPDATE"]);
+        }
+
+        [Fact]
+        public void ImageOfAnImageProperty()
+        {
+            FensavanLink lnk = FensavanLink.GetFensavanLink(P, Dev + "3", "Image", null);
+            Assert.Equal(0, lnk.Execute(FensavanLink.GetOutputDataObject(Dev + "3", "Image"), 0));
+            System.Drawing.Bitmap bmp = null;
+            string header = null;
+            Assert.Equal(0, lnk.GetImage(ref bmp, ref header));
+            Assert.Equal(new System.Drawing.Size(64, 48), bmp.Size);
+            Assert.True(Enumerable.Range(0, 64).Select(x => bmp.GetPixel(x, 0)).Distinct().Count() > 1);
+            Assert.Contains("64 x 48", header);
         }
 
         [Fact]

@@ -18,8 +18,6 @@ namespace FensavanTransport
     /// </summary>
     public class LanroniaPlugin : FensavanPlugin
     {
-        // the properties every server answers, listed as the subsystem STOCK
-        static readonly string[] stockProperties = { "DEVICES", "PROPERTIES", "SERVEROS", "ALARMS", "NALARMS", "ALMDEFS" };
         const int historyDepth = 10000;
 
         FensavanLink fensavanLink = null;
@@ -383,11 +381,13 @@ namespace FensavanTransport
         }
 
         /// <summary>
-        /// The device's properties; the subsystem STOCK lists the properties every server answers.
+        /// The device's properties; the subsystem STOCK lists the properties every server answers,
+        /// META the meta properties of the device's properties.
         /// </summary>
         public String[] GetPropertyList(String context, String subsystem, String server, String device)
         {
-            if (subsystem == "STOCK") return (string[])stockProperties.Clone();
+            if (subsystem == "STOCK") return TQuery.GetStockProperties(context, server);
+            if (subsystem == "META") return TQuery.GetMetaProperties(context, server, device);
             return Properties(context, server, device);
         }
 
