@@ -359,7 +359,7 @@ namespace Instant_Client
             this.Tp_Linktable1.Controls.Add(this.ChB_StockPro, 1, 6);
             this.Tp_Linktable1.Controls.Add(this.Lb_MetaPro, 0, 7);
             this.Tp_Linktable1.Controls.Add(this.ChB_MetaPro, 1, 7);
-            this.Tp_Linktable1.Dock = System.Windows.Forms.DockStyle.Top;
+            this.Tp_Linktable1.Location = new System.Drawing.Point(3, 18);
             this.Tp_Linktable1.Size = new System.Drawing.Size(324, 244);
             this.Lb_Protocol.Text = "Protocol";
             this.Lb_Context.Text = "Context";
@@ -417,7 +417,7 @@ namespace Instant_Client
             this.Tp_Linktable2.RowCount = 5;
             for (int i = 0; i < 4; i++)
                 this.Tp_Linktable2.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 30F));
-            this.Tp_Linktable2.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.Tp_Linktable2.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 100F));
             this.Tp_Linktable2.Controls.Add(this.Lb_Datatype, 0, 0);
             this.Tp_Linktable2.Controls.Add(this.Cb_Datatype, 1, 0);
             this.Tp_Linktable2.Controls.Add(this.Bt_ChangeProp, 2, 0);
@@ -428,7 +428,8 @@ namespace Instant_Client
             this.Tp_Linktable2.Controls.Add(this.Lb_Description, 0, 3);
             this.Tp_Linktable2.Controls.Add(this.Tb_Description, 0, 4);
             this.Tp_Linktable2.SetColumnSpan(this.Tb_Description, 3);
-            this.Tp_Linktable2.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.Tp_Linktable2.Location = new System.Drawing.Point(3, 264);
+            this.Tp_Linktable2.Size = new System.Drawing.Size(324, 244);
             this.Lb_Datatype.Text = "Data Type";
             this.LB_Datasize.Text = "Data Size";
             this.Lb_Timeout.Text = "Timeout";
