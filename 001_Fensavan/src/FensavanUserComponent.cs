@@ -974,6 +974,7 @@ namespace Fensavan
             if (!resolveTarget(target, out control, out property) || !property.CanWrite) return false;
             try
             {
+                if (value is Array && ((Array)value).Length > 0) value = ((Array)value).GetValue(0);
                 property.SetValue(control, Convert.ChangeType(value, property.PropertyType), null);
                 return true;
             }

@@ -1,0 +1,162 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using ControlPanel;
+using Fensavan;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The Fensavan controls as the ControlPanel example joins them, over the lanronia stand-in.</summary>
+    public class FensavanControlsTests
+    {
+        private const string Sine = "/TEST/SineServer/";
+
+        /// <summary>Runs body on an STA thread with the example's form shown.</summary>
+        private static void OnPanel(Action<ControlPanelForm> body)
+        {
+            Exception err = null;
+            var t = new Thread(() =>
+            {
+                try { using (var f = new ControlPanelForm()) { f.Show(); body(f); } }
+                catch (Exception e) { err = e; }
+            });
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            t.Join();
+            if (err != null) throw new Exception("on the panel", err);
+        }
+
+        private static bool Pump(Func<bool> done, int ms = 10000)
+        {
+            var sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                if (done()) return true;
+                Thread.Sleep(20);
+            }
+            return false;
+        }
+
+        private static double Read(string device, string property)
+        {
+            using (var c = new FensavanComponent { LinkProtocol = "LANRONIA", LinkAddress = Sine + device, LinkProperty = property })
+            {
+                Assert.Equal(0, c.Execute());
+                return c.GetOutputDataAsNumber();
+            }
+        }
+
+        private static bool IsNumber(string s) { return double.TryParse(s, out _); }
+
+        [Fact]
+        public void FC1_DisplayControlsShowAndFollowTheirProperty()
+        {
+            OnPanel(f =>
+            {
+                Label value = f.Gauge.Controls.OfType<Label>().First();
+                Assert.True(Pump(() => IsNumber(value.Text) && IsNumber(f.Oval.DisplayValue) && IsNumber(f.Ring.DisplayValue)), "gauge " + value.Text);
+                string first = value.Text;
+                Assert.True(Pump(() => value.Text != first), "the gauge follows the sine");
+                Assert.True(Pump(() => f.Video.Controls.OfType<PictureBox>().Any(p => p.Image != null)), "video frame");
+                Assert.Equal("1", f.Rectangle.DisplayValue);
+            });
+        }
+
+        [Fact]
+        public void FC2_InputControlsWriteTheirProperty()
+        {
+            OnPanel(f =>
+            {
+                Pump(() => false, 1500);
+                f.Slider.SetSliderValue(7);
+                f.Slider.Controls.OfType<Button>().First(b => b.Text == "set").PerformClick();
+                Assert.Equal(7.0, Read("SINEDEV_1", "Amplitude"), 1);
+                f.Button.Controls.OfType<Button>().First().PerformClick();
+                Assert.Equal(2.0, Read("SINEDEV_2", "Frequency"), 3);
+            });
+        }
+
+        [Fact]
+        public void FC3_FormRescalesItsControlsAndPaintsItsGradient()
+        {
+            OnPanel(f =>
+            {
+                Pump(() => false, 500);
+                int w = f.Gauge.Width, x = f.Slider.Left;
+                f.Width = f.Width * 3 / 2;
+                typeof(Form).GetMethod("OnResizeEnd", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { EventArgs.Empty });
+                Assert.InRange(f.Gauge.Width, w * 1.4, w * 1.6);
+                Assert.InRange(f.Slider.Left, x * 1.4, x * 1.6);
+                using (var bmp = new Bitmap(f.Width, f.Height))
+                {
+                    f.DrawToBitmap(bmp, new Rectangle(0, 0, f.Width, f.Height));
+                    Assert.NotEqual(bmp.GetPixel(f.ClientSize.Width - 2, f.ClientSize.Height - 2), bmp.GetPixel(2, 2));
+                }
+            });
+        }
+
+        [Fact]
+        public void FC5_ContextMenusOpenAndAct()
+        {
+            OnPanel(f =>
+            {
+                Pump(() => false, 1500);
+                using (var panel = new Form())
+                {
+                    f.Gauge.SetControlPanel(panel);
+                    f.Gauge.ContextMenu.MenuItems[0].PerformClick();
+                    Assert.True(panel.Visible);
+                    Assert.Equal(Sine + "SINEDEV_0", panel.Tag);
+                }
+                f.Slider.SetSliderValue(4);
+                f.Slider.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == "Apply").PerformClick();
+                Assert.Equal(4.0, Read("SINEDEV_1", "Amplitude"), 1);
+                f.WheelSwitch.WheelSwitchValue = 3;
+                f.WheelSwitch.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == "Apply").PerformClick();
+                Assert.Equal(3.0, Read("SINEDEV_1", "Frequency"), 3);
+            });
+        }
+
+        private class EditorSite : ITypeDescriptorContext, IWindowsFormsEditorService
+        {
+            public object Instance { get; set; }
+            public Action<Form> OnDialog;
+            public IContainer Container { get { return null; } }
+            public PropertyDescriptor PropertyDescriptor { get { return null; } }
+            public void OnComponentChanged() { }
+            public bool OnComponentChanging() { return true; }
+            public object GetService(Type t) { return t == typeof(IWindowsFormsEditorService) ? this : null; }
+            public DialogResult ShowDialog(Form dialog) { dialog.Show(); OnDialog(dialog); return dialog.DialogResult; }
+            public void CloseDropDown() { }
+            public void DropDownControl(Control control) { }
+        }
+
+        [Fact]
+        public void FC6_TargetControlEditorSetsTheTargetTheButtonWrites()
+        {
+            OnPanel(f =>
+            {
+                var site = new EditorSite { Instance = f.Button };
+                site.OnDialog = d =>
+                {
+                    var lists = d.Controls.OfType<ListBox>().ToArray();
+                    lists[0].SelectedItem = "FensavanOval";
+                    lists[1].SelectedItem = "ValueOffset";
+                    d.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+                };
+                var value = new TargetControlEditor().EditValue(site, site, f.Button.Target);
+                Assert.Equal("FensavanOval.ValueOffset", value.ToString());
+                f.Button.Controls.OfType<Button>().First().PerformClick();
+                Assert.Equal(2.0, f.Oval.ValueOffset);
+            });
+        }
+    }
+}
