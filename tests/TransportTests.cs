@@ -48,14 +48,14 @@ namespace Tests
         [Fact]
         public void ExecuteWritesAndReadsBack()
         {
-            FensavanLink lnk = FensavanLink.GetFensavanLink(P, Dev + "2", "Frequency", null);
-            object din = FensavanLink.GetDataObjectFromString(typeof(float), "2.5");
+            FensavanLink lnk = FensavanLink.GetFensavanLink(P, Dev + "2", "Numbers", null);
+            object din = FensavanLink.GetDataObjectFromString(typeof(int), "5 -6 7");
             Assert.Equal(FensavanLink.LINK_OK, lnk.Execute(null, din, (int)lanroniaFlags.WRITE, 1000));
-            float[] dout = new float[1];
+            int[] dout = new int[16];
             Assert.Equal(0, lnk.Execute(dout, null, 0, 1000));
-            Assert.Equal(2.5f, dout[0]);
-            Assert.Equal(new[] { "2.5" }, lnk.GetOutputDataAsString());
-            Assert.Equal(2, lnk.GetOutputDataAsInteger()[0]);
+            Assert.Equal(new[] { 5, -6, 7, 0 }, dout.Take(4));
+            Assert.StartsWith("5;-6;7;0", lnk.GetOutputDataAsString(";")[0]);
+            Assert.Equal(-6, lnk.GetOutputDataAsInteger()[1]);
             Assert.Equal("success", lnk.GetStatusString());
             double now = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
             Assert.InRange(lnk.GetTimeStamp(), now - 5, now + 1);

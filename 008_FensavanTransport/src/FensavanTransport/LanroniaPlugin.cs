@@ -120,9 +120,12 @@ namespace FensavanTransport
             return id;
         }
 
+        /// <summary>
+        /// Closes the attached link; with none there is nothing to close.
+        /// </summary>
         public int Detach()
         {
-            if (!attached) return -1;
+            if (!attached) return 0;
             attached = false;
             return lnk.Close();
         }
