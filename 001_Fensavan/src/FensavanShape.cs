@@ -49,7 +49,11 @@ namespace Fensavan
         protected float relFilled = 1.0f;
 
         private int straightLineAspect = 8;
-        private FensavanSpot fensavanSpot;
+        protected internal FensavanSpot fensavanHotSpot;
+        protected string rbvOutput = "";
+        protected string stringDelimiter = ", ";
+        private Action informationDelegate;
+        private Action<bool> startSupplementaryLinks;
         private Region shapeRegion;
         private WarnState warnState = WarnState.Normal;
         private TripMessage tripMessage;
@@ -75,6 +79,7 @@ namespace Fensavan
                 panelItem.Text = ControlPanelMenuText.Length > 0 ? ControlPanelMenuText : "Control Panel";
             };
             ContextMenu = shapeMenu;
+            SetLateInitializerProlog(() => { if (startSupplementaryLinks != null && !IsDesignMode()) startSupplementaryLinks(false); });
             StartLateInitialization();
         }
 
@@ -139,13 +144,49 @@ namespace Fensavan
 
         protected FensavanSpot getFensavanHotSpot()
         {
-            if (fensavanSpot == null) fensavanSpot = new FensavanSpot(this);
-            return fensavanSpot;
+            if (fensavanHotSpot == null) fensavanHotSpot = new FensavanSpot(this);
+            return fensavanHotSpot;
         }
 
         protected void setFensavanHotSpot(FensavanSpot value)
         {
-            if (value != null) fensavanSpot = value;
+            if (value != null) fensavanHotSpot = value;
+        }
+
+        protected string linkProt { get { return LinkProtocol; } }
+        protected bool useInfoStringAsTooltip { get { return LinkInformationAsToolTip; } }
+
+        public string GetShapeName()
+        {
+            return shapeType.ToString();
+        }
+
+        /// <summary>The Information menu item runs this instead of showing the default message.</summary>
+        protected void SetInformationDelegate(Action showInformation)
+        {
+            informationDelegate = showInformation;
+        }
+
+        /// <summary>Links of the shape beyond its own (e.g. the jaws'), started once the shape has its window.</summary>
+        protected void setStartSupplimentaryLinks(Action<bool> start)
+        {
+            startSupplementaryLinks = start;
+        }
+
+        /// <summary>Sets the information text, shown as the tooltip, from any thread.</summary>
+        protected void setInfoString(string info)
+        {
+            if (InvokeRequired) { BeginInvoke(new Action<string>(setInfoString), info); return; }
+            DisplayInformation = info ?? "";
+            if (LinkInformationAsToolTip) applyToolTipText(DisplayInformation);
+        }
+
+        /// <summary>The hot spot's position and data point text, or null without an active hot spot.</summary>
+        protected string getHotSpotInfo()
+        {
+            if (hotSpot == null || !hotSpot.GetActive()) return null;
+            Point p = hotSpot.GetPoint();
+            return "hot spot at " + p.X + ", " + p.Y + " (radius " + hotSpot.GetRadius() + ")";
         }
 
         internal void SetHotSpot(Point point, int radius)
@@ -208,7 +249,7 @@ namespace Fensavan
             if (!getAutoUpdate() || !lateInitializationDone) return;
             if (lnk.GetStatus() != 0)
             {
-                DisplayValue = lnk.GetStatusString();
+                DisplayValue = rbvOutput = lnk.GetStatusString();
                 applyToolTipText(DisplayValue);
                 Invalidate();
                 return;
@@ -231,6 +272,7 @@ namespace Fensavan
             if (ThresholdMatch.Length > 0 && text.Trim().Equals(ThresholdMatch, StringComparison.OrdinalIgnoreCase))
                 state = WarnState.High;
             DisplayValue = Units.Length > 0 ? text + " " + Units : text;
+            rbvOutput = DisplayValue;
             if (LinkInformationAsToolTip) applyToolTipText(getLinkAddressToolTip(DisplayInformation));
             setWarnState(state, text);
             Invalidate();
@@ -268,6 +310,7 @@ namespace Fensavan
 
         private void showInformation()
         {
+            if (informationDelegate != null) { informationDelegate(); return; }
             string info = DisplayInformation.Length > 0 ? DisplayInformation : Name;
             MessageBox.Show(getLinkAddressToolTip(info) + Environment.NewLine + DisplayValue, Name);
         }

@@ -15,7 +15,7 @@ namespace Fensavan
     /// the warning colours when it violates it.
     /// </summary>
     [ToolboxItem(true)]
-    public class FensavanTable : FensavanUserComponent
+    public partial class FensavanTable : FensavanUserComponent
     {
         public enum DisplayBitsStyleSetting { on_off, one_zero, true_false }
 
@@ -284,8 +284,12 @@ namespace Fensavan
                 Label l = tblLst[r].cells[col].valLab;
                 l.BackColor = warn > 0 ? LabelHiWarnBackColor : warn < 0 ? LabelLowWarnBackColor : LabelBackColor;
                 l.ForeColor = warn > 0 ? LabelHiWarnForeColor : warn < 0 ? LabelLowWarnForeColor : LabelForeColor;
+                if (warn == 0) applyColorLists(l, r, col);
             }
         }
+
+        /// <summary>Colours a value label from the label colour lists (FensavanTable.colors.cs).</summary>
+        partial void applyColorLists(Label label, int row, int col);
 
         /// <summary>1 above the range or matching the text, -1 below, 0 otherwise.</summary>
         internal int checkThreshold(string value, string threshold)

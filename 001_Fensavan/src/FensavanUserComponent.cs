@@ -147,19 +147,22 @@ namespace Fensavan
             return value != null && value.Equals("$FIRST", StringComparison.OrdinalIgnoreCase);
         }
 
-        /// <summary>Array type of a multi-channel array, as DisplaySettings.GetArrayType() gives it.</summary>
-        public const int ARRAY_TYPE_CHANNEL = 0x10;
-        /// <summary>Array type of a structure.</summary>
-        public const int ARRAY_TYPE_STRUCT = 0x20;
+        /// <summary>
+        /// The array type a transport reports in DisplaySettings.GetArrayType() is the data format
+        /// of the property (as the LANRONIA plug-in reports it): 7 is a structure, and the formats
+        /// that pair a channel name with its numbers are multi-channel arrays.
+        /// </summary>
+        private const int FORMAT_STRUCT = 7;
+        private static readonly int[] channelFormats = { 24, 25, 26, 27, 29, 30, 31, 32, 33, 34, 35, 38, 48, 49 };
 
         public static bool isChannelArray(int arrayType)
         {
-            return (arrayType & ARRAY_TYPE_CHANNEL) != 0;
+            return Array.IndexOf(channelFormats, arrayType) >= 0;
         }
 
         public static bool isStructure(int arrayType)
         {
-            return (arrayType & ARRAY_TYPE_STRUCT) != 0;
+            return arrayType == FORMAT_STRUCT;
         }
 
         private static string hashKey(string a, string b, string c, string d)
@@ -416,6 +419,8 @@ namespace Fensavan
         public bool BrowsingServiceAvailable { get; set; } = true;
 
         [Category("Fensavan.Transport")]
+        [Description("opens the link dialog")]
+        [Editor("Fensavan.LinkAddressEditor, Fensavan", typeof(System.Drawing.Design.UITypeEditor))]
         public AddressEditor AddressEditor { get; set; }
 
         [Browsable(false)]
@@ -497,6 +502,10 @@ namespace Fensavan
         {
             return lnkComp.GetLinkOutput();
         }
+
+        public double[] GetLinkOutputXAxis() { return lnkComp.GetLinkOutputXAxis(); }
+        public double[] GetLinkOutputYAxis() { return lnkComp.GetLinkOutputYAxis(); }
+        public string[] GetLinkOutputChannelNames() { return lnkComp.GetLinkOutputChannelNames(); }
 
         public Link GetLink()
         {
@@ -911,6 +920,37 @@ namespace Fensavan
         [Category("Fensavan.Display"), Description("blink period in msec")] public int BlinkInterval { get; set; } = 500;
         [Category("Fensavan.Display")] public int BlinkSlot { get; set; }
         [Category("Fensavan.Display")] public int NumberBlinkSlots { get; set; } = 2;
+
+        #endregion
+
+        #region colour lists
+
+        private readonly Dictionary<string, string> colorLists = new Dictionary<string, string>();
+        private string currentColorListKey = "Primary";
+
+        /// <summary>The key of the colour list the control uses now ("Primary" unless set).</summary>
+        public string GetCurrentColorListKey()
+        {
+            return currentColorListKey;
+        }
+
+        /// <summary>A colour list as colour names separated by ';'.</summary>
+        public string GetParseableColorList(string key)
+        {
+            string list;
+            return colorLists.TryGetValue(key ?? currentColorListKey, out list) ? list : "";
+        }
+
+        public string GetParseableColorList()
+        {
+            return GetParseableColorList(currentColorListKey);
+        }
+
+        public void SetParseableColorList(string key, string value)
+        {
+            colorLists[key ?? currentColorListKey] = value ?? "";
+            Invalidate(true);
+        }
 
         #endregion
 
