@@ -7,8 +7,9 @@ namespace Fensavan
 {
     /// <summary>
     /// Status bar of a Fensavan screen with buttons that open its commands, alarms and trend
-    /// viewers. Each viewer keeps the address it is started with (SetStartupList). The transport
-    /// has no source of command or alarm records yet, so those viewers list their addresses only.
+    /// viewers. Each viewer keeps the address it is started with (SetStartupList); the alarms viewer
+    /// shows the monitoring state set with FensavanUtils.SetAlarmsState. The transport has no source
+    /// of command or alarm records, so the viewers list their addresses only.
     /// </summary>
     [ToolboxItem(true)]
     public class FensavanStatusBar : StatusStrip
@@ -35,6 +36,13 @@ namespace Fensavan
         private void showViewer(string title, FensavanTrendViewer viewer)
         {
             if (viewer.Parent is Form) { ((Form)viewer.Parent).Activate(); return; }
+            if (viewer == alarmsView)
+            {
+                // The alarms viewer shows the monitoring state set for each of its addresses.
+                viewer.list.Items.Clear();
+                foreach (string a in viewer.GetStartupList())
+                    viewer.list.Items.Add(a + " : " + FensavanUtils.GetAlarmsState(a));
+            }
             Form f = new Form { Text = title, ClientSize = new Size(300, 200) };
             viewer.Dock = DockStyle.Fill;
             f.Controls.Add(viewer);

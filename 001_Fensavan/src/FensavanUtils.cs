@@ -178,6 +178,82 @@ namespace Fensavan
             return FensavanControl.FensavanLink.GetDataObjectFromStringArray(new FensavanControl.FensavanLink(prot), type, data);
         }
 
+        public static string[] GetBrowsingHierarchy(string prot) { return FensavanControl.FensavanLink.GetBrowsingHierarchy(prot); }
+
+        private static readonly Type[] dataTypes = { typeof(short[]), typeof(int[]), typeof(long[]), typeof(ushort[]), typeof(uint[]),
+            typeof(float[]), typeof(double[]), typeof(byte[]), typeof(string[]) };
+
+        /// <summary>The name of a data type: its element type's name in capitals, STRUCT.name for a structure.</summary>
+        private static string dataTypeName(Type t)
+        {
+            Type e = t.IsArray ? t.GetElementType() : t;
+            if (e.IsValueType && !e.IsPrimitive && !e.IsEnum) return "STRUCT." + e.Name;
+            return e.Name.ToUpperInvariant();
+        }
+
+        /// <summary>The data types that values can be given in (the transport has no list of its own).</summary>
+        public static DataTypeName[] GetDataTypeList(string prot)
+        {
+            return dataTypes.Select(t => new DataTypeName(t.AssemblyQualifiedName, dataTypeName(t), true)).ToArray();
+        }
+
+        /// <summary>
+        /// One entry per overload of the property: its display settings, with the data type of the
+        /// data object the transport makes for it and, for a structure, its field names as channels.
+        /// </summary>
+        public static PropertyInformation[] GetPropertyInformation(string prot, string ctx, string sub, string srv, string dev, string prop)
+        {
+            string address = GetConnectionAddress(prot, ctx, sub, srv, dev);
+            DisplaySettings[] settings = FensavanControl.FensavanLink.GetDisplaySettings(prot, address, prop);
+            if (settings == null) return new PropertyInformation[0];
+            object data = FensavanControl.FensavanLink.GetOutputDataObject(address, prop);
+            return settings.Select(ds =>
+            {
+                string name = ds.GetDataType() == DisplaySettings.DataType.IMAGE ? "IMAGE" : data == null ? null : dataTypeName(data.GetType());
+                string[] channels = null;
+                if (data != null && name != null && name.StartsWith("STRUCT."))
+                    channels = (data.GetType().IsArray ? data.GetType().GetElementType() : data.GetType()).GetFields().Select(f => f.Name).ToArray();
+                return new PropertyInformation(ds, name, name, channels);
+            }).ToArray();
+        }
+
+        private static readonly Dictionary<string, Alarm.State> alarmStates = new Dictionary<string, Alarm.State>();
+
+        /// <summary>Records the monitoring state of the alarms under an address pattern ('*' matches any rest).</summary>
+        public static void SetAlarmsState(string prot, string addressPattern, Alarm.State state)
+        {
+            lock (alarmStates) alarmStates[(prot + ":" + addressPattern).ToUpperInvariant()] = state;
+        }
+
+        /// <summary>The state last set for a pattern that covers the address (any protocol); unmonitored if none.</summary>
+        internal static Alarm.State GetAlarmsState(string address)
+        {
+            lock (alarmStates)
+                foreach (var kv in alarmStates)
+                {
+                    string pattern = kv.Key.Substring(kv.Key.IndexOf(':') + 1);
+                    if (string.Equals(pattern, address, StringComparison.OrdinalIgnoreCase)
+                        || (pattern.EndsWith("*") && address.StartsWith(pattern.Substring(0, pattern.Length - 1), StringComparison.OrdinalIgnoreCase)))
+                        return kv.Value;
+                }
+            return Alarm.State.unmonitored;
+        }
+
+        /// <summary>The host serving an address, and this process's links to it with their status.</summary>
+        public static string GetConnectionInformation(string prot, string address)
+        {
+            string host = FensavanControl.FensavanLink.GetConnectionHostAddress(prot, address, "");
+            if (host == null) return null;
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            sb.AppendLine("address: " + address + " (" + prot + ")");
+            sb.AppendLine("host: " + host);
+            FensavanControl.FensavanLink[] links = FensavanControl.FensavanLink.GetFensavanLinkTable();
+            foreach (FensavanControl.FensavanLink l in links ?? new FensavanControl.FensavanLink[0])
+                if (l.GetAddress() != null && l.GetAddress().StartsWith(address, StringComparison.OrdinalIgnoreCase))
+                    sb.AppendLine("link " + l.GetAddress() + "[" + l.GetProperty() + "]: " + (l.IsAttached() ? "attached, " : "") + l.GetStatusString());
+            return sb.ToString();
+        }
+
         /// <summary>Sets a property of a control on the control's UI thread.</summary>
         public static void SetComponentValue(object component, string propertyName, object value)
         {
