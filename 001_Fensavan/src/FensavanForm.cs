@@ -480,7 +480,7 @@ namespace Fensavan
                 if (sy > sx) sy = sx;
                 else sx=sy;
             }
-            FensavanUtils.ScaleControlsOnPanel(panel, sy, sx);
+            FensavanUtils.ScaleControlsOnPanel(panel, sx, sy);
         }
         public void RescaleComponents(Control panel)
         {
