@@ -41,6 +41,7 @@ namespace ControlPanel
             Button.PrimarySetValue = "2";
             Add(CheckBox, "SINEDEV_3", "Numbers", 480, 140, 170, 60);
             Add(RadioButton, "SINEDEV_3", "Amplitude", 660, 140, 150, 90);
+            RadioButton.RadioButtonSize = new Size(130, 17);
             RadioButton.DescList = new[] { "amplitude 1", "amplitude 5" };
             RadioButton.ValList = new[] { "1", "5" };
             Add(BitRegister, "SINEDEV_3", "Numbers", 10, 240, 300, 80);
