@@ -20,13 +20,12 @@ namespace Fensavan
 
             if (tData == null) return;
 
-            xTraceAxis = tData.XAxis;
-
             exponent = (int)tc.XAxisExponent;
-            // Each x value is scaled by 10^XAxisExponent. The cast to int makes a negative
-            // exponent give a factor of 0. xTraceAxis comes from tData.XAxis, so the scaling
-            // applies to that array as well.
-            for (int i = 0; i < xTraceAxis.Length; i++) xTraceAxis[i] *= (int)(Math.Pow(10, exponent));
+            // Each x value is scaled by 10^XAxisExponent into a copy, so the trace's own XAxis
+            // keeps its values and a negative exponent gives a fractional factor.
+            double xFactor = Math.Pow(10, exponent);
+            xTraceAxis = new double[tData.XAxis.Length];
+            for (int i = 0; i < xTraceAxis.Length; i++) xTraceAxis[i] = tData.XAxis[i] * xFactor;
 
             string xlabel = tData.UnitsX;
 

@@ -6,6 +6,7 @@ using Fensavan;
 using Fensavan.FensavanChartUtil;
 using FensavanControl;
 using FensavanTransport;
+using FensavanLink = FensavanControl.FensavanLink;
 using System.Windows.Forms;
 using System.Linq;
 

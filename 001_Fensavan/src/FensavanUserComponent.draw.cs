@@ -264,40 +264,35 @@ namespace Fensavan
       // and bar-line flags. Modes 7 and below are drawn as they are, with both flags cleared.
       if (displayMode > 7)
       {
-        if (displayMode == (int)FensavanPlotMode.scatterLine)
-          globalDisplayMode = 0;
-        if (displayMode == (int)FensavanPlotMode.polyDots)
+        if (displayMode == (int)FensavanPlotMode.histogram_rastering_dots)
+          globalDisplayMode = (int)FensavanPlotMode.histogram_rastering;
+        if (displayMode == (int)FensavanPlotMode.polyline_dots)
           globalDisplayMode = (int)FensavanPlotMode.polyline;
-        if (displayMode == (int)FensavanPlotMode.stepDots)
-          globalDisplayMode =(int)FensavanPlotMode.step;
-        if (displayMode == (int)FensavanPlotMode.linear2DDots)
-          globalDisplayMode = (int)FensavanPlotMode.linear2D;
+        if (displayMode == (int)FensavanPlotMode.barline_dots)
+          globalDisplayMode =(int)FensavanPlotMode.barline;
+        if (displayMode == (int)FensavanPlotMode.histogram_dots)
+          globalDisplayMode = (int)FensavanPlotMode.histogram;
 
         // This is the default for every combined mode; the branches below override it for
-        // polyDotsScatterLine, boxAndWhisker and polygon.
-        enableDots = (displayMode == (int)FensavanPlotMode.barLine) ? 0 : 1;
+        // polyline_cross and the modes from annotation on.
+        enableDots = (displayMode == (int)FensavanPlotMode.barline_histo) ? 0 : 1;
 
-        if (displayMode == (int)FensavanPlotMode.polyDotsScatterLine)
+        if (displayMode == (int)FensavanPlotMode.polyline_cross)
         {
           globalDisplayMode = 0;
           enableDots = 2; // polyDots along with line vectors
         }
         
-        // This chain is separate from the checks above, so polyDotsScatterLine falls through to
+        // This chain is separate from the checks above, so polyline_cross falls through to
         // the final else and clears the bar-line flag.
-        if (displayMode == (int)FensavanPlotMode.barLine || displayMode == (int)FensavanPlotMode.lineBarLine)
+        if (displayMode == (int)FensavanPlotMode.barline_histo || displayMode == (int)FensavanPlotMode.barline_histo_dots)
         {
-          globalDisplayMode = (int)FensavanPlotMode.polyline;
+          globalDisplayMode = (int)FensavanPlotMode.barline;
           enableBarlineHisto = 1;
         }
-        else if (displayMode == (int)FensavanPlotMode.boxAndWhisker)
+        else if (displayMode >= (int)FensavanPlotMode.annotation)
         {
-          globalDisplayMode = (int)FensavanPlotMode.boxAndWhisker;
-          enableDots = 0;
-        }
-        else if (displayMode == (int)FensavanPlotMode.polygon)
-        {
-          globalDisplayMode = (int)FensavanPlotMode.polygon;
+          globalDisplayMode = displayMode;
           enableDots = 0;
         }
         else
@@ -951,7 +946,7 @@ namespace Fensavan
       // FFT name, and is cleared for ordinary plots.
       if (!XRightLabelSetByUser && XRightCaption.Length > 0)
       {
-          if (histo[hDisplay].fitType != (int)FensavanFitStyle.None)
+          if (histo[hDisplay].fitType != (int)FensavanFitStyle.NONE)
             checkXAxisLabel(histo[hDisplay].fitType);
           else if (!histo[hDisplay].isPointMarkerPlot)
             XRightLabel = "";
@@ -1441,8 +1436,8 @@ namespace Fensavan
 	  }
   }
 
-  public static bool IsCurveFit(FensavanFitStyle fit) { return (fit >= FensavanFitStyle.Spline && fit <= FensavanFitStyle.Quintic); }
-    public static bool IsFFT(FensavanFitStyle fit) { return (fit >= FensavanFitStyle.FFTAmpl && fit <= FensavanFitStyle.FFTPowerDBM); }
+  public static bool IsCurveFit(FensavanFitStyle fit) { return (fit >= FensavanFitStyle.LINE_FIT && fit <= FensavanFitStyle.QUARTIC_FIT); }
+    public static bool IsFFT(FensavanFitStyle fit) { return (fit >= FensavanFitStyle.FFT_SPECTRUM && fit <= FensavanFitStyle.FFT_INVERSE) || fit == FensavanFitStyle.FFT_SP_INVERSE; }
     public FensavanFitParameters GetFitParameters(int hDisplay)
     {
         if (hDisplay < 0 || hDisplay >= n_display || histo[hDisplay] == null)
@@ -1509,14 +1504,16 @@ namespace Fensavan
     PlotMode = FensavanPlotMode.symbol;
     XExtent = 5.0*XScale;
     YExtent = 5.0*YScale;
-    FFT = (int)FensavanFitStyle.None; // so it doesn't recursively call for another partner
+    FFT = (int)FensavanFitStyle.NONE; // so it doesn't recursively call for another partner
 
     int retVal = 
       Draw(y, x, null, labs, len, len, histo[hDisplay].bindSecondaryY);
 
-    // A negative Draw result would be used as an index here.
-    histo[retVal].isFitPlot = true;
-    histo[hDisplay].partnerIndex = retVal;
+    if (retVal >= 0)
+    {
+      histo[retVal].isFitPlot = true;
+      histo[hDisplay].partnerIndex = retVal;
+    }
 
     FFT = fftValue;
     PlotMode = plotMode_save;
