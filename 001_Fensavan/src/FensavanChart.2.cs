@@ -374,9 +374,11 @@ namespace Fensavan
 
         // The tag parameter is used to display the device in the messages; if its not specified,
         //   the device name is constructed here.
-        private void checkThresholds(Trip trip, double[] vals, double thresholdMax, double thresholdMin, string tag)
+        private void checkThresholds(ref Trip trip, double[] vals, double thresholdMax, double thresholdMin, string tag)
         {
-            checkThresholds(new Trip[] { trip }, vals, thresholdMax, thresholdMin, null, tag);
+            Trip[] trips = new Trip[] { trip };
+            checkThresholds(trips, vals, thresholdMax, thresholdMin, null, tag);
+            trip = trips[0];
         }
 
         private void checkThresholds(Trip[] trips, double[] vals, double thresholdMax, double thresholdMin, string[] channels, string tag)
@@ -837,7 +839,7 @@ namespace Fensavan
                                         valTrips = new Trip[lnkTable.Length]; //Trips to set
 
                                     string devtag = lnkj.GetAddress() + "[" + lnkj.GetProperty() + "]";
-                                    checkThresholds(valTrips[k], updValuesList[k], tripThresholdHigh, tripThresholdLow, devtag);
+                                    checkThresholds(ref valTrips[k], updValuesList[k], tripThresholdHigh, tripThresholdLow, devtag);
                                 }
                                 // Rescaling is applied after drawing and trip checking. The copy
                                 // kept for the tooltip therefore matches the rescaled histogram,
@@ -922,7 +924,7 @@ namespace Fensavan
                                         valTrips = new Trip[lnkTable.Length]; //Trips to set
                                     string devtag = lnkTable[i].GetAddress() + "[" + lnkTable[i].GetProperty() + "]";
                                     // Trend limits are checked against the newest sample only.
-                                    checkThresholds(valTrips[i], new double[] { updValues[updValues.Length - 1] }, tripThresholdHigh, tripThresholdLow, devtag);
+                                    checkThresholds(ref valTrips[i], new double[] { updValues[updValues.Length - 1] }, tripThresholdHigh, tripThresholdLow, devtag);
                                 }
                                 break;
                             }
@@ -1001,7 +1003,7 @@ namespace Fensavan
                                         valTrips = new Trip[lnkTable.Length]; //Trips to set
 
                                     string devtag = lnkTable[k].GetAddress() + "[" + lnkTable[k].GetProperty() + "]";
-                                    checkThresholds(valTrips[k], new double[] { updValuesList[k][updValuesList[k].Length - 1] }, tripThresholdHigh, tripThresholdLow, devtag);
+                                    checkThresholds(ref valTrips[k], new double[] { updValuesList[k][updValuesList[k].Length - 1] }, tripThresholdHigh, tripThresholdLow, devtag);
                                 }
                             }
                         }

@@ -80,10 +80,12 @@ namespace Fensavan {
                 for (i = 0; i < length && tsbuf[i] < start; i++) ;
             }
 
+            // every sample is older than start: nothing is left to plot
+            if (i >= length)
+                return 0;
+
             // save first value in the current time span
             prevTime = tsbuf[0] = tsbuf[i];
-            // Slot 0 is overwritten before the loop; if every sample is older than start, i equals
-            // length and this reads one past the last valid point.
             prevValue = buf[0] = buf[i];
             // Only 20% of the display range is used as the jump threshold; with a range of 50, a
             // change larger than 10 is kept even inside the spacing window.
