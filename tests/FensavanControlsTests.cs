@@ -85,6 +85,20 @@ namespace Tests
         }
 
         [Fact]
+        public void FC2_AWriteTheServerRefusesIsReportedAndNotShownAsSet()
+        {
+            OnPanel(f =>
+            {
+                Pump(() => false, 1000);
+                f.Slider.LinkProperty = "Value";
+                f.Slider.SetSliderValue(3);
+                Assert.NotEqual(0, f.Slider.applySliderSetting(null));
+                TextBox set = f.Slider.Controls.OfType<TextBox>().First();
+                Assert.False(IsNumber(set.Text), set.Text);
+            });
+        }
+
+        [Fact]
         public void FC3_FormRescalesItsControlsAndPaintsItsGradient()
         {
             OnPanel(f =>
