@@ -274,8 +274,34 @@ namespace Fensavan
             DisplayValue = Units.Length > 0 ? text + " " + Units : text;
             rbvOutput = DisplayValue;
             if (LinkInformationAsToolTip) applyToolTipText(getLinkAddressToolTip(DisplayInformation));
+            if (fensavanHotSpot != null && fensavanHotSpot.GetIsActive()) readHotSpot();
             setWarnState(state, text);
             Invalidate();
+        }
+
+        private readonly Component spotLinks = new Component();
+
+        /// <summary>Reads the hot spot's position properties and moves the spot there.</summary>
+        private void readHotSpot()
+        {
+            string server = fensavanHotSpot.getSpotServer();
+            double x, y;
+            if (readPosition(server, fensavanHotSpot.getHorzDevice(), fensavanHotSpot.getHorzProperty(), out x)
+                && readPosition(server, fensavanHotSpot.getVertDevice(), fensavanHotSpot.getVertProperty(), out y))
+                fensavanHotSpot.SetDataPoint(x, y);
+        }
+
+        private bool readPosition(string server, string device, string property, out double value)
+        {
+            value = 0;
+            string address = FensavanUtils.GetConnectionAddress(LinkProtocol, LinkContext, LinkSubSystem, server, device);
+            object dout = FensavanControl.FensavanLink.GetOutputDataObject(address, property);
+            FensavanControl.FensavanLink lnk = FensavanControl.FensavanLink.GetFensavanLink(LinkProtocol, address, property, dout, null, 0, spotLinks);
+            if (lnk.Execute(dout, null, 0, DefaultMonitorInterval) != 0) return false;
+            double[] v = lnk.GetOutputDataAsDouble();
+            if (v == null || v.Length == 0) return false;
+            value = v[0];
+            return true;
         }
 
         private void setWarnState(WarnState state, string text)

@@ -48,6 +48,12 @@ namespace ControlPanel
             Add(Video, "SINEDEV_0", "Image", 320, 240, 200, 160);
             Add(Oval, "SINEDEV_0", "Value", 530, 240, 90, 90);
             Oval.ThresholdHighWarn = 0.5;
+            // The oval's hot spot sits at (Value of SINEDEV_0, Value of SINEDEV_1).
+            Oval.Spot.XMaximum = Oval.Spot.YMaximum = 2;
+            Oval.Spot.XMinimum = Oval.Spot.YMinimum = -2;
+            Oval.Spot.XPositionProperty = Oval.Spot.YPositionProperty = "Value";
+            Oval.Spot.YPositionDevice = "SINEDEV_1";
+            Oval.Spot.Active = true;
             Add(Rectangle, "SINEDEV_0", "Amplitude", 630, 240, 110, 60);
             Add(Ring, "SINEDEV_0", "Value", 750, 240, 110, 110);
             Add(Cavity, "SINEDEV_0", "Frequency", 530, 350, 200, 60);
