@@ -15,7 +15,7 @@ namespace Fensavan
         private FensavanTrendViewer trnd;
         internal String valuesString;
         internal Boolean isStyleList;
-        public String Colors;
+        public String Colors { get { return getColorsString(); } set { setColorsString(value); } }
 
         /// <summary>
         /// Stores the string and pushes it into whichever target was bound; with no target only the
