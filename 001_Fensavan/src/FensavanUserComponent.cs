@@ -737,9 +737,10 @@ namespace Fensavan
             return isDesignMode || DesignMode;
         }
 
+        /// <summary>Suspended while the control is set up: until its server is assigned or its late initialization has run.</summary>
         protected bool IsSuspended()
         {
-            return lnkComp.IsSuspended();
+            return lnkComp.IsSuspended() && !lateInitializationDone;
         }
 
         protected bool getAutoUpdate()
