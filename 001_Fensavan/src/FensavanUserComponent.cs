@@ -646,7 +646,14 @@ namespace Fensavan
                 FensavanUtils.AddExceptionToList(ex);
             }
             lateInitializationDone = true;
-            if (AutoLinkAttach && !hasActiveLink()) Attach();
+            try
+            {
+                if (AutoLinkAttach && LinkAddress.Length > 0 && !hasActiveLink()) Attach();
+            }
+            catch (Exception ex)
+            {
+                FensavanUtils.AddExceptionToList(ex);
+            }
         }
 
         /// <summary>Receives every update of the control's links from the owned component.</summary>
