@@ -542,7 +542,8 @@ namespace Instant_Client
             this.ChB_WriteAccess.Location = new System.Drawing.Point(10, 8);
             this.ChB_WriteAccess.Size = new System.Drawing.Size(160, 24);
             this.ChB_WriteAccess.Text = "Write Access";
-            this.ChB_WriteAccess.CheckStateChanged += new System.EventHandler(this.ChB_WriteAccess_CheckStateChanged);
+            // Mono raises no CheckStateChanged for a two-state check box; CheckedChanged marks the same change.
+            this.ChB_WriteAccess.CheckedChanged += new System.EventHandler(this.ChB_WriteAccess_CheckStateChanged);
             this.Lb_Inputdatatype.Location = new System.Drawing.Point(10, 38);
             this.Lb_Inputdatatype.Size = new System.Drawing.Size(75, 21);
             this.Lb_Inputdatatype.Text = "Input Type";
