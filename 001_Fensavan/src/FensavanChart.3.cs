@@ -26,6 +26,8 @@ namespace Fensavan
 
             Graphics g = e.Graphics;
             RectangleF prt = e.PageSettings.PrintableArea;
+            if (prt.Width <= 0 || prt.Height <= 0)
+                prt = e.MarginBounds;               // no printable area reported (Mono): print inside the margins
             pageX = prt.Width;                      // page width
             sizeX = this.Size.Width;                // client Size Width
             areaX = prt.X;                          // page x origin
