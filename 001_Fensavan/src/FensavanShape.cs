@@ -57,7 +57,7 @@ namespace Fensavan
         private Region shapeRegion;
         private WarnState warnState = WarnState.Normal;
         private TripMessage tripMessage;
-        private bool blinkOn;
+        private int blinkTick;
         private readonly Timer blinkTimer = new Timer();
         private readonly ContextMenu shapeMenu = new ContextMenu();
         private readonly MenuItem infoItem;
@@ -68,7 +68,7 @@ namespace Fensavan
             SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
             BackColor = Color.Transparent;
             SetDefaultUpdater(defaultUpdate);
-            blinkTimer.Tick += (s, e) => { blinkOn = !blinkOn; Invalidate(); };
+            blinkTimer.Tick += (s, e) => { blinkTick++; Invalidate(); };
             infoItem = new MenuItem("Information", (s, e) => showInformation());
             panelItem = new MenuItem("Control Panel", (s, e) => startControlPanel());
             shapeMenu.MenuItems.AddRange(new MenuItem[] { infoItem, panelItem });
@@ -320,7 +320,7 @@ namespace Fensavan
                 tripMessage.SetInactive();
                 tripMessage = null;
             }
-            blinkOn = false;
+            blinkTick = 0;
             if (state != WarnState.Normal && Blink != BlinkMode.None)
             {
                 blinkTimer.Interval = Math.Max(50, BlinkInterval);
@@ -362,16 +362,36 @@ namespace Fensavan
 
         #region drawing
 
+        /// <summary>
+        /// While blinking, the shape shows its warning colours in its own slot of NumberBlinkSlots
+        /// timer periods, and in the other slots the warning colours faded by BlinkIntensity
+        /// percent towards the normal colours.
+        /// </summary>
+        private bool blinkFaded()
+        {
+            if (Blink == BlinkMode.None || !blinkTimer.Enabled) return false;
+            int slots = Math.Max(1, NumberBlinkSlots);
+            return blinkTick % slots != ((BlinkSlot % slots) + slots) % slots;
+        }
+
+        private Color shown(Color warn, Color normal)
+        {
+            if (!blinkFaded()) return warn;
+            float f = Math.Max(0, Math.Min(100, BlinkIntensity)) / 100f;
+            return Color.FromArgb((int)(warn.A + (normal.A - warn.A) * f), (int)(warn.R + (normal.R - warn.R) * f),
+                (int)(warn.G + (normal.G - warn.G) * f), (int)(warn.B + (normal.B - warn.B) * f));
+        }
+
         private Color currentFill()
         {
-            if (warnState == WarnState.Normal || blinkOn) return FillColor;
-            return warnState == WarnState.High ? HiWarnFillColor : LowWarnFillColor;
+            if (warnState == WarnState.Normal) return FillColor;
+            return shown(warnState == WarnState.High ? HiWarnFillColor : LowWarnFillColor, FillColor);
         }
 
         private Color currentText()
         {
-            if (warnState == WarnState.Normal || blinkOn) return TextColor;
-            return warnState == WarnState.High ? HiWarnTextColor : LowWarnTextColor;
+            if (warnState == WarnState.Normal) return TextColor;
+            return shown(warnState == WarnState.High ? HiWarnTextColor : LowWarnTextColor, TextColor);
         }
 
         protected override void OnPaint(PaintEventArgs e)
