@@ -51,7 +51,7 @@ namespace AttachFec
 		static extern bool Win32WriteFile(SafeFileHandle hFile, StringBuilder lpBuffer, int nNumberOfBytesToWrite, ref int lpNumberOfBytesWritten, ref NativeOverlapped lpOverlapped);
 
 		[DllImport("kernel32.dll", EntryPoint = "ReadFile", SetLastError = true)]
-		static extern bool Win32ReadFile(SafeFileHandle hFile, StringBuilder lpBuffer, int nNumberOfBytesToRead, ref int lpNumberOfBytesRead, ref NativeOverlapped lpOverlapped);
+		static extern bool Win32ReadFile(SafeFileHandle hFile, byte[] lpBuffer, int nNumberOfBytesToRead, ref int lpNumberOfBytesRead, ref NativeOverlapped lpOverlapped);
 
 		[DllImport("kernel32.dll", SetLastError = true)]
 		public static extern bool PeekNamedPipe(SafeFileHandle hNamedPipe, StringBuilder lpBuffer, int nBufferSize, ref int lpBytesRead, ref int lpTotalBytesAvail, ref int lpBytesLeftThisMessage);
@@ -66,7 +66,13 @@ namespace AttachFec
 
 		public static SafeFileHandle ReadFile(SafeFileHandle hFile, StringBuilder lpBuffer, int nNumberOfBytesToRead, ref int lpNumberOfBytesRead, ref NativeOverlapped lpOverlapped)
 		{
-			return Result(Win32ReadFile(hFile, lpBuffer, nNumberOfBytesToRead, ref lpNumberOfBytesRead, ref lpOverlapped));
+			// The bytes read replace the builder's text: a StringBuilder marshalled as a string
+			// would end at the first NUL after them, which ReadFile does not write.
+			var bytes = new byte[nNumberOfBytesToRead];
+			bool ok = Win32ReadFile(hFile, bytes, nNumberOfBytesToRead, ref lpNumberOfBytesRead, ref lpOverlapped);
+			lpBuffer.Length = 0;
+			lpBuffer.Append(Encoding.ASCII.GetString(bytes, 0, lpNumberOfBytesRead));
+			return Result(ok);
 		}
 
 		static SafeFileHandle Result(bool ok)

@@ -46,6 +46,7 @@ namespace Fec
             pipeListener.Bind(new PipeEndPoint(PipePath));
             pipeListener.Listen(8);
             tcpListener = new TcpListener(IPAddress.Loopback, port);
+            tcpListener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             tcpListener.Start();
             Run(() => { for (;;) Attach(new PipeClient(pipeListener.Accept())); });
             Run(() => { for (;;) Attach(new TcpConsole(tcpListener.AcceptTcpClient())); });
@@ -54,6 +55,8 @@ namespace Fec
         public string PipePath => @"\\.\pipe\" + name;
 
         public int DebugLevel { get { lock (clients) return debugLevel; } }
+
+        public int ClientCount { get { lock (clients) return clients.Count; } }
 
         public void Dispose()
         {
