@@ -175,7 +175,7 @@ namespace AttachFec
 
 		/// <summary>
 		/// Picks the mode from the name: "/context/server" is a remote stream over TCP to the
-		/// address (host:port) that the setting of that name in App.config (AttachFec.exe.config) gives; any
+		/// address (host:port) that the setting of that name in AttachFec.exe.config gives; any
 		/// other name is the local pipe \\.\pipe\name, which SendCmdToFec opens on its first
 		/// command. Then Timer1 starts showing what the FEC writes.
 		/// </summary>
