@@ -400,16 +400,28 @@ namespace Fensavan
             if (didReferenceTrace >= 0) histo[didReferenceTrace].lockFlag = 1;
         }
 
-        /// <summary>Zooms into the rubber band of the mouse (buffered zoom keeps the steps).</summary>
+        /// <summary>Steps back one zoom level (buffered zoom), or out of the zoom.</summary>
         private void doBufferedZoom(object sender)
         {
-            Rectangle r = Rectangle.Intersect(zoomRect, aFrame.histRect);
-            if (r.Width < 3 || r.Height < 3) return;
-            double x0 = sca[0].getUserPosition(r.Left), x1 = sca[0].getUserPosition(r.Right);
-            double y0 = sca[1].getUserPosition(r.Bottom), y1 = sca[1].getUserPosition(r.Top);
-            double z0 = sca[2].getUserPosition(r.Bottom), z1 = sca[2].getUserPosition(r.Top);
-            bool zx = (zooming & 1) != 0, zy = (zooming & 2) != 0;
-            SetZoom(zx, zx, zy, zy, zy, zy, x1, x0, y1, y0, z1, z0);
+            if (!isZoomedFlag) return;
+            if ((zooming & 4) != 0 && zoomIndex > 1)
+            {
+                zoomIndex--;
+                for (int i = 0; i < 3; i++)
+                    sca[i].setDispscale(sca[i].logScale ? Math.Pow(10.0, bufferedMin[zoomIndex, i]) : bufferedMin[zoomIndex, i],
+                                        sca[i].logScale ? Math.Pow(10.0, bufferedMax[zoomIndex, i]) : bufferedMax[zoomIndex, i]);
+                zoomXmaxFlag = bufferedXtimeFlag[zoomIndex];
+                bufferedZoomRatio = "Z" + zoomIndex;
+                sca[0].scaleToGrid();
+                rescaleFlag = ScaleMode.keep_limits;
+                rescaleTextFlag = FensavanConst.NEW_ZOOM_WINDOW;
+                prepareDraw();
+            }
+            else
+            {
+                resetZoom(false);
+                prepareDraw();
+            }
             notifyFensavan(sender, FensavanEvent.FENSAVAN_MOUSE_ZOOM_EVENT);
         }
 

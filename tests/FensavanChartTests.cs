@@ -1,0 +1,241 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Fensavan;
+using Fensavan.FensavanTrendViewUtil;
+using Xunit;
+using Mode = Fensavan.FensavanChart.FensavanPlotMode;
+
+namespace Tests
+{
+    /// <summary>FensavanChart (FC4) on a FensavanForm, linked as the ControlPanel example links its controls.</summary>
+    public class FensavanChartTests
+    {
+        private static readonly double[] Wave = Enumerable.Range(0, 100).Select(i => 50 * Math.Sin(i / 5.0)).ToArray();
+
+        /// <summary>Runs body on an STA thread with a shown form holding one chart (linked to SINEDEV_0's property if given).</summary>
+        private static void OnChart(Action<FensavanChart> body, string property = null, Action<FensavanChart> before = null)
+        {
+            Exception err = null;
+            var t = new Thread(() =>
+            {
+                try
+                {
+                    using (var f = new FensavanForm { ClientSize = new Size(420, 300) })
+                    {
+                        var c = new FensavanChart { Name = "Chart", ForegroundColor = Color.Red };
+                        c.SetBounds(10, 10, 400, 280);
+                        if (property != null)
+                        {
+                            c.LinkProtocol = "LANRONIA";
+                            c.LinkAddress = "/TEST/SineServer/SINEDEV_0";
+                            c.LinkProperty = property;
+                            c.AutoLinkAttach = true;
+                        }
+                        if (before != null) before(c);
+                        f.Controls.Add(c);
+                        f.Show();
+                        Application.DoEvents();
+                        body(c);
+                    }
+                }
+                catch (Exception e) { err = e; }
+            });
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            t.Join();
+            if (err != null) throw new Exception("on the chart", err);
+        }
+
+        private static bool Pump(Func<bool> done, int ms = 10000)
+        {
+            var sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                if (done()) return true;
+                Thread.Sleep(20);
+            }
+            return false;
+        }
+
+        /// <summary>Pixels of colour c on the painted chart.</summary>
+        private static int Count(FensavanChart chart, Color c)
+        {
+            using (var bmp = new Bitmap(chart.Width, chart.Height))
+            {
+                chart.DrawToBitmap(bmp, new Rectangle(0, 0, chart.Width, chart.Height));
+                int n = 0;
+                for (int x = 0; x < bmp.Width; x++)
+                    for (int y = 0; y < bmp.Height; y++)
+                        if (bmp.GetPixel(x, y).ToArgb() == c.ToArgb()) n++;
+                return n;
+            }
+        }
+
+        private static int CompletedPdfJobs()
+        {
+            var psi = new ProcessStartInfo("lpstat", "-W completed -o PDF") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var p = Process.Start(psi))
+                return p.StandardOutput.ReadToEnd().Split('\n').Count(l => l.StartsWith("PDF-"));
+        }
+
+        private static int Drawn(FensavanChart c, Mode mode)
+        {
+            c.ClearScreen();
+            c.PlotMode = mode;
+            Assert.True(c.Draw(Wave) >= 0);
+            return Count(c, Color.Red);
+        }
+
+        private static void Mouse(FensavanChart c, string what, MouseButtons b, int x, int y)
+        {
+            typeof(Control).GetMethod("OnMouse" + what, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(c, new object[] { new MouseEventArgs(b, 1, x, y, 0) });
+        }
+
+        [Fact]
+        public void FC4_PlotModesAndLinkedTrace()
+        {
+            OnChart(c =>
+            {
+                int line = Drawn(c, Mode.polyline), dots = Drawn(c, Mode.polyline_dots);
+                Assert.True(line > 300 && dots > line, line + " " + dots);
+            });
+            OnChart(c =>
+            {
+                Assert.True(Pump(() => c.GetNumberDrawnData(0) == 256), "no linked trace");
+                c.SetGraphColor(0, Color.Red);
+                c.AutoScale(true);
+                Assert.True(Count(c, Color.Red) > 100);
+            }, "Sine");
+        }
+
+        [Fact]
+        public void FC4_Histogram()
+        {
+            OnChart(c => Assert.True(Drawn(c, Mode.histogram) > 3 * Drawn(c, Mode.polyline)));
+        }
+
+        [Fact]
+        public void FC4_ZoomByCallAndByMouse()
+        {
+            OnChart(c =>
+            {
+                c.Draw(Wave);
+                c.SetZoom(50, 10, 20, -20);
+                Assert.True(c.IsZoomed());
+                Assert.Equal(10, c.XMinDisplayed, 6);
+                Assert.Equal(-20, c.YMinDisplayed, 6);
+                c.SetDefaultScale();
+                Assert.False(c.IsZoomed());
+                Assert.Equal(100, c.XMaxDisplayed, 6);
+                // a left-button drag over the middle of the plot zooms into it; a click on the zoom icon steps back
+                Mouse(c, "Down", MouseButtons.Left, 100, 60);
+                Mouse(c, "Move", MouseButtons.Left, 200, 160);
+                Mouse(c, "Up", MouseButtons.Left, 200, 160);
+                Assert.True(c.IsZoomed());
+                Assert.True(c.XMinDisplayed > 10 && c.XMaxDisplayed < 60, c.XMinDisplayed + ".." + c.XMaxDisplayed);
+                Mouse(c, "Click", MouseButtons.Left, 385, 30);
+                Assert.False(c.IsZoomed());
+                Assert.Equal(0, c.XMinDisplayed, 6);
+            });
+        }
+
+        [Fact]
+        public void FC4_ContextMenuAutoScales()
+        {
+            OnChart(c =>
+            {
+                c.Draw(Wave.Select(v => v / 10).ToArray());
+                c.ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "AutoScale once").PerformClick();
+                Assert.True(c.YMaxDisplayed < 5.1 && c.YMinDisplayed > -5.1, c.YMinDisplayed + ".." + c.YMaxDisplayed);
+                Assert.Contains(c.ContextMenu.MenuItems.Cast<MenuItem>(), m => m.Text == "Chart properties");
+            });
+        }
+
+        [Fact]
+        public void FC4_FftAndFit()
+        {
+            OnChart(c =>
+            {
+                c.Fitting = FensavanChart.FensavanFitStyle.FFT_SPECTRUM;
+                int h = c.Draw(Enumerable.Range(0, 128).Select(i => Math.Sin(2 * Math.PI * 8 * i / 128.0)).ToArray());
+                double[] s = c.GetDrawnYData(h);
+                Assert.Equal(8, Array.IndexOf(s, s.Max()));
+            });
+            OnChart(c =>
+            {
+                c.Fitting = FensavanChart.FensavanFitStyle.LINE_FIT;
+                int h = c.Draw(Enumerable.Range(0, 20).Select(i => 3.0 * i + 2).ToArray());
+                double[] r = c.GetCurveFitResults(h);
+                Assert.Equal(3, r[1], 6);
+                Assert.Equal(2, r[2], 6);
+            });
+        }
+
+        [Fact]
+        public void FC4_PersistenceKeepsThePreviousTrace()
+        {
+            OnChart(c =>
+            {
+                c.KeepColor = Color.Blue;
+                c.KeepPersistent = true;
+                int h = c.Draw(Wave);
+                Assert.Equal(0, Count(c, Color.Blue));
+                c.RefreshScreen(Wave.Select(v => v + 30).ToArray(), h);
+                Assert.True(Count(c, Color.Blue) > 300);
+            });
+        }
+
+        [Fact]
+        public void FC4_TripIsLoggedOnceAndCleared()
+        {
+            int before = 0;
+            OnChart(c =>
+            {
+                Assert.True(Pump(() => FensavanUtils.GetTripMessages().Length > before), "no trip");
+                Pump(() => false, 1000);
+                var trips = FensavanUtils.GetTripMessages().Skip(before).ToArray();
+                Assert.Single(trips);
+                c.ThresholdHighTrip = 100;
+                Assert.True(Pump(() => !trips[0].IsActive()), "trip not cleared");
+            }, "Sine", c => { before = FensavanUtils.GetTripMessages().Length; c.ThresholdHighTrip = 0.5; });
+        }
+
+        [Fact]
+        public void FC4_TrendOfALink()
+        {
+            OnChart(c =>
+            {
+                Assert.True(Pump(() => c.GetNumberDrawnData(0) > 3), "no trend");
+                Assert.Equal(FensavanChart.FensavanGraphStyle.TIME_LIN, c.GraphStyle);
+                double now = FensavanUserComponent.getUtcNow();
+                Assert.True(Math.Abs(c.GetDrawnXData(0).Last() - now) < 10);
+                using (var f = new FensavanTrendForm(c.GetAttachedLink()))
+                {
+                    f.Show();
+                    int did = f.ShowTrend(3600);
+                    Assert.True(did >= 0 && f.Chart.GetNumberDrawnData(did) > 1);
+                }
+            }, "Value", c => c.AutoTrendUpdate = true);
+        }
+
+        [Fact]
+        public void FC4_PrintScreenPrintsAPage()
+        {
+            OnChart(c =>
+            {
+                c.Draw(Wave);
+                int jobs = CompletedPdfJobs();
+                Assert.Equal(0, c.PrintScreen());
+                for (int i = 0; i < 300 && CompletedPdfJobs() <= jobs; i++) Thread.Sleep(100);
+                Assert.Equal(jobs + 1, CompletedPdfJobs());
+            });
+        }
+    }
+}
