@@ -147,14 +147,26 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_ContextMenuAutoScales()
+        public void FC4_ContextMenuAutoScalesAndOpensProperties()
         {
             OnChart(c =>
             {
                 c.Draw(Wave.Select(v => v / 10).ToArray());
                 c.ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "AutoScale once").PerformClick();
                 Assert.True(c.YMaxDisplayed < 5.1 && c.YMinDisplayed > -5.1, c.YMinDisplayed + ".." + c.YMaxDisplayed);
-                Assert.Contains(c.ContextMenu.MenuItems.Cast<MenuItem>(), m => m.Text == "Chart properties");
+                // "Chart properties" opens the dialog on this chart (closed again by a timer)
+                object shown = null;
+                var t = new System.Windows.Forms.Timer { Interval = 300 };
+                t.Tick += (s, e) =>
+                {
+                    t.Stop();
+                    var p = Application.OpenForms.OfType<ChartProperties>().Single();
+                    shown = p.Controls.OfType<PropertyGrid>().Single().SelectedObject;
+                    p.Close();
+                };
+                t.Start();
+                c.ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Chart properties").PerformClick();
+                Assert.Same(c, shown);
             });
         }
 
