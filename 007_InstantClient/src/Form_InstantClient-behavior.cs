@@ -269,9 +269,11 @@ namespace Instant_Client
 			// its command line, so this call must come before Process.Start.
 			this.Json_save(false, null);
 
-			// The executable is named by a relative path, so it is looked up from the current
-			// working directory and not from this assembly's location.
-			Process.Start(new ProcessStartInfo("InstantClient.exe") { Arguments = json1 });
+			// InstantClient.exe beside this assembly, as Windows finds it, whatever the working
+			// directory; the JSON goes quoted, as one argument, so that text values with ':' or ','
+			// arrive unchanged.
+			Process.Start(new ProcessStartInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "InstantClient.exe"))
+				{ Arguments = "\"" + json1.Replace("\"", "\\\"") + "\"" });
 		}
 
 		private void Form_InstantClient_Shown(object sender, EventArgs e)

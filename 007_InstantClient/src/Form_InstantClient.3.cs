@@ -243,6 +243,8 @@ namespace Instant_Client
                 server = json.server;
                 device = json.device;
                 property = json.property;
+                // The reload reads the address back from the combos before it fills the property list.
+                Cb_Property.Text = property;
                 datatype = json.datatype;
                 description = json.description;
                 datasize = json.datasize;

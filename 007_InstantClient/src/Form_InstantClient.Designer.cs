@@ -539,6 +539,7 @@ namespace Instant_Client
             this.Pn_input.Controls.Add(this.GB_postfix);
             this.Pn_input.Dock = System.Windows.Forms.DockStyle.Right;
             this.Pn_input.Size = new System.Drawing.Size(260, 500);
+            this.Pn_input.Visible = false;
             this.ChB_WriteAccess.Location = new System.Drawing.Point(10, 8);
             this.ChB_WriteAccess.Size = new System.Drawing.Size(160, 24);
             this.ChB_WriteAccess.Text = "Write Access";
@@ -635,9 +636,10 @@ namespace Instant_Client
             this.TbL_struct.Dock = System.Windows.Forms.DockStyle.Fill;
             this.TbL_struct.Visible = false;
             //
-            // Form_InstantClient: the docked parts are added from the centre outwards
+            // Form_InstantClient: the docked parts are added from the centre outwards; the hidden
+            // input panel adds its width to the form when it is shown
             //
-            this.ClientSize = new System.Drawing.Size(1140, 640);
+            this.ClientSize = new System.Drawing.Size(880, 640);
             this.Controls.Add(this.Pn_viewer);
             this.Controls.Add(this.Gb_LinkProperties);
             this.Controls.Add(this.Gb_mode);

@@ -231,9 +231,6 @@ namespace Instant_Client
                 ChB_check();
                 ChB_inputpanel.Checked = false;
                 Pn_input.Visible = false;
-                // The form narrows by the panel width each time the panel is hidden, so the load
-                // steps below each shrink the window again.
-                this.Width = this.Width - Pn_input.Width;
                 load = true;
             }
         }
@@ -251,7 +248,6 @@ namespace Instant_Client
                 ChB_check();
                 ChB_inputpanel.Checked = false;
                 Pn_input.Visible = false;
-                this.Width = this.Width - Pn_input.Width;
                 load = true;
             }
         }
@@ -281,9 +277,6 @@ namespace Instant_Client
             {
                 Pn_input.Visible = false;
             }
-            // This runs whether or not the panel is visible, so each call narrows the form by the
-            // panel width.
-            this.Width = this.Width - Pn_input.Width;
         }
         /// <summary>
         /// Loads the address lists and their first entries as defaults.
@@ -398,7 +391,6 @@ namespace Instant_Client
             Init_Drawmode(prop_num);
 
             Pn_input.Visible = false;
-            this.Width = this.Width - Pn_input.Width;
 
         }
 
