@@ -149,8 +149,22 @@ namespace Fensavan.FensavanChartUtil
             return index == 0 ? (float)(fensavan.aFrame.xleft + f * fensavan.aFrame.dxwidth) : (float)(r.Height - f * r.Height);
         }
 
-        private string tickLabel(double s)
+        private string tickLabel(double s, FensavanHisto h, double step)
         {
+            if (index == 0 && h != null && h.xlabON != 0 && h.xlab != null && h.x != null)
+            {
+                // channel names: the name of the point nearest to the tick
+                int k = -1;
+                for (int i = 0; i < h.npoints && i < h.x.Length && i < h.xlab.Length; i++)
+                    if (Math.Abs(h.x[i] - s) < step / 2 && (k < 0 || Math.Abs(h.x[i] - s) < Math.Abs(h.x[k] - s))) k = i;
+                return k < 0 ? "" : h.xlab[k];
+            }
+            if (index == 1 && fensavan.ylabON != 0 && fensavan.ylab != null)
+            {
+                // y tick labels set by SetYAxisTickLabels: label k sits at yLabelStart + k * yLabelInterval
+                int k = (int)Math.Round((s - fensavan.yLabelStart) / Math.Max(1, fensavan.yLabelInterval)) + fensavan.yLabelDisplayOffset;
+                return k >= 0 && k < fensavan.ylab.Length ? fensavan.ylab[k] : "";
+            }
             if (logScale) return "1E" + Math.Round(s).ToString();
             if (timeScale && index == 0) return ToDateTime(s).ToString(dispSize > 86400 ? "dd.MM HH:mm" : "HH:mm:ss");
             double off = labelOffsetMode == 1 ? tick_min : labelOffsetMode == 2 ? labelOffset : 0.0;
@@ -161,7 +175,7 @@ namespace Fensavan.FensavanChartUtil
         {
             if (!gridOn) return;
             Rectangle r = fensavan.aFrame.histRect;
-            using (Pen p = new Pen(fensavan.getGridColor(), fensavan.getGridWidth()))
+            using (Pen p = FensavanConst.createStroke(fensavan.getGridColor(), fensavan.getGridWidth(), fensavan.gridStyle))
             {
                 double step = tickStep(min, max);
                 for (double s = Math.Ceiling(min / step - 1.0e-9) * step; s <= max + step * 1.0e-9; s += step)
@@ -178,7 +192,8 @@ namespace Fensavan.FensavanChartUtil
             FensavanFrame fr = fensavan.aFrame;
             Rectangle r = fr.histRect;
             Font font = fr.frameFont ?? fensavan.Font;
-            Brush brush = fr.framBrush ?? Brushes.Black;
+            Color lc = index == 0 ? fensavan.xTickLabelColor : index == 1 ? fensavan.yTickLabelColor : fensavan.y2TickLabelColor;
+            Brush brush = lc.IsEmpty ? (fr.framBrush ?? Brushes.Black) : new SolidBrush(lc);
             if (ticksVisible)
             {
                 using (Pen p = new Pen(fr.frameForeColor))
@@ -190,7 +205,7 @@ namespace Fensavan.FensavanChartUtil
                         bool major = Math.Abs(s / step - Math.Round(s / step)) < 1.0e-6;
                         int len = major ? 5 : 3;
                         float pos = plotPosition(s);
-                        string txt = major && tickText ? tickLabel(s) : null;
+                        string txt = major && tickText ? tickLabel(s, h, step) : null;
                         SizeF sz = txt != null ? g.MeasureString(txt, font) : SizeF.Empty;
                         if (index == 0)
                         {
