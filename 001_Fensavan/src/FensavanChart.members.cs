@@ -105,9 +105,11 @@ namespace Fensavan
         internal int mouseX, mouseY, mouseIndex = -1, mouseArea, leftButton, rightButton;
         internal MouseEventArgs mouseEvent;
         internal double[] mouseConvert = new double[3];
-        internal bool movie, popupEnabled = true, showChartPropertiesInMenu = true;
+        internal bool movie, popupEnabled = true;
+        // the context menu reads its own flag when "Chart properties" is clicked
+        internal bool showChartPropertiesInMenu { get { return cm == null || cm.showChartProperties; } set { if (cm != null) cm.showChartProperties = value; } }
         internal FensavanAutoMouseMoveToolTip autoToolTipType;
-        internal string startupToolTipText = "";
+        internal string startupToolTipText;              // the first ToolTipText set
         internal int cursorix, cursoriy, cursorwx, cursorwy, cursorStay, cursorMarkerFlag;
         internal double cursorXposition, cursorYposition, cursorXPercent, cursorYPercent;
         internal bool cursorLockedToCurrentScreenPosition, paintCursorMarker, showPointerMarker;
