@@ -116,6 +116,25 @@ namespace Tests
         }
 
         [Fact]
+        public void FC4_LogScalePutsADecadeMidway()
+        {
+            OnChart(c =>
+            {
+                c.GraphStyle = FensavanChart.FensavanGraphStyle.LIN_LOG;
+                c.YMin = 0.1;
+                c.YMax = 1000;
+                c.Draw(Enumerable.Repeat(10.0, 50).ToArray());
+                // 10 lies halfway between 0.1 and 1000 on a log axis (at 1 % on a linear one)
+                using (var bmp = new Bitmap(c.Width, c.Height))
+                {
+                    c.DrawToBitmap(bmp, new Rectangle(0, 0, c.Width, c.Height));
+                    int row = Enumerable.Range(0, bmp.Height).First(y => bmp.GetPixel(c.Width / 2, y).ToArgb() == Color.Red.ToArgb());
+                    Assert.InRange(row, c.Height / 2 - 20, c.Height / 2 + 10);
+                }
+            });
+        }
+
+        [Fact]
         public void FC4_Histogram()
         {
             OnChart(c => Assert.True(Drawn(c, Mode.histogram) > 3 * Drawn(c, Mode.polyline)));
