@@ -67,6 +67,7 @@ namespace Tests
                 Assert.True(Pump(() => value.Text != first), "the gauge follows the sine");
                 Assert.True(Pump(() => f.Video.Controls.OfType<PictureBox>().Any(p => p.Image != null)), "video frame");
                 Assert.Equal("1", f.Rectangle.DisplayValue);
+                Assert.True(Pump(() => Math.Abs(f.Jaw.JawTop.GetGap() - 90) < 1e-6), "top jaw gap " + f.Jaw.JawTop.GetGap());
                 using (var c = new FensavanComponent { LinkProtocol = "LANRONIA", LinkAddress = Sine + "SINEDEV_3", LinkProperty = "Numbers" })
                     Assert.Equal(0, c.Execute(new int[16], new[] { 5 }, "WRITE", 1000));
                 Assert.True(Pump(() => f.BitRegister.GetRegisterValue() == 5), "bit register " + f.BitRegister.GetRegisterValue());

@@ -434,6 +434,10 @@ namespace Fensavan
                         case ShapeTypes.ring:
                             paintRing(g, brush, pen, r, ref rgn);
                             break;
+                        case ShapeTypes.jaw:
+                            paintJaws(g, pen, r);
+                            rgn = new Region(r);
+                            break;
                         case ShapeTypes.line:
                             paintLine(g, pen);
                             rgn = new Region(ClientRectangle);
@@ -467,6 +471,31 @@ namespace Fensavan
                 Region srgn = null;
                 g.FillRingSection(rs.brush, pen, r, ringWidth, ext, o.startAngle, o.sweepAngle + o.sweepAngleAdjustment, o.border, ref srgn);
                 rs.SetRegion(srgn);
+            }
+        }
+
+        /// <summary>
+        /// Each visible jaw moves in its half of the shape (top, bottom, left, right) and leaves its
+        /// gap (percent) of that half open; with targets shown, the target position is drawn first.
+        /// </summary>
+        private void paintJaws(Graphics g, Pen pen, Rectangle r)
+        {
+            FensavanJaw jaw = this as FensavanJaw;
+            if (jaw == null) return;
+            Rectangle[] halves =
+            {
+                new Rectangle(r.X, r.Y, r.Width, r.Height / 2), new Rectangle(r.X, r.Y + r.Height / 2, r.Width, r.Height - r.Height / 2),
+                new Rectangle(r.X, r.Y, r.Width / 2, r.Height), new Rectangle(r.X + r.Width / 2, r.Y, r.Width - r.Width / 2, r.Height)
+            };
+            MoveableJaw[] jaws = { jaw.jawTop, jaw.jawBot, jaw.jawLeft, jaw.jawRight };
+            if (jaw.jawBoundary == FensavanJaw.JawBoundary.pipe) g.DrawRectangle(pen, r);
+            for (int i = 0; i < jaws.Length; i++)
+            {
+                if (jaws[i] == null || !jaws[i].Visible) continue;
+                if (jaw.showTargets && jaws[i].GetTargetGap() != jaws[i].GetGap())
+                    g.FillJaw(jaw.tgtBrush, halves[i], i, (int)jaws[i].GetTargetGap(), jaw.jawWidth, 0, 0);
+                g.FillJaw(jaw.jawBrush, halves[i], i, (int)jaws[i].GetGap(), jaw.jawWidth, 0, 0);
+                g.DrawJaw(pen, halves[i], i, (int)jaws[i].GetGap(), jaw.jawWidth);
             }
         }
 

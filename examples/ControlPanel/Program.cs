@@ -23,6 +23,7 @@ namespace ControlPanel
         public readonly FensavanRing Ring = new FensavanRing();
         public readonly FensavanCavity Cavity = new FensavanCavity();
         public readonly FensavanLine Line = new FensavanLine();
+        public readonly FensavanJaw Jaw = new FensavanJaw();
 
         public ControlPanelForm()
         {
@@ -58,6 +59,17 @@ namespace ControlPanel
             Add(Ring, "SINEDEV_0", "Value", 750, 240, 110, 110);
             Add(Cavity, "SINEDEV_0", "Frequency", 530, 350, 200, 60);
             Add(Line, "SINEDEV_0", "Value", 750, 360, 200, 40);
+            // The top and bottom jaws stand at the amplitudes of SINEDEV_2 and SINEDEV_3 (0 to 10).
+            Add(Jaw, "SINEDEV_2", "Amplitude", 10, 410, 150, 140);
+            foreach (MoveableJaw j in new[] { Jaw.JawTop, Jaw.JawBottom })
+            {
+                j.FullyOpened = 0;
+                j.FullyClosed = 10;
+                j.PositionProperty = "Amplitude";
+                j.Active = true;
+            }
+            Jaw.JawTop.PositionDevice = "SINEDEV_2";
+            Jaw.JawBottom.PositionDevice = "SINEDEV_3";
         }
 
         private void Add(FensavanUserComponent c, string device, string property, int x, int y, int w, int h)
