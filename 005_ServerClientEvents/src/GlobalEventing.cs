@@ -2088,10 +2088,9 @@ namespace ServerClientEvents
 
         public void UpdateUI_AccessDenied(int MonitorIndex, int CommandIndex)
         {
-            UpdateUI_AccessDeniedEventEvent?.Invoke(MonitorIndex, CommandIndex);
-
             try
             {
+                UpdateUI_AccessDeniedEventEvent?.Invoke(MonitorIndex, CommandIndex);
             }
             catch (Exception exc)
             {
@@ -2209,10 +2208,9 @@ namespace ServerClientEvents
 
         public void UpdateUI_EEPROM(int CommandIndex)
         {
-            UpdateUI_EEPROMEventEvent?.Invoke(CommandIndex);
-
             try
             {
+                UpdateUI_EEPROMEventEvent?.Invoke(CommandIndex);
             }
             catch (Exception exc)
             {
