@@ -176,5 +176,30 @@ namespace Tests
                 Assert.Equal(2.0, f.Oval.ValueOffset);
             });
         }
+
+        [Fact]
+        public void FC6_LinkAddressEditorRelinksTheControlToTheChosenDevice()
+        {
+            OnPanel(f =>
+            {
+                var site = new EditorSite { Instance = f.Gauge };
+                site.OnDialog = d =>
+                {
+                    All(d).OfType<ComboBox>().First(c => c.Name == "DeviceCombo").SelectedItem = "SINEDEV_1";
+                    All(d).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+                };
+                new LinkAddressEditor().EditValue(site, site, f.Gauge.AddressEditor);
+                Assert.Equal(Sine + "SINEDEV_1", f.Gauge.LinkAddress);
+            });
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control c)
+        {
+            foreach (Control k in c.Controls)
+            {
+                yield return k;
+                foreach (Control x in All(k)) yield return x;
+            }
+        }
     }
 }

@@ -31,6 +31,8 @@ namespace Fensavan
             valuesStale = false;
             LinkProperties dialog = new LinkProperties(context.Instance);
             dialog.SetEditor(this);
+            if (context.Instance is FensavanUserComponent)
+                dialog.SetControl((FensavanUserComponent)context.Instance);
             svc.ShowDialog(dialog);
             return valuesStale ? new AddressEditor() : value;
         }
