@@ -120,10 +120,10 @@ namespace D2StromCtrl {
             // A negative did means no trace exists yet, so the plot style is set and a new trace
             // is created; after that the same trace is only refreshed.
             if (did < 0) {
-                chrt.PlotMode = FensavanChart.FensavanPlotMode.acpm_ShowData;
+                chrt.PlotMode = FensavanChart.FensavanPlotMode.polyline;
                 chrt.PlottedLinesFilled = 
-                    filled ? FensavanChart.FensavanBarLineFilledStyle.acbl_LineFilled 
-                           : FensavanChart.FensavanBarLineFilledStyle.acbl_Line;
+                    filled ? FensavanChart.FensavanBarLineFilledStyle.fill_below 
+                           : FensavanChart.FensavanBarLineFilledStyle.no_fill;
                 chrt.DrawWidth = 1;
                 chrt.ForeColor = cb.ForeColor;
                 did = chrt.Draw(values);

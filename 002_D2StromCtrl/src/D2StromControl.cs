@@ -62,8 +62,8 @@ namespace D2StromCtrl {
         public CheckBox chTB21S;
         public CheckBox chTB22S;
         public CheckBox chTB24S;
-        private FensavanLink CycLnk;
-        private FensavanLink CycNrLnk;
+        private FensavanComponent CycLnk;
+        private FensavanComponent CycNrLnk;
         private Label label1;
         private Label label2;
         private Timer updTmr;
@@ -749,7 +749,7 @@ namespace D2StromCtrl {
         void setTTTOn(bool value) {
             tttOn = value;
             if (tttOn) {
-                D2CurChart.AutoMouseMoveToolTip = FensavanChart.FensavanAutoMouseMoveToolTip.wide;
+                D2CurChart.AutoMouseMoveToolTip = FensavanChart.FensavanAutoMouseMoveToolTip.drawn_data;
             }
             else {
                 D2CurChart.AutoMouseMoveToolTip = FensavanChart.FensavanAutoMouseMoveToolTip.off;
@@ -825,7 +825,7 @@ namespace D2StromCtrl {
             D2CurChart.YMax = (int)((NumericUpDown)sender).Value;
         }
 
-        private void D2CurChart_FensavanAutoScaled(object sender, FensavanChartUtil.FensavanAutoScaleEvent e) {
+        private void D2CurChart_FensavanAutoScaled(object sender, Fensavan.FensavanChartUtil.FensavanAutoScaleEvent e) {
             int n = (int)D2CurChart.YMax;
             try {
                 // Auto-scaling can go beyond the spinner's range of 1..50, in which case Value
@@ -886,8 +886,8 @@ namespace D2StromCtrl {
             this.btnResume = new Button();
             this.indPause = new FensavanOval();
             this.D2CurChart = new FensavanChart();
-            this.CycLnk = new FensavanLink(this.components);
-            this.CycNrLnk = new FensavanLink(this.components);
+            this.CycLnk = new FensavanComponent(this.components);
+            this.CycNrLnk = new FensavanComponent(this.components);
             this.udYMax = new NumericUpDown();
             ((ISupportInitialize)(this.udYMax)).BeginInit();
             this.SuspendLayout();
@@ -1412,7 +1412,7 @@ namespace D2StromCtrl {
             this.D2CurChart.ApplyFensavanLinkUpdateAfterAutoUpdate = false;
             this.D2CurChart.ApplyLocation = FensavanUserComponent.UnitsLocation.Right;
             this.D2CurChart.AutoMouseMoveToolTip = FensavanChart.FensavanAutoMouseMoveToolTip.off;
-            this.D2CurChart.AutoScaleUpdate = FensavanChart.AutoScaleMode.None;
+            this.D2CurChart.AutoScaleUpdate = FensavanChart.AutoScaleMode.off;
             this.D2CurChart.AutoTrendUpdate = false;
             this.D2CurChart.AutoXShift = false;
             this.D2CurChart.BackColor = Color.Transparent;
@@ -1423,7 +1423,7 @@ namespace D2StromCtrl {
             this.D2CurChart.ChannelNamesTake = 0;
             this.D2CurChart.CursorMarkerColor = Color.Black;
             this.D2CurChart.CursorMarkerMode = FensavanChart.FensavanMarkerModeEnum.None;
-            this.D2CurChart.CursorMarkerStyle = FensavanChart.FensavanDrawStyle.Solid;
+            this.D2CurChart.CursorMarkerStyle = FensavanChart.FensavanDrawStyle.PS_SOLID;
             this.D2CurChart.CursorMarkerWidth = 1;
             this.D2CurChart.CursorMarkerXExtent = -1D;
             this.D2CurChart.CursorMarkerYExtent = -1D;
@@ -1431,20 +1431,20 @@ namespace D2StromCtrl {
             this.D2CurChart.Description = null;
             this.D2CurChart.DisplayIndexInTextMode = true;
             this.D2CurChart.DisplayTextLine = false;
-            this.D2CurChart.DrawStyle = FensavanChart.FensavanDrawStyle.Solid;
+            this.D2CurChart.DrawStyle = FensavanChart.FensavanDrawStyle.PS_SOLID;
             this.D2CurChart.DrawStyleList.Value = "";
             this.D2CurChart.DrawWidth = 1;
             this.D2CurChart.DrawWidthPointsLimit = 5000;
             this.D2CurChart.ErrorColor = Color.Red;
             this.D2CurChart.ErrorValue = "";
-            this.D2CurChart.Fitting = FensavanChart.FensavanFitStyle.None;
+            this.D2CurChart.Fitting = FensavanChart.FensavanFitStyle.NONE;
             this.D2CurChart.ForegroundColor = SystemColors.ControlText;
-            this.D2CurChart.ForegroundColorAutoIncrement = FensavanChart.ColorIncrement.None;
+            this.D2CurChart.ForegroundColorAutoIncrement = FensavanChart.ColorIncrement.none;
             this.D2CurChart.ForegroundColorList.Value = "";
             this.D2CurChart.FrameBorder = false;
             this.D2CurChart.FrameBottomOffset = 0;
             this.D2CurChart.FrameCaption = "";
-            this.D2CurChart.FrameCaptionLocation = FensavanChart.FensavanCaptionPosition.Center;
+            this.D2CurChart.FrameCaptionLocation = FensavanChart.FensavanCaptionPosition.center;
             this.D2CurChart.FrameFont = new Font("Microsoft Sans Serif", 8F);
             this.D2CurChart.FrameFontSize = 8F;
             this.D2CurChart.FrameForeColor = Color.Black;
@@ -1452,24 +1452,24 @@ namespace D2StromCtrl {
             this.D2CurChart.FrameRightOffset = -25;
             this.D2CurChart.FrameTopOffset = -25;
             this.D2CurChart.FrameWidth = 30;
-            this.D2CurChart.GraphStyle = FensavanChart.FensavanGraphStyle.Polyline;
+            this.D2CurChart.GraphStyle = FensavanChart.FensavanGraphStyle.LIN_LIN;
             this.D2CurChart.GridColor = Color.Black;
-            this.D2CurChart.GridStyle = FensavanChart.FensavanDrawStyle.Dot;
+            this.D2CurChart.GridStyle = FensavanChart.FensavanDrawStyle.PS_DOT;
             this.D2CurChart.GridWidth = 1;
-            this.D2CurChart.HistogramLocation = FensavanChart.HistogramPositionEnum.Right;
+            this.D2CurChart.HistogramLocation = FensavanChart.HistogramPositionEnum.right_adjusted;
             this.D2CurChart.HistogramPosition = 1;
             this.D2CurChart.KeepColor = Color.Gray;
             this.D2CurChart.KeepDepth = 0;
             this.D2CurChart.KeepPersistent = false;
-            this.D2CurChart.KeepStyle = FensavanChart.FensavanDrawStyle.Solid;
+            this.D2CurChart.KeepStyle = FensavanChart.FensavanDrawStyle.PS_SOLID;
             this.D2CurChart.KeepWidth = 1;
             this.D2CurChart.LabelRotationX = 0;
             this.D2CurChart.LeadingEdgeColor = SystemColors.ControlText;
             this.D2CurChart.LeadingEdgeFixed = true;
             this.D2CurChart.LeadingEdgeGapSize = 0;
-            this.D2CurChart.LeadingEdgeMode = FensavanChart.LeadingEdgeCursor.None;
+            this.D2CurChart.LeadingEdgeMode = FensavanChart.LeadingEdgeCursor.none;
             this.D2CurChart.LeadingEdgeMotion = 0;
-            this.D2CurChart.LeadingEdgeStyle = FensavanChart.FensavanDrawStyle.Solid;
+            this.D2CurChart.LeadingEdgeStyle = FensavanChart.FensavanDrawStyle.PS_SOLID;
             this.D2CurChart.LeadingEdgeWidth = 1;
             this.D2CurChart.LeadingEdgeXExtent = -1D;
             this.D2CurChart.LeadingEdgeYExtent = -1D;
@@ -1478,7 +1478,7 @@ namespace D2StromCtrl {
             this.D2CurChart.LegendBackColor = Color.White;
             this.D2CurChart.LegendInFrame = false;
             this.D2CurChart.LegendItems = new string[0];
-            this.D2CurChart.LegendPosition = FensavanChart.LegendLocation.TopRight;
+            this.D2CurChart.LegendPosition = FensavanChart.LegendLocation.upper_right;
             this.D2CurChart.LinkAddress = "";
             this.D2CurChart.LinkInputValue = "";
             this.D2CurChart.LinkList = "";
@@ -1489,7 +1489,7 @@ namespace D2StromCtrl {
             this.D2CurChart.MarkerColor = Color.Black;
             this.D2CurChart.MarkerKeepMaximum = false;
             this.D2CurChart.MarkerMode = FensavanChart.FensavanMarkerModeEnum.None;
-            this.D2CurChart.MarkerStyle = FensavanChart.FensavanDrawStyle.Solid;
+            this.D2CurChart.MarkerStyle = FensavanChart.FensavanDrawStyle.PS_SOLID;
             this.D2CurChart.MarkerWidth = 1;
             this.D2CurChart.MarkerXExtent = -1D;
             this.D2CurChart.MarkerYExtent = -1D;
@@ -1497,14 +1497,14 @@ namespace D2StromCtrl {
             this.D2CurChart.Name = "D2CurChart";
             this.D2CurChart.NormalizePlottedData = false;
             this.D2CurChart.PlotFilledList = "";
-            this.D2CurChart.PlotMode = FensavanChart.FensavanPlotMode.Normal;
+            this.D2CurChart.PlotMode = FensavanChart.FensavanPlotMode.polyline;
             this.D2CurChart.PlotSymbol = '+';
-            this.D2CurChart.PlottedBarLinesFilled = FensavanChart.FensavanBarLineFilledStyle.None;
+            this.D2CurChart.PlottedBarLinesFilled = FensavanChart.FensavanBarLineFilledStyle.no_fill;
             this.D2CurChart.PlottedDotsFilled = true;
-            this.D2CurChart.PlottedLinesFilled = FensavanChart.FensavanBarLineFilledStyle.None;
-            this.D2CurChart.PrintTextLocation = FensavanChart.FensavanTextLocation.TopLeft;
+            this.D2CurChart.PlottedLinesFilled = FensavanChart.FensavanBarLineFilledStyle.no_fill;
+            this.D2CurChart.PrintTextLocation = FensavanChart.FensavanTextLocation.top_left;
             this.D2CurChart.PrintTextRotation = 0;
-            this.D2CurChart.PrintTextStickyAttribute = FensavanChart.FensavanPinTextStyle.None;
+            this.D2CurChart.PrintTextStickyAttribute = FensavanChart.FensavanPinTextStyle.position_pinned;
             this.D2CurChart.ReadOnly = false;
             this.D2CurChart.Reciprocal = false;
             this.D2CurChart.ReuseScreen = false;
@@ -1515,7 +1515,7 @@ namespace D2StromCtrl {
             this.D2CurChart.SecondaryYAxisLabel = "";
             this.D2CurChart.SecondaryYBestScale = true;
             this.D2CurChart.SecondaryYFineTicks = false;
-            this.D2CurChart.SecondaryYLabelOffsetMode = FensavanChart.FensavanLabelOffsetMode.None;
+            this.D2CurChart.SecondaryYLabelOffsetMode = FensavanChart.FensavanLabelOffsetMode.Normal;
             this.D2CurChart.SecondaryYLogScale = false;
             this.D2CurChart.SecondaryYMax = 100D;
             this.D2CurChart.SecondaryYMin = -100D;
@@ -1548,9 +1548,9 @@ namespace D2StromCtrl {
             this.D2CurChart.XExtent = 0D;
             this.D2CurChart.XFineTicks = false;
             this.D2CurChart.XGrid = false;
-            this.D2CurChart.XLabelAnchor = FensavanChart.FensavanAxisLabelAnchor.Center;
+            this.D2CurChart.XLabelAnchor = FensavanChart.FensavanAxisLabelAnchor.bottom;
             this.D2CurChart.XLabelLowerLeft = true;
-            this.D2CurChart.XLabelOffsetMode = FensavanChart.FensavanLabelOffsetMode.None;
+            this.D2CurChart.XLabelOffsetMode = FensavanChart.FensavanLabelOffsetMode.Normal;
             this.D2CurChart.XLeftCaption = "- 3 min";
             this.D2CurChart.XMax = 1116D;
             this.D2CurChart.XMin = 0D;
@@ -1571,7 +1571,7 @@ namespace D2StromCtrl {
             this.D2CurChart.YFineTicks = false;
             this.D2CurChart.YGrid = true;
             this.D2CurChart.YLabelDisplayOffset = 0;
-            this.D2CurChart.YLabelOffsetMode = FensavanChart.FensavanLabelOffsetMode.None;
+            this.D2CurChart.YLabelOffsetMode = FensavanChart.FensavanLabelOffsetMode.Normal;
             this.D2CurChart.YMax = 30D;
             this.D2CurChart.YMin = 0D;
             this.D2CurChart.YScale = 1D;
@@ -1582,7 +1582,7 @@ namespace D2StromCtrl {
             this.D2CurChart.YTicksLeft = true;
             this.D2CurChart.YTicksText = true;
             this.D2CurChart.YTicksVisible = true;
-            this.D2CurChart.ZoomMode = FensavanChart.FensavanZoomModes.All;
+            this.D2CurChart.ZoomMode = FensavanChart.FensavanZoomModes.xy_axes;
             this.D2CurChart.FensavanAutoScaled += new FensavanChart.fensavanAutoScaleEvent(this.D2CurChart_FensavanAutoScaled);
             this.D2CurChart.Load += new EventHandler(this.D2CurChart_Load);
             // 
