@@ -19,10 +19,9 @@ namespace Instant_Client
             {
                 try
                 {
-                    // The pattern "^0-9" has no brackets, so it matches the literal text "0-9" at
-                    // the start of the string, not each non-digit. Any text Convert.ToInt32 can't
-                    // parse throws, and the empty catch leaves datasize at its last value.
-                    string num = System.Text.RegularExpressions.Regex.Replace(Tb_Datasize.Text, "^0-9", "");
+                    // Every non-digit is dropped; text with no digits at all throws, and the empty
+                    // catch leaves datasize at its last value.
+                    string num = System.Text.RegularExpressions.Regex.Replace(Tb_Datasize.Text, "[^0-9]", "");
                     datasize = Convert.ToInt32(num);
                 }
                 catch (Exception)
