@@ -161,7 +161,7 @@ namespace D2StromCtrl {
                 displays[idx_ID01].SetReadbackDelay(true);
 
                 // Starts links only for plots already flagged as shown; setIsShown starts the
-                // others when a Show property is set later.
+                // others when a Show property is set later, setTBVisible the test-beam ones.
                 for (int i = 0 ; i < displays.Length ; i++) {
                     if (displayIsShown[i]) {
                         displays[i].SetShown(true);
@@ -496,6 +496,8 @@ namespace D2StromCtrl {
                     if (!value) cb.Checked = false;
                 }
             }
+            // The test-beam displays have no Show property: their links start with their boxes.
+            if (value && !isDesignMode) for (int i = idx_T21R; i < displays.Length; i++) displays[i].StartLink(100);
         }
         void setAveVisible(bool value) {
             if (!CCBvisible) value = false;

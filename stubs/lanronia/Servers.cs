@@ -6,6 +6,9 @@
 //   CAS          the alarm server watching SineServer (alarm system SINE), CAS.ARCHIVE its archive
 //   EVENTSTORE   trigger device SINE_EVENTS: triggers store the SineServer values, with comments
 //   EVENTS       the event archive reader over what EVENTSTORE stored
+//   CYCLER, ZyklusGeneratorVxwMl, Bunche_L2 ... SpilSignals (subsystem BEAM): the cycle number,
+//                the cycle count and the particle counts that the D2 current display reads, also
+//                under the contexts its addresses name (LINAC2, TELRATEC2, PETRA)
 // and the name server /ENS (contexts, subsystems, servers). Every server answers the stock
 // properties DEVICES, PROPERTIES(.STOCK, .META), SERVEROS, ALARMS, NALARMS and ALMDEFS, and the
 // meta properties P.DESC, P.FORMAT, P.SIZE and P.ACCESS of each of its properties P. Every reply
@@ -648,6 +651,61 @@ namespace lanronia
             }
         }
 
+        // ---------------------------------------------------------------- beam servers
+
+        /// <summary>
+        /// The accelerator servers that the D2 current display reads (subsystem BEAM): CYCLER's
+        /// CycleNumber counts cycles of CycleSeconds, so it changes once a cycle; the generator's
+        /// ZYKLENANZAHL is a stored cycle count; every other property is a particle count that
+        /// swings from cycle to cycle about a level set by its place among the beam properties.
+        /// </summary>
+        internal class BeamServer : Server
+        {
+            public const double CycleSeconds = 1;
+            private static int places;
+            private readonly string[] devices, properties;
+            private readonly int first;
+            private readonly int[] cycles = { 1 };
+
+            public BeamServer(string name, string[] devices, params string[] properties)
+            {
+                this.name = name;
+                subsystem = "BEAM";
+                this.devices = devices;
+                this.properties = properties;
+                first = places;
+                places += devices.Length * properties.Length;
+            }
+
+            public override string[] Devices() { return devices; }
+
+            public override PrpQueryStruct[] Properties(string device)
+            {
+                return properties.Select(p => p == "CycleNumber" ? Prop(p, Formats.Long, 1, 1, "number of the cycle")
+                    : p == "ZYKLENANZAHL" ? Prop(p, Formats.Long, 1, 3, "number of cycles")
+                    : Prop(p, Formats.Float, 1, 1, "particles (E9) in this cycle")).ToArray();
+            }
+
+            public override int Call(Req r, out Reply rep)
+            {
+                rep = null;
+                int d = r.device == "#0" || r.device == "" ? 0 : Array.IndexOf(devices, r.device), q = Array.IndexOf(properties, r.property);
+                if (d < 0) return Errors.UNKNOWN_DEVICE;
+                if (q < 0) return Errors.UNKNOWN_PROPERTY;
+                if (r.Write && r.property != "ZYKLENANZAHL") return Errors.ACCESS_DENIED;
+                int n = (int)(Now / CycleSeconds), place = first + d * properties.Length + q, cc = Errors.OK;
+                if (r.property == "CycleNumber") rep = R(new[] { n });
+                else if (r.property == "ZYKLENANZAHL")
+                    lock (cycles)
+                    {
+                        if (r.Write) cc = r.Store(cycles, Formats.Long);
+                        rep = R((int[])cycles.Clone());
+                    }
+                else rep = R(new[] { (float)((4 + place * 7 % 16) * (1 + 0.2 * Math.Sin(2 * Math.PI * (n / 30.0 + place / 8.0)))) });
+                return cc;
+            }
+        }
+
         // ---------------------------------------------------------------- name server and table
 
         /// <summary>The name server /ENS: CONTEXTS; SUBSYSTEMS of a context; SERVERS of a
@@ -678,8 +736,30 @@ namespace lanronia
         private static readonly NameServer ens = new NameServer();
         private static readonly Dictionary<string, Dictionary<string, Server>> table = new Dictionary<string, Dictionary<string, Server>>
         {
-            { "TEST", new Server[] { sine, new AlarmServer(), new AlarmArchive(), new EventStore(), new EventArchive() }.ToDictionary(s => s.name) },
+            {
+                "TEST", new Server[]
+                {
+                    sine, new AlarmServer(), new AlarmArchive(), new EventStore(), new EventArchive(),
+                    new BeamServer("CYCLER", new[] { "ZYK" }, "CycleNumber"),
+                    new BeamServer("ZyklusGeneratorVxwMl", new[] { "GeneratorVxw" }, "ZYKLENANZAHL"),
+                    new BeamServer("Bunche_L2", new[] { "IMA-A05", "IMA-A07", "IMA-L01", "IMA-L23", "IMA-L119", "IMA-DE01" }, "BunchParticlesE9.SCH"),
+                    new BeamServer("PiaIdc", new[] { "IMD-PIA20" }, "TeilchenEj.SCH"),
+                    new BeamServer("Bunche.DE05", new[] { "IMA-DE05" }, "BunchParticlesE9.SCH"),
+                    new BeamServer("Bunche.DE17", new[] { "IMA-DE05" }, "BunchParticlesE9.SCH"),
+                    new BeamServer("Bunche.RWeg", new[] { "IMA-R-11", "IMA-R-06" }, "BunchParticlesE9.SCH"),
+                    new BeamServer("Bunche_EWeg", new[] { "IMA-E03", "IMA-E182" }, "BunchParticlesE9.SCH"),
+                    new BeamServer("Bunche_PETRA", new[] { "IMA" }, "Diff_1stTurn", "BuCurrentsDiff"),
+                    new BeamServer("P960_TFB", new[] { "ver" }, "SweepFreq_low"),
+                    new BeamServer("BeamRates.TB21", new[] { "TB21" }, "ParticleRate"),
+                    new BeamServer("BeamRates.TB22", new[] { "TB22" }, "ParticleRate"),
+                    new BeamServer("BeamRates.TB24", new[] { "TB24" }, "ParticleRate"),
+                    new BeamServer("SpilSignals", new[] { "Spil21", "Spil22", "Spil24" }, "SpillIntegral"),
+                }.ToDictionary(s => s.name)
+            },
         };
+        /// <summary>The contexts that the D2 current display's addresses name: TEST's servers
+        /// answer under them.</summary>
+        private static readonly string[] beamContexts = { "LINAC2", "TELRATEC2", "PETRA" };
         private static readonly string[] stock = { "DEVICES", "PROPERTIES", "PROPERTIES.STOCK", "PROPERTIES.META", "SERVEROS", "ALARMS", "NALARMS", "ALMDEFS" };
         private static readonly string[] meta = { "DESC", "FORMAT", "SIZE", "ACCESS" };
         private static readonly Dictionary<string, Server> addressCache = new Dictionary<string, Server>();
@@ -709,7 +789,7 @@ namespace lanronia
             lock (addressCache)
                 if (addressCache.TryGetValue(key, out srv)) return Errors.OK;
             Dictionary<string, Server> ctx;
-            if (!table.TryGetValue(parts[0], out ctx)) return Errors.UNKNOWN_CONTEXT;
+            if (!table.TryGetValue(beamContexts.Contains(parts[0]) ? "TEST" : parts[0], out ctx)) return Errors.UNKNOWN_CONTEXT;
             if (!ctx.TryGetValue(parts[1], out srv)) return Errors.UNKNOWN_SERVER;
             lock (addressCache) addressCache[key] = srv;
             return Errors.OK;
