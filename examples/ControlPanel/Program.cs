@@ -1,5 +1,6 @@
 // The shortest program that puts one of each Fensavan control on a FensavanForm, linked over the
-// LANRONIA protocol to the SineServer devices of the lanronia stand-in (context TEST).
+// LANRONIA protocol to the SineServer devices of the lanronia stand-in (context TEST), and below
+// them the D2 current display (002) over the stand-in's beam servers.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -24,11 +25,12 @@ namespace ControlPanel
         public readonly FensavanCavity Cavity = new FensavanCavity();
         public readonly FensavanLine Line = new FensavanLine();
         public readonly FensavanJaw Jaw = new FensavanJaw();
+        public readonly D2StromCtrl.D2StromControl D2Strom = new D2StromCtrl.D2StromControl();
 
         public ControlPanelForm()
         {
             Text = "Fensavan control panel";
-            ClientSize = new Size(980, 560);
+            ClientSize = new Size(980, 800);
             ColorGradient = true;
             RescaleComponentsOnResize = true;
             // Device 0 is read, devices 1 to 3 are written.
@@ -70,6 +72,17 @@ namespace ControlPanel
             }
             Jaw.JawTop.PositionDevice = "SINEDEV_2";
             Jaw.JawBottom.PositionDevice = "SINEDEV_3";
+            // The D2 current traces read the stand-in's beam servers; each Show_ property starts one
+            // trace's link. The context menu's "Control Panel" starts another control panel.
+            D2Strom.SetBounds(10, 560, 960, 232);
+            D2Strom.Show_L2_IMA_A05 = D2Strom.Show_L2_IMA_A07 = D2Strom.Show_L2_IMA_L01 = D2Strom.Show_IMD_PIA20 = true;
+            D2Strom.Show_L2_IMA_L23 = D2Strom.Show_L2_IMA_L119 = D2Strom.Show_L2_IMA_D01 = D2Strom.Show_D2_IMA_D05 = true;
+            D2Strom.Show_D2_IMA_D17 = D2Strom.Show_RWEG_R_11 = D2Strom.Show_RWEG_R_6 = D2Strom.Show_EWEG_IMA_E03 = true;
+            D2Strom.Show_EWEG_IMA_E182 = D2Strom.Show_P3_BunchesFirstTurn = D2Strom.Show_P3_BunchesDiff = true;
+            D2Strom.Show_D2_TestBeam = true;
+            D2Strom.ControlPanelMenuText = "Control Panel";
+            D2Strom.ControlPanelApplication = Application.ExecutablePath;
+            Controls.Add(D2Strom);
         }
 
         private void Add(FensavanUserComponent c, string device, string property, int x, int y, int w, int h)
