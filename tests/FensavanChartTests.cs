@@ -108,7 +108,9 @@ namespace Tests
             });
             OnChart(c =>
             {
-                Assert.True(Pump(() => c.GetNumberDrawnData(0) == 256), "no linked trace");
+                // all 256 samples of Sine over their index, in the X range of its display settings
+                Assert.True(Pump(() => { double[] x = c.GetDrawnXData(0); return x != null && x.Length == 256 && x[255] == 255; }), "no linked trace");
+                Assert.Equal(256, c.XMax);
                 c.SetGraphColor(0, Color.Red);
                 c.AutoScale(true);
                 Assert.True(Count(c, Color.Red) > 100);

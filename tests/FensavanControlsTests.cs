@@ -59,6 +59,10 @@ namespace Tests
         [Fact]
         public void FC1_DisplayControlsShowAndFollowTheirProperty()
         {
+            // the rectangle and the top jaw show these amplitudes, which other tests write
+            foreach (string d in new[] { "SINEDEV_0", "SINEDEV_2" })
+                using (var c = new FensavanComponent { LinkProtocol = "LANRONIA", LinkAddress = Sine + d, LinkProperty = "Amplitude" })
+                    Assert.Equal(0, c.Execute(new float[1], new[] { 1f }, "WRITE", 1000));
             OnPanel(f =>
             {
                 Label value = f.Gauge.Controls.OfType<Label>().First();

@@ -196,7 +196,9 @@ namespace Fensavan {
             if (dsp == null)
                 return;
             // configure X axis using "cooked" range contained in link properties file
-            if (!xScaleSetByUser)
+            // (setting XMin marks the scale as set by the user, so the flag is read before it)
+            bool xSetByUser = xScaleSetByUser;
+            if (!xSetByUser)
                 XMin = dsp.GetXMinimum();
             double maxVal = dsp.GetXMaximum();
             int mcap = getAutoLinkCapacity();
@@ -207,7 +209,7 @@ namespace Fensavan {
                 applyAutoLinkCapacity = true;
             }
 
-            if (!xScaleSetByUser)
+            if (!xSetByUser)
                 XMax = maxVal;
             if (sca[0].AxisLabel == null || sca[0].AxisLabel.Length == 0) {
                 xUnits = dsp.GetXUnits();

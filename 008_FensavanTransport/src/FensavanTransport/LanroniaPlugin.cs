@@ -257,7 +257,16 @@ namespace FensavanTransport
         }
 
         int Len() { int n = GetLinkCompletionSize(); return n > 0 ? n : 0; }
-        public double[] GetXAxis() { return dout == null ? null : TDataType.GetXAxis(dout, Len()); }
+        /// <summary>
+        /// A plain number array has no x values of its own: its x axis is the sample index, in the
+        /// X range 0 to the size of GetDisplaySettings.
+        /// </summary>
+        public double[] GetXAxis()
+        {
+            if (!(dout is Array) || !Formats.IsPrimitive(TDataType.GetLanroniaFormat(dout))) return dout == null ? null : TDataType.GetXAxis(dout, Len());
+            int n = Len() < 1 || Len() > ((Array)dout).Length ? ((Array)dout).Length : Len();
+            return Enumerable.Range(0, n).Select(i => (double)i).ToArray();
+        }
         public double[] GetYAxis() { return dout == null ? null : TDataType.GetYAxis(dout, Len()); }
         public double[] GetDataAsNumber() { return GetYAxis(); }
         public int[] GetDataAsInteger() { double[] y = GetYAxis(); return y == null ? null : y.Select(v => (int)v).ToArray(); }
@@ -300,8 +309,11 @@ namespace FensavanTransport
         }
 
         /// <summary>
-        /// X from 0 to the size, Y over the values the property holds now, its description, size and
-        /// format; null for an unknown property.
+        /// X from 0 to the size, Y from 0 (or its negative, for negative values) to the power of ten
+        /// above the largest value the property holds now, so that an input control's range leaves
+        /// room above it; its description, size and format; null for an unknown property. The
+        /// settings are fresh, unless a number could not be read for its Y range: those stay stale,
+        /// so the caller asks again.
         /// </summary>
         public DisplaySettings GetDisplaySettings(String Address, String Property)
         {
@@ -314,15 +326,19 @@ namespace FensavanTransport
             else if (p.prpFormat == Formats.Struct) type = DisplaySettings.DataType.STRUCTURE;
             else if (Formats.IsSimpleString((byte)p.prpFormat)) type = DisplaySettings.DataType.STRING;
             else if (Formats.IsPrimitive(p.prpFormat)) type = DisplaySettings.DataType.NUMBER;
+            bool fresh = type != DisplaySettings.DataType.NUMBER;
             if ((type == DisplaySettings.DataType.NUMBER) && (new TLink(Address, Property, new TDataType(o), null, lanronia.Access.READ).Execute(1000u) == 0))
             {
                 double[] y = TDataType.GetYAxis(o);
-                ymin = Math.Min(0, y.Min());
-                ymax = Math.Max(ymin + 1, y.Max());
+                double m = y.Max(v => Math.Abs(v));
+                ymax = m > 0 ? Math.Pow(10, Math.Floor(Math.Log10(m)) + 1) : 1;
+                ymin = y.Min() < 0 ? -ymax : 0;
+                fresh = true;
             }
             DisplaySettings ds = new DisplaySettings(ymin, ymax, 0, p.prpSize, "", "", p.prpFormat, p.GetDescription());
             ds.SetCapacity(p.prpSize);
             ds.SetDataType(type);
+            ds.SettingsStale(!fresh);
             return ds;
         }
 
