@@ -30,7 +30,7 @@ namespace ControlPanel
         public ControlPanelForm()
         {
             Text = "Fensavan control panel";
-            ClientSize = new Size(980, 800);
+            ClientSize = new Size(980, 810);
             ColorGradient = true;
             RescaleComponentsOnResize = true;
             // Device 0 is read, devices 1 to 3 are written.
@@ -74,7 +74,7 @@ namespace ControlPanel
             Jaw.JawBottom.PositionDevice = "SINEDEV_3";
             // The D2 current traces read the stand-in's beam servers; each Show_ property starts one
             // trace's link. The context menu's "Control Panel" starts another control panel.
-            D2Strom.SetBounds(10, 560, 960, 232);
+            D2Strom.SetBounds(10, 560, 960, 240);
             D2Strom.Show_L2_IMA_A05 = D2Strom.Show_L2_IMA_A07 = D2Strom.Show_L2_IMA_L01 = D2Strom.Show_IMD_PIA20 = true;
             D2Strom.Show_L2_IMA_L23 = D2Strom.Show_L2_IMA_L119 = D2Strom.Show_L2_IMA_D01 = D2Strom.Show_D2_IMA_D05 = true;
             D2Strom.Show_D2_IMA_D17 = D2Strom.Show_RWEG_R_11 = D2Strom.Show_RWEG_R_6 = D2Strom.Show_EWEG_IMA_E03 = true;

@@ -87,6 +87,7 @@ namespace lanronia
         }
 
         private static readonly Dictionary<TLinkCallback, Poller> groups = new Dictionary<TLinkCallback, Poller>();
+        private static readonly object delivery = new object();
 
         public static int AttachLink(string dev, string prop, TDataType dout, TDataType din, short access, int pollRateMs, TLinkCallback cb, int mode, uint cbId, IntPtr cbRef)
         {
@@ -128,7 +129,8 @@ namespace lanronia
         /// <summary>
         /// One poll. Mode 1 calls back once, mode 2 (and the event modes) only when the data
         /// changed beyond the tolerance, mode 3 on every poll. Polls that come while queueDepth
-        /// callbacks still wait are dropped.
+        /// callbacks still wait are dropped. Polls and callbacks of all links run one at a time, as
+        /// on a client library's single delivery thread.
         /// </summary>
         private static void Tick(object state)
         {
@@ -146,6 +148,7 @@ namespace lanronia
             }
             try
             {
+                lock (delivery)
                 lock (p)
                 {
                     Link first = null;
