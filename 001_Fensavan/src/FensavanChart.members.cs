@@ -146,7 +146,7 @@ namespace Fensavan
         internal Color[] backRegionColor = new Color[FensavanConst.MAX_BACKGROUND_REGION];
         internal SolidBrush[] backRegionBrush = new SolidBrush[FensavanConst.MAX_BACKGROUND_REGION];
         internal Image[] backRegionImage = new Image[FensavanConst.MAX_BACKGROUND_REGION];
-        internal int averagingDepth = 16, averagingIndex, averagingLength, averagingMode, NumberAveragingData;
+        internal int averagingDepth, averagingIndex, averagingLength, averagingMode, NumberAveragingData;
         internal double[][] averagingBuffer = new double[16][];
         internal double[] averageWeight = new double[16];
         internal double totalWeight;
