@@ -25,6 +25,7 @@ namespace ControlPanel
         public readonly FensavanCavity Cavity = new FensavanCavity();
         public readonly FensavanLine Line = new FensavanLine();
         public readonly FensavanJaw Jaw = new FensavanJaw();
+        public readonly FensavanChart Chart = new FensavanChart();
         public readonly D2StromCtrl.D2StromControl D2Strom = new D2StromCtrl.D2StromControl();
 
         public ControlPanelForm()
@@ -63,6 +64,7 @@ namespace ControlPanel
             Add(Line, "SINEDEV_0", "Value", 750, 360, 200, 40);
             // The top and bottom jaws stand at the amplitudes of SINEDEV_2 and SINEDEV_3 (0 to 10).
             Add(Jaw, "SINEDEV_2", "Amplitude", 10, 410, 150, 140);
+            Add(Chart, "SINEDEV_0", "Sine", 170, 410, 500, 140);
             foreach (MoveableJaw j in new[] { Jaw.JawTop, Jaw.JawBottom })
             {
                 j.FullyOpened = 0;
