@@ -180,8 +180,8 @@ namespace Fensavan
 
         public static string[] GetBrowsingHierarchy(string prot) { return FensavanControl.FensavanLink.GetBrowsingHierarchy(prot); }
 
-        private static readonly Type[] dataTypes = { typeof(short[]), typeof(int[]), typeof(long[]), typeof(ushort[]), typeof(uint[]),
-            typeof(float[]), typeof(double[]), typeof(byte[]), typeof(string[]) };
+        private static readonly Type[] dataTypes = { typeof(short), typeof(int), typeof(long), typeof(ushort), typeof(uint),
+            typeof(float), typeof(double), typeof(byte), typeof(string) };
 
         /// <summary>The name of a data type: its element type's name in capitals, STRUCT.name for a structure.</summary>
         private static string dataTypeName(Type t)
@@ -191,10 +191,15 @@ namespace Fensavan
             return e.Name.ToUpperInvariant();
         }
 
-        /// <summary>The data types that values can be given in (the transport has no list of its own).</summary>
+        /// <summary>
+        /// The data types that values can be given in (the transport has no list of its own): arrays
+        /// of these element types, which the transport converts strings into, and STRUCT, a
+        /// structure given by its field values and tag.
+        /// </summary>
         public static DataTypeName[] GetDataTypeList(string prot)
         {
-            return dataTypes.Select(t => new DataTypeName(t.AssemblyQualifiedName, dataTypeName(t), true)).ToArray();
+            return dataTypes.Select(t => new DataTypeName(t.AssemblyQualifiedName, dataTypeName(t), true))
+                .Concat(new[] { new DataTypeName(typeof(ValueType).AssemblyQualifiedName, "STRUCT", true) }).ToArray();
         }
 
         /// <summary>
