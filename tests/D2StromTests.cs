@@ -17,32 +17,8 @@ namespace Tests
     /// stand-in's beam servers.</summary>
     public class D2StromTests
     {
-        /// <summary>Runs body on an STA thread with the example's form shown.</summary>
-        private static void OnPanel(Action<D2StromControl> body)
-        {
-            Exception err = null;
-            var t = new Thread(() =>
-            {
-                try { using (var f = new ControlPanelForm()) { f.Show(); body(f.D2Strom); } }
-                catch (Exception e) { err = e; }
-            });
-            t.SetApartmentState(ApartmentState.STA);
-            t.Start();
-            t.Join();
-            if (err != null) throw new Exception("on the panel", err);
-        }
-
-        private static bool Pump(Func<bool> done, int ms = 10000)
-        {
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < ms)
-            {
-                Application.DoEvents();
-                if (done()) return true;
-                Thread.Sleep(20);
-            }
-            return false;
-        }
+        /// <summary>Runs body with the example's form shown.</summary>
+        private static void OnPanel(Action<D2StromControl> body) { Ui.OnPanel(f => body(f.D2Strom)); }
 
         private static FensavanChart Chart(D2StromControl d) { return d.Controls.OfType<FensavanChart>().Single(); }
 
@@ -88,27 +64,27 @@ namespace Tests
             {
                 Only(d, d.chD05);
                 // The trace reads the stand-in's value of the cycle, follows it, and is drawn.
-                Assert.True(Pump(() => d.GetCurrentValue(Index.idx_ID05) > 0
+                Assert.True(Ui.Pump(() => d.GetCurrentValue(Index.idx_ID05) > 0
                     && d.GetCurrentValue(Index.idx_ID05) == Read("/TELRATEC2/Bunche.DE05/IMA-DE05", "BunchParticlesE9.SCH")), "ID05 " + d.GetCurrentValue(Index.idx_ID05));
                 float first = d.GetCurrentValue(Index.idx_ID05);
-                Assert.True(Pump(() => d.GetCurrentValue(Index.idx_ID05) != first), "ID05 follows the cycles");
-                Assert.True(Pump(() => Ink(d, d.chD05.ForeColor, true) > 0), "D05 drawn");
+                Assert.True(Ui.Pump(() => d.GetCurrentValue(Index.idx_ID05) != first), "ID05 follows the cycles");
+                Assert.True(Ui.Pump(() => Ink(d, d.chD05.ForeColor, true) > 0), "D05 drawn");
 
                 // Pause keeps the picture over a cycle; resume draws again.
                 Button pause = d.Controls.OfType<Button>().Single(b => b.Text == "pause"), resume = d.Controls.OfType<Button>().Single(b => b.Text == "resume");
                 pause.PerformClick();
-                Pump(() => false, 200);
+                Ui.Pump(() => false, 200);
                 int paused = Ink(d, d.chD05.ForeColor);
-                Pump(() => false, 2500);
+                Ui.Pump(() => false, 2500);
                 Assert.Equal(paused, Ink(d, d.chD05.ForeColor));
                 resume.PerformClick();
-                Assert.True(Pump(() => Ink(d, d.chD05.ForeColor) != paused), "drawn again after resume");
+                Assert.True(Ui.Pump(() => Ink(d, d.chD05.ForeColor) != paused), "drawn again after resume");
 
                 // The box hides the trace and shows it again.
                 d.chD05.Checked = false;
-                Assert.True(Pump(() => Ink(d, d.chD05.ForeColor) == 0), "D05 hidden");
+                Assert.True(Ui.Pump(() => Ink(d, d.chD05.ForeColor) == 0), "D05 hidden");
                 d.chD05.Checked = true;
-                Assert.True(Pump(() => Ink(d, d.chD05.ForeColor) > 0), "D05 shown again");
+                Assert.True(Ui.Pump(() => Ink(d, d.chD05.ForeColor) > 0), "D05 shown again");
 
                 // Y max sets the chart's scale.
                 d.Controls.OfType<NumericUpDown>().Single().Value = 10;
@@ -117,7 +93,7 @@ namespace Tests
                 // The context menu's entry starts the configured program.
                 d.ControlPanelApplication = "/usr/bin/touch " + started;
                 Chart(d).ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Control Panel").PerformClick();
-                Assert.True(Pump(() => File.Exists(started)), "program started");
+                Assert.True(Ui.Pump(() => File.Exists(started)), "program started");
             });
             File.Delete(started);
         }
@@ -129,7 +105,7 @@ namespace Tests
             {
                 Assert.True(d.Show_D2_TestBeam);
                 Only(d, d.chTB21R);
-                Assert.True(Pump(() => Ink(d, d.chTB21R.ForeColor, true) > 0), "TB21R above zero");
+                Assert.True(Ui.Pump(() => Ink(d, d.chTB21R.ForeColor, true) > 0), "TB21R above zero");
             });
         }
 
@@ -152,9 +128,9 @@ namespace Tests
                 };
                 try
                 {
-                    Assert.True(Pump(() => step() == 1), "one sample a cycle");
+                    Assert.True(Ui.Pump(() => step() == 1), "one sample a cycle");
                     Write(generator, "ZYKLENANZAHL", 8);
-                    Assert.True(Pump(() => step() == 2), "two samples a cycle");
+                    Assert.True(Ui.Pump(() => step() == 2), "two samples a cycle");
                 }
                 finally { Write(generator, "ZYKLENANZAHL", 1); }
             });

@@ -20,47 +20,26 @@ namespace Tests
         /// <summary>Runs body on an STA thread with a shown form holding one chart (linked to SINEDEV_0's property if given).</summary>
         private static void OnChart(Action<FensavanChart> body, string property = null, Action<FensavanChart> before = null)
         {
-            Exception err = null;
-            var t = new Thread(() =>
+            Ui.OnSta(() =>
             {
-                try
+                using (var f = new FensavanForm { ClientSize = new Size(420, 300) })
                 {
-                    using (var f = new FensavanForm { ClientSize = new Size(420, 300) })
+                    var c = new FensavanChart { Name = "Chart", ForegroundColor = Color.Red };
+                    c.SetBounds(10, 10, 400, 280);
+                    if (property != null)
                     {
-                        var c = new FensavanChart { Name = "Chart", ForegroundColor = Color.Red };
-                        c.SetBounds(10, 10, 400, 280);
-                        if (property != null)
-                        {
-                            c.LinkProtocol = "LANRONIA";
-                            c.LinkAddress = "/TEST/SineServer/SINEDEV_0";
-                            c.LinkProperty = property;
-                            c.AutoLinkAttach = true;
-                        }
-                        if (before != null) before(c);
-                        f.Controls.Add(c);
-                        f.Show();
-                        Application.DoEvents();
-                        body(c);
+                        c.LinkProtocol = "LANRONIA";
+                        c.LinkAddress = "/TEST/SineServer/SINEDEV_0";
+                        c.LinkProperty = property;
+                        c.AutoLinkAttach = true;
                     }
+                    if (before != null) before(c);
+                    f.Controls.Add(c);
+                    f.Show();
+                    Application.DoEvents();
+                    body(c);
                 }
-                catch (Exception e) { err = e; }
-            });
-            t.SetApartmentState(ApartmentState.STA);
-            t.Start();
-            t.Join();
-            if (err != null) throw new Exception("on the chart", err);
-        }
-
-        private static bool Pump(Func<bool> done, int ms = 10000)
-        {
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < ms)
-            {
-                Application.DoEvents();
-                if (done()) return true;
-                Thread.Sleep(20);
-            }
-            return false;
+            }, "on the chart");
         }
 
         /// <summary>Pixels of colour c on the painted chart.</summary>
@@ -109,7 +88,7 @@ namespace Tests
             OnChart(c =>
             {
                 // all 256 samples of Sine over their index, in the X range of its display settings
-                Assert.True(Pump(() => { double[] x = c.GetDrawnXData(0); return x != null && x.Length == 256 && x[255] == 255; }), "no linked trace");
+                Assert.True(Ui.Pump(() => { double[] x = c.GetDrawnXData(0); return x != null && x.Length == 256 && x[255] == 255; }), "no linked trace");
                 Assert.Equal(256, c.XMax);
                 c.SetGraphColor(0, Color.Red);
                 c.AutoScale(true);
@@ -231,12 +210,12 @@ namespace Tests
             int before = 0;
             OnChart(c =>
             {
-                Assert.True(Pump(() => FensavanUtils.GetTripMessages().Length > before), "no trip");
-                Pump(() => false, 1000);
+                Assert.True(Ui.Pump(() => FensavanUtils.GetTripMessages().Length > before), "no trip");
+                Ui.Pump(() => false, 1000);
                 var trips = FensavanUtils.GetTripMessages().Skip(before).ToArray();
                 Assert.Single(trips);
                 c.ThresholdHighTrip = 100;
-                Assert.True(Pump(() => !trips[0].IsActive()), "trip not cleared");
+                Assert.True(Ui.Pump(() => !trips[0].IsActive()), "trip not cleared");
             }, "Sine", c => { before = FensavanUtils.GetTripMessages().Length; c.ThresholdHighTrip = 0.5; });
         }
 
@@ -245,7 +224,7 @@ namespace Tests
         {
             OnChart(c =>
             {
-                Assert.True(Pump(() => c.GetNumberDrawnData(0) > 3), "no trend");
+                Assert.True(Ui.Pump(() => c.GetNumberDrawnData(0) > 3), "no trend");
                 Assert.Equal(FensavanChart.FensavanGraphStyle.TIME_LIN, c.GraphStyle);
                 double now = FensavanUserComponent.getUtcNow();
                 Assert.True(Math.Abs(c.GetDrawnXData(0).Last() - now) < 10);

@@ -18,33 +18,6 @@ namespace Tests
     {
         private const string Sine = "/TEST/SineServer/";
 
-        /// <summary>Runs body on an STA thread with the example's form shown.</summary>
-        private static void OnPanel(Action<ControlPanelForm> body)
-        {
-            Exception err = null;
-            var t = new Thread(() =>
-            {
-                try { using (var f = new ControlPanelForm()) { f.Show(); body(f); } }
-                catch (Exception e) { err = e; }
-            });
-            t.SetApartmentState(ApartmentState.STA);
-            t.Start();
-            t.Join();
-            if (err != null) throw new Exception("on the panel", err);
-        }
-
-        private static bool Pump(Func<bool> done, int ms = 10000)
-        {
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < ms)
-            {
-                Application.DoEvents();
-                if (done()) return true;
-                Thread.Sleep(20);
-            }
-            return false;
-        }
-
         private static double Read(string device, string property)
         {
             using (var c = new FensavanComponent { LinkProtocol = "LANRONIA", LinkAddress = Sine + device, LinkProperty = property })
@@ -63,27 +36,27 @@ namespace Tests
             foreach (string d in new[] { "SINEDEV_0", "SINEDEV_2" })
                 using (var c = new FensavanComponent { LinkProtocol = "LANRONIA", LinkAddress = Sine + d, LinkProperty = "Amplitude" })
                     Assert.Equal(0, c.Execute(new float[1], new[] { 1f }, "WRITE", 1000));
-            OnPanel(f =>
+            Ui.OnPanel(f =>
             {
                 Label value = f.Gauge.Controls.OfType<Label>().First();
-                Assert.True(Pump(() => IsNumber(value.Text) && IsNumber(f.Oval.DisplayValue) && IsNumber(f.Ring.DisplayValue)), "gauge " + value.Text);
+                Assert.True(Ui.Pump(() => IsNumber(value.Text) && IsNumber(f.Oval.DisplayValue) && IsNumber(f.Ring.DisplayValue)), "gauge " + value.Text);
                 string first = value.Text;
-                Assert.True(Pump(() => value.Text != first), "the gauge follows the sine");
-                Assert.True(Pump(() => f.Video.Controls.OfType<PictureBox>().Any(p => p.Image != null)), "video frame");
+                Assert.True(Ui.Pump(() => value.Text != first), "the gauge follows the sine");
+                Assert.True(Ui.Pump(() => f.Video.Controls.OfType<PictureBox>().Any(p => p.Image != null)), "video frame");
                 Assert.Equal("1", f.Rectangle.DisplayValue);
-                Assert.True(Pump(() => Math.Abs(f.Jaw.JawTop.GetGap() - 90) < 1e-6), "top jaw gap " + f.Jaw.JawTop.GetGap());
+                Assert.True(Ui.Pump(() => Math.Abs(f.Jaw.JawTop.GetGap() - 90) < 1e-6), "top jaw gap " + f.Jaw.JawTop.GetGap());
                 using (var c = new FensavanComponent { LinkProtocol = "LANRONIA", LinkAddress = Sine + "SINEDEV_3", LinkProperty = "Numbers" })
                     Assert.Equal(0, c.Execute(new int[16], new[] { 5 }, "WRITE", 1000));
-                Assert.True(Pump(() => f.BitRegister.GetRegisterValue() == 5), "bit register " + f.BitRegister.GetRegisterValue());
+                Assert.True(Ui.Pump(() => f.BitRegister.GetRegisterValue() == 5), "bit register " + f.BitRegister.GetRegisterValue());
             });
         }
 
         [Fact]
         public void FC2_InputControlsWriteTheirProperty()
         {
-            OnPanel(f =>
+            Ui.OnPanel(f =>
             {
-                Pump(() => false, 1500);
+                Ui.Pump(() => false, 1500);
                 f.Slider.SetSliderValue(7);
                 f.Slider.Controls.OfType<Button>().First(b => b.Text == "set").PerformClick();
                 Assert.Equal(7.0, Read("SINEDEV_1", "Amplitude"), 1);
@@ -95,9 +68,9 @@ namespace Tests
         [Fact]
         public void FC2_AWriteTheServerRefusesIsReportedAndNotShownAsSet()
         {
-            OnPanel(f =>
+            Ui.OnPanel(f =>
             {
-                Pump(() => false, 1000);
+                Ui.Pump(() => false, 1000);
                 f.Slider.LinkProperty = "Value";
                 f.Slider.SetSliderValue(3);
                 Assert.NotEqual(0, f.Slider.applySliderSetting(null));
@@ -109,9 +82,9 @@ namespace Tests
         [Fact]
         public void FC3_FormRescalesItsControlsAndPaintsItsGradient()
         {
-            OnPanel(f =>
+            Ui.OnPanel(f =>
             {
-                Pump(() => false, 500);
+                Ui.Pump(() => false, 500);
                 int w = f.Gauge.Width, x = f.Slider.Left;
                 f.Width = f.Width * 3 / 2;
                 typeof(Form).GetMethod("OnResizeEnd", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { EventArgs.Empty });
@@ -128,9 +101,9 @@ namespace Tests
         [Fact]
         public void FC5_ContextMenusOpenAndAct()
         {
-            OnPanel(f =>
+            Ui.OnPanel(f =>
             {
-                Pump(() => false, 1500);
+                Ui.Pump(() => false, 1500);
                 using (var panel = new Form())
                 {
                     f.Gauge.SetControlPanel(panel);
@@ -164,7 +137,7 @@ namespace Tests
         [Fact]
         public void FC6_TargetControlEditorSetsTheTargetTheButtonWrites()
         {
-            OnPanel(f =>
+            Ui.OnPanel(f =>
             {
                 var site = new EditorSite { Instance = f.Button };
                 site.OnDialog = d =>
@@ -184,7 +157,7 @@ namespace Tests
         [Fact]
         public void FC6_LinkAddressEditorRelinksTheControlToTheChosenDevice()
         {
-            OnPanel(f =>
+            Ui.OnPanel(f =>
             {
                 var site = new EditorSite { Instance = f.Gauge };
                 site.OnDialog = d =>
