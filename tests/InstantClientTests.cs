@@ -16,10 +16,6 @@ namespace Tests
     public class InstantClientTests : IDisposable
     {
         const BindingFlags NP = BindingFlags.NonPublic | BindingFlags.Instance;
-        // Waiting for 001: FensavanUtils.GetDataTypeList names array types (float[]) where the
-        // client makes arrays of the element type; and a Read can deadlock in Chart.Reset against
-        // a link callback (FensavanComponent.notifyLinkUpdate / lanronia.native.CloseLink).
-        const string TypeList = "001 GetDataTypeList gives array types; Read may deadlock in Chart.Reset";
         static readonly string Dir = Path.GetDirectoryName(typeof(Form_InstantClient).Assembly.Location);
         readonly Form_InstantClient f;
 
@@ -102,7 +98,7 @@ namespace Tests
             Assert.Contains("Sine", Get<ComboBox>("Cb_Property").Items.Cast<string>());
         }
 
-        [Fact(Skip = TypeList)]
+        [Fact]
         public void ReadShowsIntegersAsTextInEachNumberFormat()
         {
             Browse("Numbers");
@@ -119,13 +115,21 @@ namespace Tests
             Assert.Contains("SINEDEV_1 Numbers @", Text("Lb_Des"));
         }
 
-        [Fact(Skip = TypeList)]
+        [Fact]
         public void ReadDrawsTheSineAndSwapsItsAxes()
         {
             Browse("Sine");
             Pick("Cb_Drawmode", "polyline");
             Click("Bt_Read_Click");
+            Click("Bt_Read_Click");
             var chart = Get<FensavanChart>("Chart");
+            // A callback of the chart's link, attached again by the reads, waits for the chart
+            // while the next read closes that link.
+            lock (typeof(FensavanUserComponent).GetField("notifyMutex", NP).GetValue(chart))
+            {
+                Thread.Sleep(1200);
+                Click("Bt_Read_Click");
+            }
             double[] y = chart.GetDrawnYData(-1);
             Assert.Equal(256, y.Length);
             Assert.True(y.Max() > 0.5 && y.Min() < -0.5);
@@ -134,7 +138,7 @@ namespace Tests
             Assert.Equal(y, chart.GetDrawnXData(-1));
         }
 
-        [Fact(Skip = TypeList)]
+        [Fact]
         public void WriteSetsTheAmplitudeThatAReadShows()
         {
             Browse("Amplitude", "SINEDEV_2");
@@ -149,7 +153,7 @@ namespace Tests
             Write("SINGLE", "1");
         }
 
-        [Fact(Skip = TypeList)]
+        [Fact]
         public void PollRedrawsOnEachUpdateUntilStopped()
         {
             Browse("Sine");

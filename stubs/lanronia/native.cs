@@ -130,7 +130,10 @@ namespace lanronia
         /// One poll. Mode 1 calls back once, mode 2 (and the event modes) only when the data
         /// changed beyond the tolerance, mode 3 on every poll. Polls that come while queueDepth
         /// callbacks still wait are dropped. Polls and callbacks of all links run one at a time, as
-        /// on a client library's single delivery thread.
+        /// on a client library's single delivery thread; the poller's own lock is held only to read
+        /// its members and their closed marks, so CloseLink never waits for a callback in progress
+        /// (the application may close links while its callback waits for it), and a link closed
+        /// before its callback gets none.
         /// </summary>
         private static void Tick(object state)
         {
@@ -149,12 +152,13 @@ namespace lanronia
             try
             {
                 lock (delivery)
-                lock (p)
                 {
                     Link first = null;
-                    foreach (Link l in p.members.ToArray())
+                    Link[] members;
+                    lock (p) members = p.members.ToArray();
+                    foreach (Link l in members)
                     {
-                        if (l.closed) continue;
+                        if (Closed(p, l)) continue;
                         int size;
                         string text;
                         int cc = Call(l.dev, l.prop, l.dout, l.din, l.access, out size, out text);
@@ -172,13 +176,18 @@ namespace lanronia
                         if (kind == 1 && l.notified) continue;
                         if (kind != 3 && kind != 1 && !changed) continue;
                         l.notified = true;
-                        if (!p.grouped) l.cb?.Invoke((int)l.cbId, cc, l.cbRef);
+                        if (!p.grouped) { if (!Closed(p, l)) l.cb?.Invoke((int)l.cbId, cc, l.cbRef); }
                         else if (first == null) first = l;
                     }
-                    if (first != null) first.cb((int)first.cbId, first.status, first.cbRef);
+                    if (first != null && !Closed(p, first)) first.cb((int)first.cbId, first.status, first.cbRef);
                 }
             }
             finally { Interlocked.Decrement(ref p.pending); }
+        }
+
+        private static bool Closed(Poller p, Link l)
+        {
+            lock (p) return l.closed;
         }
 
         /// <summary>
