@@ -172,15 +172,24 @@ namespace Tests
             Assert.True(Get<ComboBox>("Cb_Server").Enabled);
         }
 
-        [Fact(Skip = "001 names the struct property TTAGGEDSTRUCT, not STRUCT.<tag>, and lists no STRUCT type")]
-        public void StructPropertyFillsTheStructTable()
+        [Fact]
+        public void StructPropertyFillsTheTablesAndWritesTheInputTable()
         {
-            Browse("Info");
+            Browse("Info", "SINEDEV_2");
             Assert.Equal("STRUCT", Text("Cb_Datatype"));
+            Get<CheckBox>("ChB_inputpanel").Checked = true;
             Click("Bt_Read_Click");
-            var table = Get<FensavanTable>("TbL_struct");
-            Assert.True(table.Visible);
-            Assert.True(table.NumberRows >= 4);
+            FensavanTable output = Get<FensavanTable>("TbL_struct"), input = Get<FensavanTable>("TbL_info");
+            Assert.True(output.Visible);
+            Assert.Equal("SINEDEV_2", output.tblLst[0].cells[1].valLab.Text);
+            Click("Bt_ReadStrCon_Click");
+            Assert.Equal("256", input.GetTableInput(3));
+            Get<CheckBox>("ChB_WriteAccess").Checked = true;
+            input.SetTableInput(1, "3");
+            Click("Bt_Read_Click");
+            Assert.Equal("3", output.tblLst[1].cells[1].valLab.Text);
+            input.SetTableInput(1, "1");
+            Click("Bt_Read_Click");
         }
 
         [Fact]

@@ -562,6 +562,8 @@ namespace Instant_Client
             this.Lbl_InputTag.Visible = false;
             this.TbL_info.Location = new System.Drawing.Point(10, 90);
             this.TbL_info.Size = new System.Drawing.Size(240, 248);
+            this.TbL_info.ShowDescriptionColumn = false;
+            this.TbL_info.ShowInputColumn = true;
             this.TbL_info.Visible = false;
             this.Bt_ReadStrCon.Location = new System.Drawing.Point(10, 344);
             this.Bt_ReadStrCon.Size = new System.Drawing.Size(240, 26);
@@ -634,6 +636,8 @@ namespace Instant_Client
             this.Lb_tv.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.Lb_tv.Size = new System.Drawing.Size(500, 20);
             this.TbL_struct.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.TbL_struct.ShowDescriptionColumn = false;
+            this.TbL_struct.NumberColumns = 2;
             this.TbL_struct.Visible = false;
             //
             // Form_InstantClient: the docked parts are added from the centre outwards; the hidden

@@ -28,6 +28,15 @@ namespace lanronia
         public float amplitude;
         public float frequency;
         public int points;
+
+        /// <summary>The struct's text form, as the client library gives it (GetStructureAsString).</summary>
+        public override string ToString()
+        {
+            char[] text = new char[Marshal.SizeOf(this) * 32];
+            fixed (SineInfo* p = &this)
+                native.GetStructureAsString("SineInfo", (IntPtr)p, text, text.Length);
+            return new string(text).TrimEnd('\0');
+        }
     }
 
     internal static class Servers

@@ -4,7 +4,9 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Globalization;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using System.Text;
 
 using lanronia;
 
@@ -297,7 +299,7 @@ namespace FensavanTransport
 
         /// <summary>
         /// An output object of the property's format and size (or Capacity, when positive); an
-        /// array Reference gives the element type instead.
+        /// array Reference gives the element type instead, a struct the struct type of its tag.
         /// </summary>
         public Object GetOutputDataObject(String Address, String Property, Object Reference, int Capacity)
         {
@@ -305,7 +307,28 @@ namespace FensavanTransport
             if (!Info(Address, Property, out p)) return null;
             int size = Capacity > 0 ? Capacity : p.prpSize;
             if (Reference is Array) return Array.CreateInstance(Reference.GetType().GetElementType(), size);
+            Type st = p.prpFormat == Formats.Struct ? StructType(p.GetTag()) : null;
+            if (st != null) return Array.CreateInstance(st, size);
             return TDataType.MakeDataObject((ushort)p.prpFormat, size, p.GetTag());
+        }
+
+        /// <summary>
+        /// The struct type (a value type in a loaded assembly) named as the tag and as large as the
+        /// struct that the client library knows under it; null when there is none.
+        /// </summary>
+        static Type StructType(string tag)
+        {
+            int size = native.GetStructSize(tag);
+            if (size <= 0) return null;
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try { types = a.GetTypes(); }
+                catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                foreach (Type t in types)
+                    if (t.IsValueType && !t.IsEnum && t.Name == tag && !t.ContainsGenericParameters && Marshal.SizeOf(t) == size) return t;
+            }
+            return null;
         }
 
         /// <summary>
@@ -352,12 +375,54 @@ namespace FensavanTransport
             return GetDataObjectFromStringArray(type, data.Split(new[] { ' ', '\t', '\r', '\n', ',', ';' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
+        /// <summary>
+        /// One element of type for each value; a struct type (ValueType for any) takes the values
+        /// of its fields in turn and then its tag, and gives one struct of the tag's type.
+        /// </summary>
         public Object GetDataObjectFromStringArray(Type type, String[] data)
         {
             if (type == typeof(char)) return string.Join("\n", data).ToCharArray();
+            if ((type == typeof(ValueType) || (type.IsValueType && !type.IsPrimitive && !type.IsEnum)) && data.Length > 0)
+            {
+                Type st = StructType(data[data.Length - 1]);
+                if (st != null)
+                {
+                    Array s = Array.CreateInstance(st, 1);
+                    s.SetValue(Struct(st, data), 0);
+                    return s;
+                }
+            }
             Array a = Array.CreateInstance(type, data.Length);
             for (int i = 0; i < data.Length; i++) a.SetValue(Parse(type, data[i]), i);
             return a;
+        }
+
+        /// <summary>
+        /// A struct of type t with its fields in turn from values (the last, the tag, aside); a
+        /// fixed byte buffer takes the text, a blank value leaves its field 0.
+        /// </summary>
+        static object Struct(Type t, string[] values)
+        {
+            object o = Activator.CreateInstance(t);
+            System.Reflection.FieldInfo[] f = t.GetFields();
+            int n = Math.Min(f.Length, values.Length - 1);
+            for (int i = 0; i < n; i++)
+                if (!f[i].IsDefined(typeof(FixedBufferAttribute), false) && values[i].Trim().Length > 0) f[i].SetValue(o, Parse(f[i].FieldType, values[i]));
+            IntPtr p = Marshal.AllocHGlobal(Marshal.SizeOf(t));
+            try
+            {
+                Marshal.StructureToPtr(o, p, false);
+                for (int i = 0; i < n; i++)
+                {
+                    var fb = (FixedBufferAttribute)Attribute.GetCustomAttribute(f[i], typeof(FixedBufferAttribute));
+                    if (fb == null) continue;
+                    byte[] b = new byte[fb.Length * Marshal.SizeOf(fb.ElementType)];
+                    Encoding.ASCII.GetBytes(values[i], 0, Math.Min(values[i].Length, b.Length - 1), b, 0);
+                    Marshal.Copy(b, 0, p + Marshal.OffsetOf(t, f[i].Name).ToInt32(), b.Length);
+                }
+                return Marshal.PtrToStructure(p, t);
+            }
+            finally { Marshal.FreeHGlobal(p); }
         }
 
         /// <summary>
