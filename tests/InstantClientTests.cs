@@ -193,12 +193,16 @@ namespace Tests
         }
 
         [Fact]
-        public void ImagePropertyShowsInTheVideoPanel()
+        public void ImagePropertyIsDrawnInTheVideoPanel()
         {
             Browse("Image");
             Pick("Cb_Drawmode", "video");
             Assert.True(Get<Panel>("Pn_video").Visible);
             Assert.False(Get<FensavanChart>("Chart").Visible);
+            Click("Bt_Read_Click");
+            var box = (PictureBox)typeof(FensavanVideo).GetField("imageBox", NP).GetValue(Get<FensavanVideo>("Video"));
+            Assert.Equal(new Size(64, 48), box.Image.Size);
+            Assert.Contains("SINEDEV_1 Image @", Text("Lb_videotext"));
         }
 
         [Fact]

@@ -488,13 +488,15 @@ namespace Fensavan
             }
         }
 
-        /// <summary>Reads the link once and shows the result as an update.</summary>
+        /// <summary>Reads the link once and shows the result as an update: the non-GUI updater (a
+        /// video's frame) first, as for an attached link's updates, then the updaters.</summary>
         public void SingleUpdate()
         {
             FensavanControl.FensavanLink lnk = findLink(LinkAddress, LinkProperty) ?? FensavanControl.FensavanLink.GetFensavanLink(LinkProtocol, LinkAddress, LinkProperty, this);
             if (lnk == null) return;
             object dout = lnk.GetOutputDataObject() ?? FensavanControl.FensavanLink.GetOutputDataObject(LinkAddress, LinkProperty);
             lnk.Execute(dout, null, 0, DefaultMonitorInterval);
+            if (nonGuiUpdater != null) nonGuiUpdater(lnk);
             runUpdaters(lnk);
         }
 
