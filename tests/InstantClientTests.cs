@@ -196,6 +196,7 @@ namespace Tests
         public void ImagePropertyIsDrawnInTheVideoPanel()
         {
             Browse("Image");
+            Assert.Equal("IMAGE", Get<ComboBox>("Cb_Datatype").SelectedItem);
             Pick("Cb_Drawmode", "video");
             Assert.True(Get<Panel>("Pn_video").Visible);
             Assert.False(Get<FensavanChart>("Chart").Visible);

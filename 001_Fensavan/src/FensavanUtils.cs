@@ -191,15 +191,18 @@ namespace Fensavan
             return e.Name.ToUpperInvariant();
         }
 
+        /// <summary>The binding's image, made with its frame buffer size.</summary>
+        private const string imageType = "lanronia.DIMAGE, lanronia";
+
         /// <summary>
         /// The data types that values can be given in (the transport has no list of its own): arrays
-        /// of these element types, which the transport converts strings into, and STRUCT, a
-        /// structure given by its field values and tag.
+        /// of these element types, which the transport converts strings into, STRUCT, a structure
+        /// given by its field values and tag, and IMAGE, one image (not an array type).
         /// </summary>
         public static DataTypeName[] GetDataTypeList(string prot)
         {
             return dataTypes.Select(t => new DataTypeName(t.AssemblyQualifiedName, dataTypeName(t), true))
-                .Concat(new[] { new DataTypeName(typeof(ValueType).AssemblyQualifiedName, "STRUCT", true) }).ToArray();
+                .Concat(new[] { new DataTypeName(typeof(ValueType).AssemblyQualifiedName, "STRUCT", true), new DataTypeName(imageType, "IMAGE", false) }).ToArray();
         }
 
         /// <summary>
