@@ -228,8 +228,9 @@ namespace Instant_Client
 				{
 					
 					// Each element of the link output goes on its own line, ending with "\n" and
-					// not "\r\n".
-					dynamic channels = Chart.GetLinkOutput();
+					// not "\r\n". Before the chart has a link (no poll yet) there is none, and the
+					// file stays empty.
+					dynamic channels = Chart.GetLinkOutput() ?? new object[0];
 
 					StreamWriter swWriter = new StreamWriter(stream);
 					foreach(var ch in channels)
