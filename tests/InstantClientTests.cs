@@ -83,6 +83,11 @@ namespace Tests
             Assert.Equal("TEST", Text("Cb_Context"));
             Assert.NotEqual("", Text("Cb_Property"));
             Assert.False(Get<Panel>("Pn_input").Visible);
+            // The first property holds structs: Read fills the struct table.
+            Assert.Equal("STRUCT", Text("Cb_Datatype"));
+            Click("Bt_Read_Click");
+            Assert.True(Get<FensavanTable>("TbL_struct").Visible);
+            Assert.NotEqual("", Get<FensavanTable>("TbL_struct").tblLst[0].cells[1].valLab.Text);
         }
 
         [Fact]

@@ -377,6 +377,10 @@ namespace Instant_Client
 
             Cb_InputDatatype.Text = default_datatype;
 
+            // The type as Init_CB_Datatype gives it (datatype, a struct as plain STRUCT), which
+            // Load, Read and the display choice go by.
+            Init_CB_Datatype(0, 0);
+
             Tb_Description.Text = default_description;
 
             // Gets the number of overloads of the current property
