@@ -88,7 +88,6 @@ namespace Fensavan
         internal bool XRightLabelSetByUser, xAxisLabelIsUnits = true, xScaleSetByUser, yScaleSetByUser;
         internal string[] ylab;
         internal int ylabON, ylabLength, yLabelStart, yLabelInterval, yLabelDisplayOffset;
-        internal bool isTrend;
         internal FensavanAxisLabelAnchor xLabelAnchor;
         internal int histogramPosition = 1;
         internal double xminInitialSetting, xmaxInitialSetting, yminInitialSetting, ymaxInitialSetting, yminRightInitialSetting, ymaxRightInitialSetting;

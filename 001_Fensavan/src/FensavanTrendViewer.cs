@@ -47,10 +47,5 @@ namespace Fensavan
             colors = (value ?? "").Split(new char[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(s => ColorTranslator.FromHtml(s.Trim())).ToArray();
         }
-
-        public Color[] GetColorList()
-        {
-            return colors;
-        }
     }
 }

@@ -462,11 +462,6 @@ namespace Fensavan
             return lnkComp.Detach();
         }
 
-        public int Execute()
-        {
-            return lnkComp.Execute();
-        }
-
         public void AttachAllLinks()
         {
             if (!IsDesignMode() && (AutoLinkAttach || linkList.Length > 0)) Attach();

@@ -55,11 +55,6 @@ namespace Fensavan
             addBounded(manifest, DateTime.Now.ToString("HH:mm:ss.fff") + " " + name + ": " + message);
         }
 
-        public static string[] GetManifest()
-        {
-            lock (manifest) return manifest.ToArray();
-        }
-
         public static void AddTripMessage(TripMessage message)
         {
             if (message != null) addBounded(trips, message);

@@ -23,9 +23,6 @@ namespace Fensavan
         }
 
         public bool IsActive() { return active; }
-        public string GetMessage() { return message; }
-        public DateTime GetTime() { return time; }
-        public DateTime GetTimeCleared() { return timeCleared; }
 
         public override string ToString()
         {
