@@ -10,13 +10,11 @@ namespace Fensavan
     /// </summary>
     public class ChartProperties : Form
     {
-        private FensavanChart chart;
         internal PropertyGrid grid = new PropertyGrid();
         private Button close = new Button();
 
         public ChartProperties(FensavanChart chart)
         {
-            this.chart = chart;
             Text = chart.Name + " Chart Properties";
             ClientSize = new Size(360, 480);
             grid.Dock = DockStyle.Fill;

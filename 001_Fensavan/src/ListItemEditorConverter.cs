@@ -12,10 +12,6 @@ namespace Fensavan
     {
         protected internal bool isStyleList;
 
-        public ListItemEditorConverter()
-        {
-        }
-
         public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
         {
             return destinationType == typeof(string) || base.CanConvertTo(context, destinationType);
