@@ -19,7 +19,6 @@ namespace lanronia
         public const int ACCESS_DENIED = 10;
         public const int OUT_OF_RANGE = 11;
         public const int NO_DATA = 12;
-        public const int TIMEOUT = 13;
         public const int NOT_ATTACHED = 14;
         public const int NOT_DEFINED = 35;
 
@@ -44,7 +43,6 @@ namespace lanronia
                 case ACCESS_DENIED: return "access denied";
                 case OUT_OF_RANGE: return "value out of range";
                 case NO_DATA: return "no data";
-                case TIMEOUT: return "timeout";
                 case NOT_ATTACHED: return "link not attached";
                 case NOT_DEFINED: return "not defined on this server";
             }
@@ -58,13 +56,12 @@ namespace lanronia
     }
 
     /// <summary>
-    /// Access bits of a link: 1 read, 2 write, 128 exclusive, 16384 the output length may change.
+    /// Access bits of a link: 1 read, 2 write, 16384 the output length may change.
     /// </summary>
     public static class Access
     {
         public const ushort READ = 1;
         public const ushort WRITE = 2;
-        public const ushort XREAD = 128;
         public const ushort MUTABLE = 16384;
 
         public static bool IsMutable(ushort access)
