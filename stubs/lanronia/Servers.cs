@@ -617,7 +617,7 @@ namespace lanronia
                         return Errors.OK;
                     case "StoredContexts":
                         if (r.device != sine.name) return Errors.UNKNOWN_DEVICE;
-                        rep = Names64(new[] { "TEST" });
+                        rep = Names64(table.Where(c => c.Value.Values.Contains(sine)).Select(c => c.Key));
                         return Errors.OK;
                     case "StoredData":
                     case "DataHeader":
