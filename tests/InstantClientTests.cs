@@ -280,10 +280,11 @@ namespace Tests
         [Fact]
         public void StatusBarViewersFollowTheAddress()
         {
-            Browse("Sine");
+            Browse("Sine", "SINEDEV_2");
             var bar = Get<FensavanStatusBar>("fensavanStatusBar1");
             Assert.Equal(new[] { "/TEST/SineServer" }, bar.GetCommandsViewer().GetStartupList());
             Assert.Equal(new[] { "/TEST/SineServer/*" }, bar.GetAlarmsViewer().GetStartupList());
+            Assert.Equal(new[] { "/TEST/SineServer/SINEDEV_2/Sine" }, bar.GetTrendViewer().GetStartupList());
         }
     }
 }

@@ -693,8 +693,11 @@ namespace Instant_Client
             property = Cb_Property.Text;
 
 
-            // The viewers are keyed only by context and server, so they are reset only when one of
-            // these changes.
+            // The trend entry is built from device and property too, so it follows every change.
+            fensavanStatusBar1.GetTrendViewer().SetStartupList(curaddr + "/" + device + "/" + property);
+
+            // The commands and alarms viewers are keyed only by context and server, so they are
+            // reset only when one of these changes.
             if (last_addr != null && curaddr.Equals(last_addr))
                 return;
 
@@ -709,7 +712,6 @@ namespace Instant_Client
             fensavanStatusBar1.GetAlarmsViewer().SetStartupList(curaddr + "/*");
 
 
-            fensavanStatusBar1.GetTrendViewer().SetStartupList(curaddr + "/" + device + "/" + property);
             // Stored last, so a change is detected once per new address.
             last_addr = curaddr;
 
