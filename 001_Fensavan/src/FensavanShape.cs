@@ -91,35 +91,184 @@ namespace Fensavan
 
         #region designer properties
 
-        [Category("Fensavan.Display")] public Color FillColor { get; set; } = Color.LightGreen;
-        [Category("Fensavan.Display")] public Color BorderColor { get { return borderColor; } set { setBorderColor(value); } }
-        [Category("Fensavan.Display")] public Color TextColor { get; set; } = Color.Black;
-        [Category("Fensavan.Display")] public Color HiWarnFillColor { get; set; } = Color.Red;
-        [Category("Fensavan.Display")] public Color HiWarnTextColor { get; set; } = Color.White;
-        [Category("Fensavan.Display")] public Color LowWarnFillColor { get; set; } = Color.Yellow;
-        [Category("Fensavan.Display")] public Color LowWarnTextColor { get; set; } = Color.Black;
-        [Category("Fensavan.Display")] public int BorderWidth { get; set; } = 1;
-        [Category("Fensavan.Display")] public int RotationAngle { get; set; }
-        [Category("Fensavan.Display")] public int CornerRadius { get; set; }
-        [Category("Fensavan.Display")] public GradientEnum Gradient { get; set; }
-        [Category("Fensavan.Display")] public GradientStyleEnum GradientStyle { get; set; }
-        [Category("Fensavan.Display")] public bool DisplayText { get; set; } = true;
-        [Category("Fensavan.Display")] public bool RotateText { get; set; }
-        [Category("Fensavan.Display")] public Point DisplayTextOffset { get; set; }
-        [Category("Fensavan.Display")] public Font TextFont { get; set; } = SystemFonts.DefaultFont;
-        [Category("Fensavan.Display"), Description("the text shown; a link update replaces it with the value")]
-        public string DisplayValue { get; set; } = "";
-        [Category("Fensavan.Display"), Description("the text of the Information menu item")]
-        public string DisplayInformation { get; set; } = "";
-        [Category("Fensavan.Display")] public bool IgnoreInformationMenuItem { get; set; }
-        [Category("Fensavan.Display")] public bool LinkInformationAsToolTip { get; set; }
-        [Category("Fensavan.Display")] public bool AllowMultiplePanelApplications { get; set; }
-        [Category("Fensavan.Display"), Description("the program started from the context menu")]
-        public string ControlPanelApplication { get; set; } = "";
-        [Category("Fensavan.Display")] public string ControlPanelMenuText { get; set; } = "";
-        [Category("Fensavan.Display"), Description("the shown value is value * ValueScale + ValueOffset")]
-        public double ValueOffset { get; set; }
-        [Category("Fensavan.Display")] public double ValueScale { get; set; } = 1.0;
+        [Category("Fensavan.Display")]
+        public Color FillColor
+        {
+            get;
+            set;
+        } = Color.LightGreen;
+
+        [Category("Fensavan.Display")]
+        public Color BorderColor
+        {
+            get { return borderColor; }
+            set { setBorderColor(value); }
+        }
+
+        [Category("Fensavan.Display")]
+        public Color TextColor
+        {
+            get;
+            set;
+        } = Color.Black;
+
+        [Category("Fensavan.Display")]
+        public Color HiWarnFillColor
+        {
+            get;
+            set;
+        } = Color.Red;
+
+        [Category("Fensavan.Display")]
+        public Color HiWarnTextColor
+        {
+            get;
+            set;
+        } = Color.White;
+
+        [Category("Fensavan.Display")]
+        public Color LowWarnFillColor
+        {
+            get;
+            set;
+        } = Color.Yellow;
+
+        [Category("Fensavan.Display")]
+        public Color LowWarnTextColor
+        {
+            get;
+            set;
+        } = Color.Black;
+
+        [Category("Fensavan.Display")]
+        public int BorderWidth
+        {
+            get;
+            set;
+        } = 1;
+
+        [Category("Fensavan.Display")]
+        public int RotationAngle
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public int CornerRadius
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public GradientEnum Gradient
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public GradientStyleEnum GradientStyle
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public bool DisplayText
+        {
+            get;
+            set;
+        } = true;
+
+        [Category("Fensavan.Display")]
+        public bool RotateText
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public Point DisplayTextOffset
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public Font TextFont
+        {
+            get;
+            set;
+        } = SystemFonts.DefaultFont;
+
+        [Category("Fensavan.Display"),
+            Description("the text shown; a link update replaces it with the value")]
+        public string DisplayValue
+        {
+            get;
+            set;
+        } = "";
+
+        [Category("Fensavan.Display"),
+            Description("the text of the Information menu item")]
+        public string DisplayInformation
+        {
+            get;
+            set;
+        } = "";
+
+        [Category("Fensavan.Display")]
+        public bool IgnoreInformationMenuItem
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public bool LinkInformationAsToolTip
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public bool AllowMultiplePanelApplications
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display"),
+            Description("the program started from the context menu")]
+        public string ControlPanelApplication
+        {
+            get;
+            set;
+        } = "";
+
+        [Category("Fensavan.Display")]
+        public string ControlPanelMenuText
+        {
+            get;
+            set;
+        } = "";
+
+        [Category("Fensavan.Display"),
+            Description("the shown value is value * ValueScale + ValueOffset")]
+        public double ValueOffset
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public double ValueScale
+        {
+            get;
+            set;
+        } = 1.0;
 
         #endregion
 
@@ -153,8 +302,15 @@ namespace Fensavan
             if (value != null) fensavanHotSpot = value;
         }
 
-        protected string linkProt { get { return LinkProtocol; } }
-        protected bool useInfoStringAsTooltip { get { return LinkInformationAsToolTip; } }
+        protected string linkProt
+        {
+            get { return LinkProtocol; }
+        }
+
+        protected bool useInfoStringAsTooltip
+        {
+            get { return LinkInformationAsToolTip; }
+        }
 
         public string GetShapeName()
         {

@@ -54,47 +54,283 @@ namespace Fensavan
 
         #region designer properties
 
-        [Category("Fensavan.Display")] public int NumberRows { get { return numberRows; } set { numberRows = Math.Max(0, Math.Min(maximumRows, value)); rebuild(); } }
-        [Category("Fensavan.Display")] public int NumberColumns { get { return numberColumns; } set { numberColumns = Math.Max(1, value); rebuild(); } }
-        [Category("Fensavan.Display")] public int NumberInputColumns { get { return numberInputColumns; } set { numberInputColumns = Math.Max(0, value); rebuild(); } }
-        [Category("Fensavan.Display")] public int MaximumRows { get { return maximumRows; } set { maximumRows = Math.Max(1, value); if (numberRows > maximumRows) NumberRows = maximumRows; } }
-        [Category("Fensavan.Display")] public bool ShowHeader { get { return showHeader; } set { showHeader = value; rebuild(); } }
-        [Category("Fensavan.Display")] public bool ShowDescriptionColumn { get { return showDescription; } set { showDescription = value; rebuild(); } }
-        [Category("Fensavan.Display")] public bool ShowInputColumn { get { return showInput; } set { showInput = value; rebuild(); } }
-        [Category("Fensavan.Display")] public int DescriptionColumnSize { get; set; } = 80;
-        [Category("Fensavan.Display")] public string DescriptionHeader { get; set; } = "";
-        [Category("Fensavan.Display")] public string ValueHeader { get; set; } = "";
+        [Category("Fensavan.Display")]
+        public int NumberRows
+        {
+            get { return numberRows; }
+            set
+            {
+                numberRows = Math.Max(0, Math.Min(maximumRows, value));
+                rebuild();
+            }
+        }
+
+        [Category("Fensavan.Display")]
+        public int NumberColumns
+        {
+            get { return numberColumns; }
+            set
+            {
+                numberColumns = Math.Max(1, value);
+                rebuild();
+            }
+        }
+
+        [Category("Fensavan.Display")]
+        public int NumberInputColumns
+        {
+            get { return numberInputColumns; }
+            set
+            {
+                numberInputColumns = Math.Max(0, value);
+                rebuild();
+            }
+        }
+
+        [Category("Fensavan.Display")]
+        public int MaximumRows
+        {
+            get { return maximumRows; }
+            set
+            {
+                maximumRows = Math.Max(1, value);
+                if (numberRows > maximumRows)
+                    NumberRows = maximumRows;
+            }
+        }
+
+        [Category("Fensavan.Display")]
+        public bool ShowHeader
+        {
+            get { return showHeader; }
+            set
+            {
+                showHeader = value;
+                rebuild();
+            }
+        }
+
+        [Category("Fensavan.Display")]
+        public bool ShowDescriptionColumn
+        {
+            get { return showDescription; }
+            set
+            {
+                showDescription = value;
+                rebuild();
+            }
+        }
+
+        [Category("Fensavan.Display")]
+        public bool ShowInputColumn
+        {
+            get { return showInput; }
+            set
+            {
+                showInput = value;
+                rebuild();
+            }
+        }
+
+        [Category("Fensavan.Display")]
+        public int DescriptionColumnSize
+        {
+            get;
+            set;
+        } = 80;
+
+        [Category("Fensavan.Display")]
+        public string DescriptionHeader
+        {
+            get;
+            set;
+        } = "";
+
+        [Category("Fensavan.Display")]
+        public string ValueHeader
+        {
+            get;
+            set;
+        } = "";
+
         [Category("Fensavan.Display")]
         public string[] DescriptionList
         {
             get { return descriptionList; }
-            set { descriptionList = value ?? new string[0]; applyDescriptions(); }
+            set
+            {
+                descriptionList = value ?? new string[0];
+                applyDescriptions();
+            }
         }
-        [Category("Fensavan.Display")] public Font DescriptionFont { get; set; } = SystemFonts.DefaultFont;
-        [Category("Fensavan.Display")] public Font DisplayFont { get; set; } = SystemFonts.DefaultFont;
-        [Category("Fensavan.Display")] public bool DisplayAsBits { get; set; }
-        [Category("Fensavan.Display")] public uint DisplayBitMask { get; set; } = uint.MaxValue;
-        [Category("Fensavan.Display")] public DisplayBitsStyleSetting DisplayBitsStyle { get; set; }
-        [Category("Fensavan.Display")] public bool AllowSelections { get; set; }
-        [Category("Fensavan.Display")] public bool TableAutoScroll { get { return panel.AutoScroll; } set { panel.AutoScroll = value; } }
-        [Category("Fensavan.Display")] public TableLayoutPanelCellBorderStyle TableBorderStyle { get { return panel.CellBorderStyle; } set { panel.CellBorderStyle = value; } }
-        [Category("Fensavan.Display")] public TableLayoutPanelCellBorderStyle HeaderBorderStyle { get; set; }
-        [Category("Fensavan.Display")] public BorderStyle LabelBorderStyle { get; set; }
-        [Category("Fensavan.Display")] public ContentAlignment TableDescriptionAlignment { get; set; } = ContentAlignment.MiddleLeft;
-        [Category("Fensavan.Display")] public ContentAlignment TableValueAlignment { get; set; } = ContentAlignment.MiddleRight;
-        [Category("Fensavan.Display")] public Color HeaderForeColor { get; set; } = SystemColors.ControlText;
-        [Category("Fensavan.Display")] public Color LabelBackColor { get; set; } = SystemColors.Control;
-        [Category("Fensavan.Display")] public Color LabelForeColor { get; set; } = SystemColors.ControlText;
-        [Category("Fensavan.Display")] public Color LabelHiWarnBackColor { get; set; } = Color.Red;
-        [Category("Fensavan.Display")] public Color LabelHiWarnForeColor { get; set; } = Color.White;
-        [Category("Fensavan.Display")] public Color LabelLowWarnBackColor { get; set; } = Color.Yellow;
-        [Category("Fensavan.Display")] public Color LabelLowWarnForeColor { get; set; } = Color.Black;
-        [Category("Fensavan.Display")] public Color InputBackColor { get; set; } = Color.White;
-        [Category("Fensavan.Display")] public Color InputForeColor { get; set; } = SystemColors.ControlText;
-        [Category("Fensavan.Display"), Description("input text that differs from the shown value")]
-        public Color InputForeColorOutOfSync { get; set; } = Color.DarkRed;
-        [Category("Fensavan.Display")] public Color SelectionBackColor { get; set; } = Color.LightSteelBlue;
-        [Category("Fensavan.Display")] public Color SelectionForeColor { get; set; } = SystemColors.ControlText;
+        [Category("Fensavan.Display")]
+        public Font DescriptionFont
+        {
+            get;
+            set;
+        } = SystemFonts.DefaultFont;
+
+        [Category("Fensavan.Display")]
+        public Font DisplayFont
+        {
+            get;
+            set;
+        } = SystemFonts.DefaultFont;
+
+        [Category("Fensavan.Display")]
+        public bool DisplayAsBits
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public uint DisplayBitMask
+        {
+            get;
+            set;
+        } = uint.MaxValue;
+
+        [Category("Fensavan.Display")]
+        public DisplayBitsStyleSetting DisplayBitsStyle
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public bool AllowSelections
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public bool TableAutoScroll
+        {
+            get { return panel.AutoScroll; }
+            set { panel.AutoScroll = value; }
+        }
+
+        [Category("Fensavan.Display")]
+        public TableLayoutPanelCellBorderStyle TableBorderStyle
+        {
+            get { return panel.CellBorderStyle; }
+            set { panel.CellBorderStyle = value; }
+        }
+
+        [Category("Fensavan.Display")]
+        public TableLayoutPanelCellBorderStyle HeaderBorderStyle
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public BorderStyle LabelBorderStyle
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public ContentAlignment TableDescriptionAlignment
+        {
+            get;
+            set;
+        } = ContentAlignment.MiddleLeft;
+
+        [Category("Fensavan.Display")]
+        public ContentAlignment TableValueAlignment
+        {
+            get;
+            set;
+        } = ContentAlignment.MiddleRight;
+
+        [Category("Fensavan.Display")]
+        public Color HeaderForeColor
+        {
+            get;
+            set;
+        } = SystemColors.ControlText;
+
+        [Category("Fensavan.Display")]
+        public Color LabelBackColor
+        {
+            get;
+            set;
+        } = SystemColors.Control;
+
+        [Category("Fensavan.Display")]
+        public Color LabelForeColor
+        {
+            get;
+            set;
+        } = SystemColors.ControlText;
+
+        [Category("Fensavan.Display")]
+        public Color LabelHiWarnBackColor
+        {
+            get;
+            set;
+        } = Color.Red;
+
+        [Category("Fensavan.Display")]
+        public Color LabelHiWarnForeColor
+        {
+            get;
+            set;
+        } = Color.White;
+
+        [Category("Fensavan.Display")]
+        public Color LabelLowWarnBackColor
+        {
+            get;
+            set;
+        } = Color.Yellow;
+
+        [Category("Fensavan.Display")]
+        public Color LabelLowWarnForeColor
+        {
+            get;
+            set;
+        } = Color.Black;
+
+        [Category("Fensavan.Display")]
+        public Color InputBackColor
+        {
+            get;
+            set;
+        } = Color.White;
+
+        [Category("Fensavan.Display")]
+        public Color InputForeColor
+        {
+            get;
+            set;
+        } = SystemColors.ControlText;
+
+        [Category("Fensavan.Display"),
+            Description("input text that differs from the shown value")]
+        public Color InputForeColorOutOfSync
+        {
+            get;
+            set;
+        } = Color.DarkRed;
+
+        [Category("Fensavan.Display")]
+        public Color SelectionBackColor
+        {
+            get;
+            set;
+        } = Color.LightSteelBlue;
+
+        [Category("Fensavan.Display")]
+        public Color SelectionForeColor
+        {
+            get;
+            set;
+        } = SystemColors.ControlText;
 
         [Category("Fensavan.Display")]
         [Description("per value column: \"low:high\" or a text to match, separated by ';'")]

@@ -497,7 +497,11 @@ namespace D2StromCtrl {
                 }
             }
             // The test-beam displays have no Show property: their links start with their boxes.
-            if (value && !isDesignMode) for (int i = idx_T21R; i < displays.Length; i++) displays[i].StartLink(100);
+            if (value && !isDesignMode) {
+                for (int i = idx_T21R; i < displays.Length; i++) {
+                    displays[i].StartLink(100);
+                }
+            }
         }
         void setAveVisible(bool value) {
             if (!CCBvisible) value = false;

@@ -8,6 +8,8 @@ using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using static Fensavan.FensavanUtils;
+using static Fensavan.FensavanComponent;
+using static Fensavan.FensavanRectangle;
 using FensavanTransport;
 using System.Windows;
 
