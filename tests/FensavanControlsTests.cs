@@ -111,11 +111,20 @@ namespace Tests
                     Assert.True(panel.Visible);
                     Assert.Equal(Sine + "SINEDEV_0", panel.Tag);
                 }
+                Func<Control, string, MenuItem> item = (c, text) => c.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == text);
+                // Set Reference keeps the shown value; Restore Reference moves back to it and writes it.
                 f.Slider.SetSliderValue(4);
-                f.Slider.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == "Apply").PerformClick();
+                item(f.Slider, "Set Reference").PerformClick();
+                f.Slider.SetSliderValue(6);
+                item(f.Slider, "Apply").PerformClick();
+                Assert.Equal(6.0, Read("SINEDEV_1", "Amplitude"), 1);
+                item(f.Slider, "Restore Reference").PerformClick();
                 Assert.Equal(4.0, Read("SINEDEV_1", "Amplitude"), 1);
                 f.WheelSwitch.WheelSwitchValue = 3;
-                f.WheelSwitch.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == "Apply").PerformClick();
+                item(f.WheelSwitch, "Set Reference").PerformClick();
+                f.WheelSwitch.WheelSwitchValue = 5;
+                item(f.WheelSwitch, "Restore Reference").PerformClick();
+                Assert.Equal(3.0, f.WheelSwitch.WheelSwitchValue, 3);
                 Assert.Equal(3.0, Read("SINEDEV_1", "Frequency"), 3);
             });
         }
