@@ -73,7 +73,7 @@ namespace Tests
                 Assert.True(WaitFor(() => Output(form).Contains("debug level = 0")), Output(form));
                 Assert.StartsWith("\n>set debug=0\n>", Output(form));
                 Click(form, "dbg1Button");
-                Assert.True(WaitFor(() => fec.DebugLevel == 1));
+                Assert.True(WaitFor(() => Output(form).Contains("debug level = 1")), Output(form));
                 using (new TcpClient(Address[0], int.Parse(Address[1])))
                     Assert.True(WaitFor(() => Output(form).Contains(" tcp " + Address[0])), Output(form));
             }
@@ -84,12 +84,18 @@ namespace Tests
         public void AF2_StreamAttachAnswersAndClosesOnExit()
         {
             var form = Attach(Server);
-            Assert.True(WaitFor(() => Output(form).Contains("debug level = 0")), Output(form));
-            Click(form, "cmdClients");
-            Assert.True(WaitFor(() => Output(form).Contains("tcp " + Address[0])), Output(form));
-            int attached = fec.ClientCount;
-            form.Close();
-            Assert.True(WaitFor(() => fec.ClientCount == attached - 1));
+            var watch = Attach(Pipe);
+            try
+            {
+                Assert.True(WaitFor(() => Output(form).Contains("debug level = 0")), Output(form));
+                Click(form, "cmdClients");
+                Assert.True(WaitFor(() => Output(form).Contains("tcp " + Address[0])), Output(form));
+                Click(watch, "dbg1Button");
+                Assert.True(WaitFor(() => Output(watch).Contains("debug level = 1")), Output(watch));
+                form.Close();
+                Assert.True(WaitFor(() => Output(watch).Contains(" detached")), Output(watch));
+            }
+            finally { watch.Close(); }
         }
 
         [DllImport("libX11.so.6")]
@@ -162,20 +168,35 @@ namespace Tests
             var form = Attach(Server);
             try
             {
-                var replies = new[] { "cmdHelp", "commands:", "cmdClients", " clients", "cmdContracts", " contracts", "cmdConnections", "listening:",
-                    "cmdStats", " commands, ", "cmdModules", "mscorlib", "cmdTime", DateTime.Now.ToString("yyyy-MM-dd"), "cmdVersion", "FEC stand-in", "cmdSecurity", "name=" + Pipe };
-                for (int i = 0; i < replies.Length; i += 2)
-                {
-                    Get<RichTextBox>(form, "outputText").Clear();
-                    Click(form, replies[i]);
-                    Assert.True(WaitFor(() => Output(form).Contains(replies[i + 1])), replies[i] + ": " + Output(form));
-                }
-                foreach (int level in new[] { 1, 2, 3, 4, 0 })
+                foreach (int level in new[] { 1, 3, 4, 0, 2 })
                 {
                     Get<RichTextBox>(form, "outputText").Clear();
                     Click(form, level == 0 ? "dbgButton" : "dbg" + level + "Button");
-                    Assert.True(WaitFor(() => fec.DebugLevel == level && Output(form).Contains("debug level = " + level)), Output(form));
+                    Assert.True(WaitFor(() => Output(form).Contains("debug level = " + level)), Output(form));
                 }
+                // At debug level 2 the FEC shows each command it was sent.
+                var sent = new[] { "cmdHelp", "help", "cmdClients", "get clients", "cmdContracts", "get contracts", "cmdConnections", "get connections",
+                    "cmdStats", "get stats", "cmdModules", "get modules", "cmdTime", "get time", "cmdVersion", "get version", "cmdSecurity", "get settings" };
+                for (int i = 0; i < sent.Length; i += 2)
+                {
+                    Get<RichTextBox>(form, "outputText").Clear();
+                    Click(form, sent[i]);
+                    Assert.True(WaitFor(() => Output(form).Contains(": " + sent[i + 1] + "\n")), sent[i] + ": " + Output(form));
+                }
+            }
+            finally { form.Close(); }
+        }
+
+        [Fact]
+        public void EmptyCommandKeepsThePipe()
+        {
+            var form = Attach(Pipe);
+            try
+            {
+                Get<TextBox>(form, "cmdText").Text = "";
+                Click(form, "sendCmd");
+                PressEnter(form, "get time");
+                Assert.True(WaitFor(() => Output(form).Contains(DateTime.Now.ToString("yyyy-MM-dd"))), Output(form));
             }
             finally { form.Close(); }
         }

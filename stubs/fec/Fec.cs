@@ -54,10 +54,6 @@ namespace Fec
 
         public string PipePath => @"\\.\pipe\" + name;
 
-        public int DebugLevel { get { lock (clients) return debugLevel; } }
-
-        public int ClientCount { get { lock (clients) return clients.Count; } }
-
         public void Dispose()
         {
             pipeListener.Close();

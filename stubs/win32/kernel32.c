@@ -1,7 +1,8 @@
 /* Stand-in for the kernel32.dll named-pipe calls of AttachFec (CreateFileA, CreateEventA,
  * WriteFile, ReadFile, PeekNamedPipe, CloseHandle) under Mono. The pipe \\.\pipe\NAME is the Unix
  * SOCK_SEQPACKET socket of the same name in the abstract namespace, so each write is one message,
- * as on a message-mode pipe; a handle is the socket's descriptor. An event is an eventfd that a
+ * as on a message-mode pipe (an empty write sends nothing: a 0-byte message would read as the
+ * end of the connection); a handle is the socket's descriptor. An event is an eventfd that a
  * finished read or write sets. Reads and writes finish at once; a message longer than the read
  * buffer is cut. Handles 0 and -1 are invalid, as on Windows. */
 #include <errno.h>
@@ -70,7 +71,7 @@ int32_t WriteFile(intptr_t h, const char *buffer, uint32_t count, uint32_t *writ
     ssize_t n;
     if (written)
         *written = 0;
-    if (!valid(h) || (n = send(h, buffer, count, MSG_NOSIGNAL)) < 0)
+    if (!valid(h) || (n = count ? send(h, buffer, count, MSG_NOSIGNAL) : 0) < 0)
         return 0;
     if (written)
         *written = n;
