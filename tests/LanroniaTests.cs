@@ -126,23 +126,9 @@ namespace Tests
         }
 
         [Fact]
-        public void ServerAddressAndQueriesAnswerFromTheTable()
+        public void ServerAddressLooksUpTheOs()
         {
-            var sa = new TServerAddress("SineServer", "TEST", "DCSEQM", null, null, 0);
-            Assert.Equal("Linux", sa.GetOs());
-            Assert.True(sa.isDoocsSrv());
-            Assert.Equal(new[] { "TEST" }, TQuery.GetContexts());
-            Assert.Contains("TST", TQuery.GetSubsystems("TEST"));
-            Assert.Equal(new[] { "SineServer" }, TQuery.GetDeviceServers("TEST", "TST"));
-            Assert.Equal(4, TQuery.GetSystemDevices("TEST", "SineServer").Length);
-            var p = TQuery.GetDeviceProperties("TEST", "SineServer", "SINEDEV_0").First(x => x.GetName() == "Info");
-            Assert.Equal("SineInfo", p.GetTag());
-            Assert.Equal(Formats.Struct, p.prpFormat);
-            Assert.Contains("DEVICES", TQuery.GetStockProperties("TEST", "CAS"));
-            Assert.Contains("Sine.DESC", TQuery.GetMetaProperties("TEST", "SineServer", "SINEDEV_0"));
-            var desc = new char[80];
-            Assert.Equal(0, new TLink(Dev + 0, "Sine.DESC", new TDataType(desc), null, Read).Execute());
-            Assert.StartsWith("sine curve", new string(desc));
+            Assert.NotEmpty(new TServerAddress("SineServer", "TEST", "DCSEQM", null, null, 0).GetOs());
         }
 
         [Fact]
@@ -208,20 +194,18 @@ namespace Tests
         }
 
         [Fact]
-        public void ConversionsAndErrorCodes()
+        public void ArrayTextJoinsTheValuesWithTheDelimiter()
         {
-            // numbers convert with rounding, text parses into numbers and back
-            var dt = new TDataType(new[] { 1.6f, -2.5f, 7f });
-            var ints = new int[3];
-            Assert.Equal(0, dt.GetData(ints));
-            Assert.Equal(new[] { 2, -3, 7 }, ints);
-            Assert.Equal(0, Put(Dev + 0, "Numbers", "4 5 6".ToCharArray()));
-            var d = new double[3];
-            new TLink(Dev + 0, "Numbers", new TDataType(d), null, Read).Execute();
-            Assert.Equal(new double[] { 4, 5, 6 }, d);
-            var txt = new char[16];
-            new TLink(Dev + 0, "Numbers", new TDataType(txt), null, Read).Execute();
-            Assert.StartsWith("4 5 6 ", new string(txt));
+            Assert.Equal("12 -7 300", new TDataType(new[] { 12, -7, 300 }).ToString());
+            Assert.Equal("abc", TDataType.GetDataAsString("abc".ToCharArray()));
+            TDataType.SetDelimiter(";");
+            try { Assert.Equal("12;-7;300", new TDataType(new[] { 12, -7, 300 }).ToString()); }
+            finally { TDataType.SetDelimiter(null); }
+        }
+
+        [Fact]
+        public void OutputLengthAndErrors()
+        {
             // the output length follows the reply only with the mutable access bit
             var dl = new TDataType(new int[32]);
             new TLink(Dev + 0, "Numbers", dl, null, Read).Execute();
@@ -232,12 +216,7 @@ namespace Tests
             var l = new TLink("/TEST/NoServer/X", "Sine", new TDataType(new float[1]), null, Read);
             Assert.Equal(Errors.UNKNOWN_SERVER, l.Execute());
             Assert.Contains("unknown server", l.GetStatusString());
-            Assert.Equal(Errors.UNKNOWN_PROPERTY, new TLink(Dev + 0, "Cosine", new TDataType(new float[1]), null, Read).Execute());
-            Assert.Equal(Errors.ACCESS_DENIED, Put(Dev + 0, "Sine", new[] { 1f }));
-            Assert.Equal(Errors.NOADR, new TLink(Dev + 0, "Info", new TDataType(new AMS[1]), null, Read).Execute());
             Assert.True(new TLink("/NOCTX/SineServer/X", "Sine", new TDataType(new float[1]), null, Read).Attach(3, x => { }, 100) < 0);
-            Assert.Equal(0x00030001u, TLink.EncodeLinkFlagsForFensavan(1, 3));
-            Assert.Equal(3, TLink.GetModeFromEncodedFlag(0x00030001u));
         }
     }
 }

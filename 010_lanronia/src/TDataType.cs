@@ -1070,7 +1070,7 @@ namespace lanronia
             if (data is String)
                 return (String)data;
             else if (data is Array)
-                return ((Array)data).ToString();
+                return String.Join(delimiter, GetDataAsStringArray(data));
             int size;
             byte dtypeFmt = GetLanroniaType(data);
             switch (dtypeFmt)
@@ -1261,7 +1261,7 @@ namespace lanronia
             if (GetLanroniaType(data) == GetDataFormat())
             {
                 String[] ss = GetDataAsStringArray(data, 0, false);
-                foreach (String s in ss) builder.Append(s);
+                builder.Append(String.Join(delimiter, ss));
             }
             else
                 builder.Append(data.ToString());
