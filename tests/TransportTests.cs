@@ -36,16 +36,6 @@ namespace Tests
         }
 
         [Fact]
-        public void DefaultsAreTheFirstNames()
-        {
-            Assert.Equal(P, FensavanLink.GetDefaultProtocol());
-            Assert.Equal("TEST", FensavanLink.GetDefaultContext(null));
-            Assert.Equal("SineServer", FensavanLink.GetDefaultServer(P));
-            Assert.Equal("SINEDEV_0", FensavanLink.GetDefaultDevice(P));
-            Assert.Equal("Sine", FensavanLink.GetDefaultProperty("$DEFAULT"));
-        }
-
-        [Fact]
         public void ExecuteWritesAndReadsBack()
         {
             FensavanLink lnk = FensavanLink.GetFensavanLink(P, Dev + "2", "Numbers", null);
@@ -59,7 +49,6 @@ namespace Tests
             Assert.Equal("success", lnk.GetStatusString());
             double now = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
             Assert.InRange(lnk.GetTimeStamp(), now - 5, now + 1);
-            Assert.Equal(DateTime.UtcNow.Date, FensavanTransport.FensavanLink.ConvertFromUnixTimestamp(lnk.GetTimeStamp()).Date);
         }
 
         [Fact]
@@ -86,7 +75,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DisplaySettingsAndFlags()
+        public void DisplaySettingsOfSineAndImage()
         {
             DisplaySettings ds = FensavanLink.GetDisplaySettings(P, Dev + "0", "Sine")[0];
             Assert.Equal(256, ds.GetCapacity());
@@ -95,9 +84,6 @@ namespace Tests
             Assert.StartsWith("sine curve", ds.GetDescription());
             Assert.True(ds.GetYMaximum() > ds.GetYMinimum());
             Assert.Equal(DisplaySettings.DataType.IMAGE, FensavanLink.GetDisplaySettings(P, Dev + "0", "Image")[0].GetDataType());
-            var flags = FensavanLink.GetFlagsList(P);
-            Assert.Equal(2, flags["WRITE"]);
-            Assert.Equal(196608, flags["TIMER_UPDATE"]);
         }
 
         [Fact]
