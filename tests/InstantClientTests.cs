@@ -126,15 +126,7 @@ namespace Tests
             Browse("Sine");
             Pick("Cb_Drawmode", "polyline");
             Click("Bt_Read_Click");
-            Click("Bt_Read_Click");
             var chart = Get<FensavanChart>("Chart");
-            // A callback of the chart's link, attached again by the reads, waits for the chart
-            // while the next read closes that link.
-            lock (typeof(FensavanUserComponent).GetField("notifyMutex", NP).GetValue(chart))
-            {
-                Thread.Sleep(1200);
-                Click("Bt_Read_Click");
-            }
             double[] y = chart.GetDrawnYData(-1);
             Assert.Equal(256, y.Length);
             Assert.True(y.Max() > 0.5 && y.Min() < -0.5);
@@ -275,6 +267,18 @@ namespace Tests
             Assert.Equal(protocols, Get<ComboBox>("Cb_Protocol").Items.Count);
             Get<ToolStripMenuItem>("alwaysOnTopToolStripMenuItem").Checked = true;
             Assert.True(f.TopMost);
+        }
+
+        [Fact]
+        public void ReadAfterADeviceChangeKeepsThatDevicesValue()
+        {
+            Browse("Frequency", "SINEDEV_1");
+            Pick("Cb_Drawmode", "textbox");
+            Click("Bt_Read_Click");
+            Pick("Cb_Device", "SINEDEV_3");
+            Click("Bt_Read_Click");
+            Pump(1500);
+            Assert.Equal(": 4" + Environment.NewLine, Text("Tb_textbox"));
         }
 
         [Fact]

@@ -472,14 +472,15 @@ namespace Fensavan
             lnkComp.Detach();
         }
 
-        /// <summary>Detaches every link of the control and, when reattach is set, attaches again.</summary>
+        /// <summary>Detaches every link of the control and, when reattach is set, attaches again what was attached.</summary>
         public void Reset(bool reattach)
         {
             lock (notifyMutex)
             {
+                bool attached = GetAttachedLink() != null && GetAttachedLink().IsAttached();
                 lnkComp.Detach();
                 displaySettingsAcquired = false;
-                if (reattach) Attach();
+                if (reattach && attached) Attach();
             }
         }
 
