@@ -282,6 +282,26 @@ namespace Tests
         }
 
         [Fact]
+        public void ReadInTextModeShowsTheSystemStamp()
+        {
+            Browse("Frequency");
+            Pick("Cb_Drawmode", "textbox");
+            Get<ToolStripMenuItem>("showSystemToolStripMenuItem").Checked = true;
+            Click("Bt_Read_Click");
+            Assert.StartsWith("System stamp : ", Text("Lb_tt"));
+        }
+
+        [Fact]
+        public void SystemStampIsTheSystemStampOfTheRead()
+        {
+            Browse("Sine");
+            Pick("Cb_Drawmode", "polyline");
+            Get<ToolStripMenuItem>("showSystemToolStripMenuItem").Checked = true;
+            Click("Bt_Read_Click");
+            Assert.DoesNotContain("System stamp : 0", Get<FensavanChart>("Chart").FrameCaption);
+        }
+
+        [Fact]
         public void StatusBarViewersFollowTheAddress()
         {
             Browse("Sine");

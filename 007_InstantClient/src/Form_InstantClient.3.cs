@@ -448,7 +448,8 @@ namespace Instant_Client
 
             if (showSystemToolStripMenuItem.Checked)
             {
-                sys_stamp_string = Chart.GetLink().GetDataTag().ToString();
+                // A Read's stamp is fensavanLink1's: the chart has a link only while polling.
+                sys_stamp_string = (Chart.GetLink() == null ? fensavanLink1.GetDataTag() : Chart.GetLink().GetDataTag()).ToString();
                 Fensavan.FensavanUtils.SetComponentValue(Lb_tt, "Text", "System stamp : " + sys_stamp_string);
 
             }

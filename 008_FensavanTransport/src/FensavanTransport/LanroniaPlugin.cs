@@ -243,7 +243,7 @@ namespace FensavanTransport
 
         public double GetLinkTimestamp() { return lnk == null ? 0 : lnk.GetCompletionDataTimeStamp(); }
         public int GetLinkCompletionSize() { return lnk == null ? 0 : lnk.GetCompletionDataSize(); }
-        public int GetLinkTag() { return lnk == null ? 0 : (int)lnk.GetCompletionDataStamp(); }
+        public int GetLinkTag() { return lnk == null ? 0 : (int)lnk.GetCompletionSystemStamp(); }
 
         /// <summary>
         /// Exclusive write access: a call with the exclusive write access bit and no input.
