@@ -302,6 +302,17 @@ namespace Tests
         }
 
         [Fact]
+        public void FailedReadInAChartModeShowsTheStatusText()
+        {
+            Browse("Sine");
+            Pick("Cb_Drawmode", "polyline");
+            Get<ComboBox>("Cb_Device").Text = "SINEDEV_9";
+            Click("Bt_Read_Click");
+            Assert.True(Get<Panel>("Pn_textbox").Visible);
+            Assert.NotEqual("", Text("Tb_textbox"));
+        }
+
+        [Fact]
         public void StatusBarViewersFollowTheAddress()
         {
             Browse("Sine");

@@ -665,9 +665,12 @@ namespace Instant_Client
                 }
                 else
                 {
-                    // On a failed call the status text is shown in text mode in place of data.
-                    Chart.SetDisplayMode(FensavanChart.FensavanPlotMode.textbox);
+                    // On a failed call the status text is shown in text mode in place of data; the
+                    // draw mode comes back for the next Read.
+                    Chart.SetDisplayMode(drawmode = FensavanChart.FensavanPlotMode.textbox);
+                    setValidDisplay();
                     Create_Data(new string[] { fensavanLink1.GetStatusString() }, null);
+                    drawmode = (FensavanChart.FensavanPlotMode)Enum.Parse(typeof(FensavanChart.FensavanPlotMode), DrawmodeCB, true);
                 }
                 // The caption uses the link's timestamp and data tag, which are read before
                 // Detach.
