@@ -313,6 +313,16 @@ namespace Tests
         }
 
         [Fact]
+        public void OnePointChartSurvivesTheInputPanel()
+        {
+            Browse("Amplitude", "SINEDEV_0");
+            Pick("Cb_Drawmode", "polyline");
+            Click("Bt_Read_Click");
+            Get<CheckBox>("ChB_inputpanel").Checked = true;
+            Assert.True(Get<FensavanChart>("Chart").Visible);
+        }
+
+        [Fact]
         public void StatusBarViewersFollowTheAddress()
         {
             Browse("Sine");

@@ -245,6 +245,9 @@ namespace Fensavan
             for (int i = 0; i < n_display; i++)
             {
                 if (histo[i] == null) break;
+                // As prepareDraw: nothing before the first drawn data, and a hidden slot (one a
+                // refused Draw left unmade) only when it is the start slot.
+                if (!aFrame.drawFlag || histo[i].displayON == 0 && i != m_histstart) continue;
                 if (i == m_histstart) aFrame.getOxleftright(histo[i], sca[0]);
                 histo[i].mapScreen(-1);
             }
