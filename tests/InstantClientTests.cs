@@ -323,6 +323,15 @@ namespace Tests
         }
 
         [Fact]
+        public void InfoOnAnUnknownServerIsUnavailable()
+        {
+            Browse("Sine");
+            Get<ComboBox>("Cb_Server").Text = "NOSERVER";
+            Click("Bt_Info_Click");
+            Assert.Equal("<unavailable>", Text("Tb_textbox"));
+        }
+
+        [Fact]
         public void StatusBarViewersFollowTheAddress()
         {
             Browse("Sine");

@@ -54,12 +54,13 @@ namespace FensavanTransport
         }
 
         /// <summary>
-        /// The server part of the address with its operating system.
+        /// The server part of the address with its operating system; null when the server does not answer.
         /// </summary>
         public String GetConnectionHostAddress(String Address, String Property)
         {
             string[] a = Split(Address);
-            return "/" + a[0] + "/" + a[1] + " (" + StrUtils.Trim(TQuery.GetServerOS(a[0], a[1])) + ")";
+            string os = StrUtils.Trim(TQuery.GetServerOS(a[0], a[1]));
+            return os.Length == 0 ? null : "/" + a[0] + "/" + a[1] + " (" + os + ")";
         }
 
         /// <summary>
