@@ -332,6 +332,33 @@ namespace Tests
         }
 
         [Fact]
+        public void ExportAfterAReadWritesTheValuesShown()
+        {
+            Browse("Sine");
+            Pick("Cb_Drawmode", "polyline");
+            Click("Bt_Read_Click");
+            string path = Path.Combine(Path.GetTempPath(), "ic-export.txt");
+            File.Delete(path);
+            // The save dialog (Mono's own form) gets the path in its file name box and is accepted.
+            var t = new System.Windows.Forms.Timer { Interval = 300 };
+            t.Tick += (s, e) =>
+            {
+                t.Stop();
+                Form d = Application.OpenForms.Cast<Form>().Last();
+                Controls(d).OfType<ComboBox>().First(c => c.Text == "newfile.txt").Text = path;
+                ((Button)d.AcceptButton).PerformClick();
+            };
+            t.Start();
+            Click("ExportDataToolStripMenuItem_Click");
+            Assert.Equal(256, File.ReadAllLines(path).Length);
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> Controls(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Controls(x)));
+        }
+
+        [Fact]
         public void StatusBarViewersFollowTheAddress()
         {
             Browse("Sine");

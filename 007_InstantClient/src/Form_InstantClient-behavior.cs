@@ -227,10 +227,10 @@ namespace Instant_Client
 				if (stream != null)		// ストリームはnullでない場合
 				{
 					
-					// Each element of the link output goes on its own line, ending with "\n" and
-					// not "\r\n". Before the chart has a link (no poll yet) there is none, and the
-					// file stays empty.
-					dynamic channels = Chart.GetLinkOutput() ?? new object[0];
+					// Each element of the data shown goes on its own line, ending with "\n" and
+					// not "\r\n": the chart link's output while polling, else the last Read's or
+					// poll's data. Before any there is none, and the file stays empty.
+					dynamic channels = Chart.GetLinkOutput() ?? linkOutData ?? new object[0];
 
 					StreamWriter swWriter = new StreamWriter(stream);
 					foreach(var ch in channels)
