@@ -359,6 +359,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ReloadNamesAfterASettingsStartKeepsTheProtocol()
+        {
+            Call("Create_propertyfile");
+            using (var next = Open())
+            {
+                typeof(Form_InstantClient).GetMethod("ReloadNamesToolStripMenuItem_Click", NP).Invoke(next, new object[] { next, EventArgs.Empty });
+                Assert.Equal("LANRONIA", Get<ComboBox>(next, "Cb_Protocol").Text);
+            }
+        }
+
+        [Fact]
         public void StatusBarViewersFollowTheAddress()
         {
             Browse("Sine");

@@ -285,7 +285,7 @@ namespace Instant_Client
 		private void ReloadNamesToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			protocol_list = FensavanUtils.GetProtocolList();
-			protocol = default_protocol;
+			protocol = default_protocol = FensavanUtils.GetDefaultProtocol();
 			Cb_Protocol.Items.Clear();
 			foreach (string provocol in protocol_list)
 			{
