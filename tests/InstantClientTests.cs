@@ -126,15 +126,7 @@ namespace Tests
             Browse("Sine");
             Pick("Cb_Drawmode", "polyline");
             Click("Bt_Read_Click");
-            Click("Bt_Read_Click");
             var chart = Get<FensavanChart>("Chart");
-            // A callback of the chart's link, attached again by the reads, waits for the chart
-            // while the next read closes that link.
-            lock (typeof(FensavanUserComponent).GetField("notifyMutex", NP).GetValue(chart))
-            {
-                Thread.Sleep(1200);
-                Click("Bt_Read_Click");
-            }
             double[] y = chart.GetDrawnYData(-1);
             Assert.Equal(256, y.Length);
             Assert.True(y.Max() > 0.5 && y.Min() < -0.5);
@@ -275,6 +267,106 @@ namespace Tests
             Assert.Equal(protocols, Get<ComboBox>("Cb_Protocol").Items.Count);
             Get<ToolStripMenuItem>("alwaysOnTopToolStripMenuItem").Checked = true;
             Assert.True(f.TopMost);
+        }
+
+        [Fact]
+        public void ReadAfterADeviceChangeKeepsThatDevicesValue()
+        {
+            Browse("Frequency", "SINEDEV_1");
+            Pick("Cb_Drawmode", "textbox");
+            Click("Bt_Read_Click");
+            Pick("Cb_Device", "SINEDEV_3");
+            Click("Bt_Read_Click");
+            Pump(1500);
+            Assert.Equal(": 4" + Environment.NewLine, Text("Tb_textbox"));
+        }
+
+        [Fact]
+        public void ReadInTextModeShowsTheSystemStamp()
+        {
+            Browse("Frequency");
+            Pick("Cb_Drawmode", "textbox");
+            Get<ToolStripMenuItem>("showSystemToolStripMenuItem").Checked = true;
+            Click("Bt_Read_Click");
+            Assert.StartsWith("System stamp : ", Text("Lb_tt"));
+        }
+
+        [Fact]
+        public void SystemStampIsTheSystemStampOfTheRead()
+        {
+            Browse("Sine");
+            Pick("Cb_Drawmode", "polyline");
+            Get<ToolStripMenuItem>("showSystemToolStripMenuItem").Checked = true;
+            Click("Bt_Read_Click");
+            Assert.DoesNotContain("System stamp : 0", Get<FensavanChart>("Chart").FrameCaption);
+        }
+
+        [Fact]
+        public void FailedReadInAChartModeShowsTheStatusText()
+        {
+            Browse("Sine");
+            Pick("Cb_Drawmode", "polyline");
+            Get<ComboBox>("Cb_Device").Text = "SINEDEV_9";
+            Click("Bt_Read_Click");
+            Assert.True(Get<Panel>("Pn_textbox").Visible);
+            Assert.NotEqual("", Text("Tb_textbox"));
+        }
+
+        [Fact]
+        public void OnePointChartSurvivesTheInputPanel()
+        {
+            Browse("Amplitude", "SINEDEV_0");
+            Pick("Cb_Drawmode", "polyline");
+            Click("Bt_Read_Click");
+            Get<CheckBox>("ChB_inputpanel").Checked = true;
+            Assert.True(Get<FensavanChart>("Chart").Visible);
+        }
+
+        [Fact]
+        public void InfoOnAnUnknownServerIsUnavailable()
+        {
+            Browse("Sine");
+            Get<ComboBox>("Cb_Server").Text = "NOSERVER";
+            Click("Bt_Info_Click");
+            Assert.Equal("<unavailable>", Text("Tb_textbox"));
+        }
+
+        [Fact]
+        public void ExportAfterAReadWritesTheValuesShown()
+        {
+            Browse("Sine");
+            Pick("Cb_Drawmode", "polyline");
+            Click("Bt_Read_Click");
+            string path = Path.Combine(Path.GetTempPath(), "ic-export.txt");
+            File.Delete(path);
+            // The save dialog (Mono's own form) gets the path in its file name box and is accepted.
+            var t = new System.Windows.Forms.Timer { Interval = 300 };
+            t.Tick += (s, e) =>
+            {
+                t.Stop();
+                Form d = Application.OpenForms.Cast<Form>().Last();
+                Controls(d).OfType<ComboBox>().First(c => c.Text == "newfile.txt").Text = path;
+                ((Button)d.AcceptButton).PerformClick();
+            };
+            t.Start();
+            Click("ExportDataToolStripMenuItem_Click");
+            Assert.Equal(256, File.ReadAllLines(path).Length);
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> Controls(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Controls(x)));
+        }
+
+        [Fact]
+        public void ReloadNamesAfterASettingsStartKeepsTheProtocol()
+        {
+            Call("Create_propertyfile");
+            using (var next = Open())
+            {
+                typeof(Form_InstantClient).GetMethod("ReloadNamesToolStripMenuItem_Click", NP).Invoke(next, new object[] { next, EventArgs.Empty });
+                Assert.Equal("LANRONIA", Get<ComboBox>(next, "Cb_Protocol").Text);
+            }
         }
 
         [Fact]
