@@ -238,6 +238,26 @@ namespace Tests
         }
 
         [Fact]
+        public void FC4_SettingsOnTheRunningLinkedChartTakeEffect()
+        {
+            Ui.OnPanel(f =>
+            {
+                var c = f.Chart;
+                Func<int> id = () => c.GetAttachedLink().GetDisplayId();
+                Assert.True(Ui.Pump(() => id() >= 0), "no linked trace");
+                c.PlotMode = Mode.histogram;
+                Assert.True(Ui.Pump(() => c.GetDisplayMode() == Mode.histogram), "plot mode");
+                c.PlotMode = Mode.polyline;
+                c.Fitting = FensavanChart.FensavanFitStyle.LINE_FIT;
+                Assert.True(Ui.Pump(() => id() >= 0 && c.GetCurveFitResults(id()) != null), "fit");
+                c.Fitting = FensavanChart.FensavanFitStyle.NONE;
+                c.AutoTrendUpdate = true;
+                Assert.True(Ui.Pump(() => id() >= 0 && c.GraphStyle == FensavanChart.FensavanGraphStyle.TIME_LIN
+                    && Math.Abs(c.GetDrawnXData(id()).Last() - FensavanUserComponent.getUtcNow()) < 10), "trend");
+            });
+        }
+
+        [Fact]
         public void FC4_PrintScreenPrintsAPage()
         {
             OnChart(c =>

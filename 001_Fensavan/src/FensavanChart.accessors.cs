@@ -257,8 +257,10 @@ namespace Fensavan
         private int getDisplayMode() { return displayMode; }
         private void setDisplayMode(int m)
         {
+            int old = displayMode;
             displayMode = Enum.IsDefined(typeof(FensavanPlotMode), m) ? m : 0;
             setGlobalDisplayMode();
+            if (displayMode != old) redrawLinkedTraces();
             OnPropertyChanged("PlotMode");
         }
         private int getDrawWidth() { return drawWidth; }
@@ -302,7 +304,7 @@ namespace Fensavan
 
         private FensavanFitStyle getFensavanFitStyle() { return getFensavanFitStyle(FFT); }
         private FensavanFitStyle getFensavanFitStyle(int fit) { return Enum.IsDefined(typeof(FensavanFitStyle), fit) ? (FensavanFitStyle)fit : FensavanFitStyle.NONE; }
-        private void setFensavanFitStyle(FensavanFitStyle v) { FFT = (int)v; OnPropertyChanged("Fitting"); }
+        private void setFensavanFitStyle(FensavanFitStyle v) { if ((int)v != FFT) { FFT = (int)v; redrawLinkedTraces(); } OnPropertyChanged("Fitting"); }
 
         private FensavanZoomModes getFensavanZoomMode() { return (FensavanZoomModes)zooming; }
         private void setFensavanZoomMode(FensavanZoomModes v)
@@ -327,7 +329,31 @@ namespace Fensavan
             OnPropertyChanged("AutoScaleUpdate");
         }
         private bool getAutoTrend() { return autoTrend; }
-        private void setAutoTrend(bool v) { autoTrend = v; OnPropertyChanged("AutoTrendUpdate"); }
+        private void setAutoTrend(bool v)
+        {
+            if (v != autoTrend)
+            {
+                autoTrend = v;
+                // Back from a trend, the link's next update sets up its own X axis again.
+                if (!v && isTrendDisplay())
+                {
+                    setFensavanGraphStyle(isLinearY() ? FensavanGraphStyle.LIN_LIN : FensavanGraphStyle.LIN_LOG);
+                    xScaleSetByUser = displaySettingsAcquired = false;
+                }
+                redrawLinkedTraces();
+            }
+            OnPropertyChanged("AutoTrendUpdate");
+        }
+        /// <summary>Clears the traces the links have drawn, so that each link's next update draws
+        /// its trace anew with the chart's current plot mode, fit and trend settings. A setting
+        /// switched while an update draws (AddPoints, persistence) belongs to that drawing.</summary>
+        private void redrawLinkedTraces()
+        {
+            FensavanControl.FensavanLink[] lnks = FensavanControl.FensavanLink.GetFensavanLinkTable(this);
+            if (lnks == null || System.Threading.Monitor.IsEntered(updateLock) || !lnks.Any(l => l.GetDisplayId() >= 0)) return;
+            ClearScreen();
+            foreach (FensavanControl.FensavanLink l in lnks) l.SetDisplayId(-1);
+        }
         private int getTrendDepth() { return TrendDepthInPoints; }
         private void setTrendDepth(int v) { TrendDepthInPoints = Math.Max(2, v); OnPropertyChanged("LinkTrendDepth"); }
         private double getTrendDepthHours() { return TrendDepthInSeconds / 3600.0; }
