@@ -258,6 +258,20 @@ namespace Tests
         }
 
         [Fact]
+        public void FC4_ReferenceShowsOnTheDefaultBackground()
+        {
+            Ui.OnPanel(f =>
+            {
+                var c = f.Chart;
+                Assert.True(Ui.Pump(() => c.GetAttachedLink().GetDisplayId() >= 0), "no linked trace");
+                int before = Count(c, Color.Black);
+                c.ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Set current data as reference").PerformClick();
+                Ui.Pump(() => false, 1500);   // the live trace moves on from its copy
+                Assert.True(Count(c, Color.Black) > before + 200);
+            });
+        }
+
+        [Fact]
         public void FC4_PrintScreenPrintsAPage()
         {
             OnChart(c =>

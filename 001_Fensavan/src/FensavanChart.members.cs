@@ -54,8 +54,8 @@ namespace Fensavan
         internal double wrapxmin, wrapxmax;
         internal int drawWidth = 1, drawStyle, drawWidthPointsLimit = 1000, keepWidth = 1, keepStyle, keepDepth = 5;
         internal int gridStyle = 2;
-        internal Color keepColor = Color.Gray, foreColor = Color.Lime, backColor = Color.Black;
-        internal SolidBrush backBrush = new SolidBrush(Color.Black);
+        internal Color keepColor = Color.Gray, foreColor = Color.Lime, backColor = Color.DarkSlateGray;
+        internal SolidBrush backBrush = new SolidBrush(Color.DarkSlateGray);
         internal Pen stroke = new Pen(Color.White);
         internal bool invert, forceWidth, persistenceOn, useAbsoluteValues, textAntiAliasing, weightStatistics;
         internal bool appendLineIndexInTextMode, printTextLine;
