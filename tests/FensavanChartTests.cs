@@ -228,12 +228,6 @@ namespace Tests
                 Assert.Equal(FensavanChart.FensavanGraphStyle.TIME_LIN, c.GraphStyle);
                 double now = FensavanUserComponent.getUtcNow();
                 Assert.True(Math.Abs(c.GetDrawnXData(0).Last() - now) < 10);
-                using (var f = new FensavanTrendForm(c.GetAttachedLink()))
-                {
-                    f.Show();
-                    int did = f.ShowTrend(3600);
-                    Assert.True(did >= 0 && f.Chart.GetNumberDrawnData(did) > 1);
-                }
             }, "Value", c => c.AutoTrendUpdate = true);
         }
 
@@ -269,6 +263,30 @@ namespace Tests
                 Ui.Pump(() => false, 1500);   // the live trace moves on from its copy
                 Assert.True(Count(c, Color.Black) > before + 200);
             });
+        }
+
+        [Fact]
+        public void FC4_TrendsViewerOpensTheTrendOfItsEntry()
+        {
+            Ui.OnSta(() =>
+            {
+                using (var f = new FensavanForm())
+                {
+                    var bar = new FensavanStatusBar();
+                    f.Controls.Add(bar);
+                    f.Show();
+                    // as InstantClient lists its selected address and property
+                    bar.GetTrendViewer().SetStartupList("/TEST/SineServer/SINEDEV_0/Value");
+                    bar.Items.Cast<ToolStripItem>().Single(i => i.Text == "Trends").PerformClick();
+                    var list = (ListBox)typeof(FensavanTrendViewer).GetField("list", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar.GetTrendViewer());
+                    list.SelectedIndex = 0;
+                    typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+                    var t = Application.OpenForms.OfType<FensavanTrendForm>().Single();
+                    Assert.Equal("Value", t.trendLink.GetProperty());
+                    Assert.True(Ui.Pump(() => t.trendLink.GetDisplayId() >= 0 && t.Chart.GetNumberDrawnData(t.trendLink.GetDisplayId()) > 3), "no trend");
+                    t.Close();
+                }
+            }, "on the status bar");
         }
 
         [Fact]
