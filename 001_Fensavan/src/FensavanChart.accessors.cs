@@ -352,7 +352,12 @@ namespace Fensavan
             FensavanControl.FensavanLink[] lnks = FensavanControl.FensavanLink.GetFensavanLinkTable(this);
             if (lnks == null || System.Threading.Monitor.IsEntered(updateLock) || !lnks.Any(l => l.GetDisplayId() >= 0)) return;
             ClearScreen();
-            foreach (FensavanControl.FensavanLink l in lnks) l.SetDisplayId(-1);
+            foreach (FensavanControl.FensavanLink l in lnks)
+            {
+                // the trace's fit partner is cleared with it, not taken on by the slot's next trace
+                if (l.GetDisplayId() >= 0) histo[l.GetDisplayId()].partnerIndex = -1;
+                l.SetDisplayId(-1);
+            }
         }
         private int getTrendDepth() { return TrendDepthInPoints; }
         private void setTrendDepth(int v) { TrendDepthInPoints = Math.Max(2, v); OnPropertyChanged("LinkTrendDepth"); }
