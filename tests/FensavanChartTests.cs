@@ -228,13 +228,65 @@ namespace Tests
                 Assert.Equal(FensavanChart.FensavanGraphStyle.TIME_LIN, c.GraphStyle);
                 double now = FensavanUserComponent.getUtcNow();
                 Assert.True(Math.Abs(c.GetDrawnXData(0).Last() - now) < 10);
-                using (var f = new FensavanTrendForm(c.GetAttachedLink()))
-                {
-                    f.Show();
-                    int did = f.ShowTrend(3600);
-                    Assert.True(did >= 0 && f.Chart.GetNumberDrawnData(did) > 1);
-                }
             }, "Value", c => c.AutoTrendUpdate = true);
+        }
+
+        [Fact]
+        public void FC4_SettingsOnTheRunningLinkedChartTakeEffect()
+        {
+            Ui.OnPanel(f =>
+            {
+                var c = f.Chart;
+                Func<int> id = () => c.GetAttachedLink().GetDisplayId();
+                Assert.True(Ui.Pump(() => id() >= 0), "no linked trace");
+                c.PlotMode = Mode.histogram;
+                Assert.True(Ui.Pump(() => c.GetDisplayMode() == Mode.histogram), "plot mode");
+                c.PlotMode = Mode.polyline;
+                c.Fitting = FensavanChart.FensavanFitStyle.LINE_FIT;
+                Assert.True(Ui.Pump(() => id() >= 0 && c.GetCurveFitResults(id()) != null), "fit");
+                c.Fitting = FensavanChart.FensavanFitStyle.NONE;
+                c.AutoTrendUpdate = true;
+                Assert.True(Ui.Pump(() => id() >= 0 && c.GraphStyle == FensavanChart.FensavanGraphStyle.TIME_LIN
+                    && Math.Abs(c.GetDrawnXData(id()).Last() - FensavanUserComponent.getUtcNow()) < 10), "trend");
+            });
+        }
+
+        [Fact]
+        public void FC4_ReferenceShowsOnTheDefaultBackground()
+        {
+            Ui.OnPanel(f =>
+            {
+                var c = f.Chart;
+                Assert.True(Ui.Pump(() => c.GetAttachedLink().GetDisplayId() >= 0), "no linked trace");
+                int before = Count(c, Color.Black);
+                c.ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Set current data as reference").PerformClick();
+                Ui.Pump(() => false, 1500);   // the live trace moves on from its copy
+                Assert.True(Count(c, Color.Black) > before + 200);
+            });
+        }
+
+        [Fact]
+        public void FC4_TrendsViewerOpensTheTrendOfItsEntry()
+        {
+            Ui.OnSta(() =>
+            {
+                using (var f = new FensavanForm())
+                {
+                    var bar = new FensavanStatusBar();
+                    f.Controls.Add(bar);
+                    f.Show();
+                    // as InstantClient lists its selected address and property
+                    bar.GetTrendViewer().SetStartupList("/TEST/SineServer/SINEDEV_0/Value");
+                    bar.Items.Cast<ToolStripItem>().Single(i => i.Text == "Trends").PerformClick();
+                    var list = (ListBox)typeof(FensavanTrendViewer).GetField("list", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar.GetTrendViewer());
+                    list.SelectedIndex = 0;
+                    typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+                    var t = Application.OpenForms.OfType<FensavanTrendForm>().Single();
+                    Assert.Equal("Value", t.trendLink.GetProperty());
+                    Assert.True(Ui.Pump(() => t.trendLink.GetDisplayId() >= 0 && t.Chart.GetNumberDrawnData(t.trendLink.GetDisplayId()) > 3), "no trend");
+                    t.Close();
+                }
+            }, "on the status bar");
         }
 
         [Fact]
