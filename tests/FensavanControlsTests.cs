@@ -66,6 +66,21 @@ namespace Tests
         }
 
         [Fact]
+        public void FC2_AfterItsWriteTheSliderFollowsAnotherClientsWrite()
+        {
+            Ui.OnPanel(f =>
+            {
+                Ui.Pump(() => false, 1500);
+                f.Slider.SetSliderValue(3);
+                f.Slider.Controls.OfType<Button>().First(b => b.Text == "set").PerformClick();
+                using (var c = new FensavanComponent { LinkProtocol = "LANRONIA", LinkAddress = Sine + "SINEDEV_1", LinkProperty = "Amplitude" })
+                    Assert.Equal(0, c.Execute(new float[1], new[] { 9f }, "WRITE", 1000));
+                Label readback = All(f.Slider).OfType<Label>().First(l => l.Name == "ReadbackLabel");
+                Assert.True(Ui.Pump(() => IsNumber(readback.Text) && double.Parse(readback.Text) == 9), "readback " + readback.Text);
+            });
+        }
+
+        [Fact]
         public void FC2_AWriteTheServerRefusesIsReportedAndNotShownAsSet()
         {
             Ui.OnPanel(f =>

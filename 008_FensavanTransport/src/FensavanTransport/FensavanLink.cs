@@ -66,13 +66,15 @@ namespace FensavanTransport
         }
 
         /// <summary>
-        /// The key of a connection: the control's hash, then //protocol/address[property]. The data
-        /// objects and flags do not take part. A null address gives no key.
+        /// The key of a connection: the control's hash, then //protocol/address[property]. Of the data
+        /// objects only a write (input data without an output object) counts: it gets a key of its
+        /// own, so it does not take over the attached link of its address and property and drop
+        /// that link's output object. The flags do not take part. A null address gives no key.
         /// </summary>
         public static string MakeConnectionKey(string protocol, string address, string property, object dataOut, object dataIn, int flags, object fensavan)
         {
             if (address == null) return null;
-            return (fensavan == null ? "" : fensavan.GetHashCode().ToString()) + "//" + protocol + address + "[" + property + "]";
+            return (fensavan == null ? "" : fensavan.GetHashCode().ToString()) + "//" + protocol + address + "[" + property + "]" + (dataOut == null && dataIn != null ? "<-" : "");
         }
 
         public static DateTime ConvertFromUnixTimestamp(double unixTime)
