@@ -185,6 +185,17 @@ namespace Tests
             });
         }
 
+        [Fact]
+        public void FC6_ARunningGaugeSetToANewAddressIsLinkedToItAlone()
+        {
+            Ui.OnPanel(f =>
+            {
+                Ui.Pump(() => false, 1500);
+                f.Gauge.LinkAddress = Sine + "SINEDEV_1";
+                Assert.Equal(new[] { Sine + "SINEDEV_1" }, FensavanControl.FensavanLink.GetFensavanLinkTable(f.Gauge).Select(l => l.GetAddress()));
+            });
+        }
+
         private static System.Collections.Generic.IEnumerable<Control> All(Control c)
         {
             foreach (Control k in c.Controls)

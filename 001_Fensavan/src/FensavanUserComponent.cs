@@ -273,7 +273,7 @@ namespace Fensavan
         public string LinkAddress
         {
             get { return lnkComp.LinkAddress; }
-            set { displaySettingsAcquired = false; lnkComp.LinkAddress = value; }
+            set { displaySettingsAcquired = false; lnkComp.LinkAddress = value; relink(); }
         }
 
         [Category("Fensavan.Transport")]
@@ -281,7 +281,7 @@ namespace Fensavan
         public string LinkProtocol
         {
             get { return lnkComp.LinkProtocol; }
-            set { lnkComp.LinkProtocol = value; }
+            set { lnkComp.LinkProtocol = value; relink(); }
         }
 
         [Category("Fensavan.Transport")]
@@ -313,7 +313,7 @@ namespace Fensavan
         public string LinkDevice
         {
             get { return lnkComp.LinkDevice; }
-            set { displaySettingsAcquired = false; lnkComp.LinkDevice = value; }
+            set { displaySettingsAcquired = false; lnkComp.LinkDevice = value; relink(); }
         }
 
         [Category("Fensavan.Transport")]
@@ -321,7 +321,7 @@ namespace Fensavan
         public string LinkProperty
         {
             get { return lnkComp.LinkProperty; }
-            set { displaySettingsAcquired = false; lnkComp.LinkProperty = value; }
+            set { displaySettingsAcquired = false; lnkComp.LinkProperty = value; relink(); }
         }
 
         [Category("Fensavan.Transport")]
@@ -480,6 +480,26 @@ namespace Fensavan
                 lnkComp.Detach();
                 displaySettingsAcquired = false;
                 if (reattach) Attach();
+            }
+        }
+
+        /// <summary>
+        /// A running control that attaches its link by itself follows a new address, property or
+        /// protocol: its links are detached (the component's own auto attach may already have
+        /// added the new one beside the old), a chart's traces cleared, and the new one attached.
+        /// Nothing is attached while the property is unavailable (the link dialog clears it with
+        /// the server).
+        /// </summary>
+        private void relink()
+        {
+            if (!lateInitializationDone || !AutoLinkAttach || isUNAVAILABLE(LinkProperty)) return;
+            FensavanControl.FensavanLink[] tbl = FensavanControl.FensavanLink.GetFensavanLinkTable(this);
+            if (tbl.Length == 1 && tbl[0] == findLink(LinkAddress, LinkProperty) && string.Equals(tbl[0].GetProtocol(), LinkProtocol, StringComparison.OrdinalIgnoreCase)) return;
+            lock (notifyMutex)
+            {
+                lnkComp.Detach();
+                if (this is FensavanChart) ((FensavanChart)this).ClearScreen();
+                Attach();
             }
         }
 
