@@ -196,6 +196,20 @@ namespace Tests
             });
         }
 
+        [Fact]
+        public void FC6_ARunningVideoSetToANewAddressGetsNoMoreUpdatesOfTheOld()
+        {
+            Ui.OnPanel(f =>
+            {
+                Ui.Pump(() => false, 1500);
+                f.Video.LinkAddress = Sine + "SINEDEV_1";
+                var ids = new System.Collections.Generic.List<int>();
+                f.Video.fensavanLinkUpdate += (s, l) => ids.Add(l.GetLinkId());
+                Ui.Pump(() => false, 2500);
+                Assert.True(ids.Count > 0 && ids.All(i => i >= 0), "link ids " + string.Join(",", ids));
+            });
+        }
+
         private static System.Collections.Generic.IEnumerable<Control> All(Control c)
         {
             foreach (Control k in c.Controls)

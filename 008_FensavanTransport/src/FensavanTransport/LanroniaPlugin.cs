@@ -27,7 +27,7 @@ namespace FensavanTransport
         object dout, din;
         int offset, length, flags;
         TLink lnk = null;                      // the link of the last call, attached or not
-        bool attached = false;
+        TLink attached = null;                 // the attached link, which later calls do not replace
         int lastStatus = -1;                   // status at the last HasLinkStatusChanged
         List<double[]> history = new List<double[]>();   // time and first value of each update
 
@@ -118,17 +118,19 @@ namespace FensavanTransport
                 if (c != null) c.setCallbackPending(true);
                 if (cb != null) cb.callback(fensavanLink);
             }, interval);
-            attached = id >= 0;
+            attached = id >= 0 ? lnk : null;
             return id;
         }
 
         /// <summary>
-        /// Closes the attached link; with none there is nothing to close.
+        /// Closes the attached link, not the link of a later Execute or image read; with none there
+        /// is nothing to close.
         /// </summary>
         public int Detach()
         {
-            if (!attached) return 0;
-            attached = false;
+            if (attached == null) return 0;
+            lnk = attached;
+            attached = null;
             return lnk.Close();
         }
 
@@ -510,7 +512,7 @@ namespace FensavanTransport
          */
         public String[] GetConnectionList(bool activeOnly)
         {
-            if (addr == null || (activeOnly && !attached)) return new string[0];
+            if (addr == null || (activeOnly && attached == null)) return new string[0];
             return new string[] { addr + "[" + prop + "]" };
         }
 
