@@ -49,6 +49,7 @@ namespace ControlPanel
             RadioButton.DescList = new[] { "amplitude 1", "amplitude 5" };
             RadioButton.ValList = new[] { "1", "5" };
             Add(BitRegister, "SINEDEV_3", "Numbers", 10, 240, 300, 80);
+            BitRegister.IsEditable = true;
             Add(Video, "SINEDEV_0", "Image", 320, 240, 200, 160);
             Add(Oval, "SINEDEV_0", "Value", 530, 240, 90, 90);
             Oval.ThresholdHighWarn = 0.5;
