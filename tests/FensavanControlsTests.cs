@@ -66,6 +66,21 @@ namespace Tests
         }
 
         [Fact]
+        public void FC2_AfterItsWriteTheSliderFollowsAnotherClientsWrite()
+        {
+            Ui.OnPanel(f =>
+            {
+                Ui.Pump(() => false, 1500);
+                f.Slider.SetSliderValue(3);
+                f.Slider.Controls.OfType<Button>().First(b => b.Text == "set").PerformClick();
+                using (var c = new FensavanComponent { LinkProtocol = "LANRONIA", LinkAddress = Sine + "SINEDEV_1", LinkProperty = "Amplitude" })
+                    Assert.Equal(0, c.Execute(new float[1], new[] { 9f }, "WRITE", 1000));
+                Label readback = All(f.Slider).OfType<Label>().First(l => l.Name == "ReadbackLabel");
+                Assert.True(Ui.Pump(() => IsNumber(readback.Text) && double.Parse(readback.Text) == 9), "readback " + readback.Text);
+            });
+        }
+
+        [Fact]
         public void FC2_AWriteTheServerRefusesIsReportedAndNotShownAsSet()
         {
             Ui.OnPanel(f =>
@@ -176,6 +191,31 @@ namespace Tests
                 };
                 new LinkAddressEditor().EditValue(site, site, f.Gauge.AddressEditor);
                 Assert.Equal(Sine + "SINEDEV_1", f.Gauge.LinkAddress);
+            });
+        }
+
+        [Fact]
+        public void FC6_ARunningGaugeSetToANewAddressIsLinkedToItAlone()
+        {
+            Ui.OnPanel(f =>
+            {
+                Ui.Pump(() => false, 1500);
+                f.Gauge.LinkAddress = Sine + "SINEDEV_1";
+                Assert.Equal(new[] { Sine + "SINEDEV_1" }, FensavanControl.FensavanLink.GetFensavanLinkTable(f.Gauge).Select(l => l.GetAddress()));
+            });
+        }
+
+        [Fact]
+        public void FC6_ARunningVideoSetToANewAddressGetsNoMoreUpdatesOfTheOld()
+        {
+            Ui.OnPanel(f =>
+            {
+                Ui.Pump(() => false, 1500);
+                f.Video.LinkAddress = Sine + "SINEDEV_1";
+                var ids = new System.Collections.Generic.List<int>();
+                f.Video.fensavanLinkUpdate += (s, l) => ids.Add(l.GetLinkId());
+                Ui.Pump(() => false, 2500);
+                Assert.True(ids.Count > 0 && ids.All(i => i >= 0), "link ids " + string.Join(",", ids));
             });
         }
 
