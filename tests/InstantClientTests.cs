@@ -272,13 +272,14 @@ namespace Tests
         [Fact]
         public void ReadAfterADeviceChangeKeepsThatDevicesValue()
         {
-            Browse("Frequency", "SINEDEV_1");
+            // SINEDEV_0's frequency (1) is one that no test writes
+            Browse("Frequency", "SINEDEV_3");
             Pick("Cb_Drawmode", "textbox");
             Click("Bt_Read_Click");
-            Pick("Cb_Device", "SINEDEV_3");
+            Pick("Cb_Device", "SINEDEV_0");
             Click("Bt_Read_Click");
             Pump(1500);
-            Assert.Equal(": 4" + Environment.NewLine, Text("Tb_textbox"));
+            Assert.Equal(": 1" + Environment.NewLine, Text("Tb_textbox"));
         }
 
         [Fact]
