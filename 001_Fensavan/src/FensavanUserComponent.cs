@@ -253,7 +253,11 @@ namespace Fensavan
         public int AutoLinkCapacity
         {
             get { return lnkComp.AutoLinkCapacity; }
-            set { lnkComp.AutoLinkCapacity = value; applyAutoLinkCapacity = value > 0; }
+            set
+            {
+                lnkComp.AutoLinkCapacity = value;
+                applyAutoLinkCapacity = value > 0;
+            }
         }
 
         [Category("Fensavan.Transport")]
@@ -266,14 +270,23 @@ namespace Fensavan
 
         [Category("Fensavan.Transport")]
         [Description("if set to true, the links of LinkList are not grouped")]
-        public bool IgnoreLinkGrouped { get; set; }
+        public bool IgnoreLinkGrouped
+        {
+            get;
+            set;
+        }
 
         [Category("Fensavan.Transport")]
         [Description("Identifies the transport link target. The target end point is given by the LinkAddress and the LinkProperty.")]
         public string LinkAddress
         {
             get { return lnkComp.LinkAddress; }
-            set { displaySettingsAcquired = false; lnkComp.LinkAddress = value; relink(); }
+            set
+            {
+                displaySettingsAcquired = false;
+                lnkComp.LinkAddress = value;
+                relink();
+            }
         }
 
         [Category("Fensavan.Transport")]
@@ -281,7 +294,11 @@ namespace Fensavan
         public string LinkProtocol
         {
             get { return lnkComp.LinkProtocol; }
-            set { lnkComp.LinkProtocol = value; relink(); }
+            set
+            {
+                lnkComp.LinkProtocol = value;
+                relink();
+            }
         }
 
         [Category("Fensavan.Transport")]
@@ -313,7 +330,12 @@ namespace Fensavan
         public string LinkDevice
         {
             get { return lnkComp.LinkDevice; }
-            set { displaySettingsAcquired = false; lnkComp.LinkDevice = value; relink(); }
+            set
+            {
+                displaySettingsAcquired = false;
+                lnkComp.LinkDevice = value;
+                relink();
+            }
         }
 
         [Category("Fensavan.Transport")]
@@ -321,7 +343,12 @@ namespace Fensavan
         public string LinkProperty
         {
             get { return lnkComp.LinkProperty; }
-            set { displaySettingsAcquired = false; lnkComp.LinkProperty = value; relink(); }
+            set
+            {
+                displaySettingsAcquired = false;
+                lnkComp.LinkProperty = value;
+                relink();
+            }
         }
 
         [Category("Fensavan.Transport")]
@@ -398,47 +425,88 @@ namespace Fensavan
         }
 
         [Category("Fensavan.Display")]
-        public bool DisplayAsMultiChannel { get; set; }
+        public bool DisplayAsMultiChannel
+        {
+            get;
+            set;
+        }
 
         [Category("Fensavan.Display")]
-        public UnitsLocation ApplyLocation { get; set; }
+        public UnitsLocation ApplyLocation
+        {
+            get;
+            set;
+        }
 
         [Category("Fensavan.Transport")]
         [Description("if set, the link update event is raised after the control has shown the update")]
         [DefaultValue(true)]
-        public bool ApplyFensavanLinkUpdateAfterAutoUpdate { get; set; }
+        public bool ApplyFensavanLinkUpdateAfterAutoUpdate
+        {
+            get;
+            set;
+        }
 
         [Category("Fensavan.Transport")]
-        public ApplyEventSettingType ApplyEventOrder { get; set; }
+        public ApplyEventSettingType ApplyEventOrder
+        {
+            get;
+            set;
+        }
 
         [Category("Fensavan.Transport")]
         [Description("if set, the links are detached while the form is minimized")]
-        public bool CloseLinkOnMinimized { get; set; }
+        public bool CloseLinkOnMinimized
+        {
+            get;
+            set;
+        }
 
         [Category("Fensavan.Transport")]
-        public bool BrowsingServiceAvailable { get; set; } = true;
+        public bool BrowsingServiceAvailable
+        {
+            get;
+            set;
+        } = true;
 
         [Category("Fensavan.Transport")]
         [Description("opens the link dialog")]
         [Editor("Fensavan.LinkAddressEditor, Fensavan", typeof(System.Drawing.Design.UITypeEditor))]
-        public AddressEditor AddressEditor { get; set; }
+        public AddressEditor AddressEditor
+        {
+            get;
+            set;
+        }
 
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public object FensavanReferenceObject { get; set; }
+        public object FensavanReferenceObject
+        {
+            get;
+            set;
+        }
 
         [Category("Fensavan.Behavior")]
         public bool ReadOnly
         {
             get { return readOnly; }
-            set { readOnly = value; if (readOnlyDelegate != null) readOnlyDelegate(value); }
+            set
+            {
+                readOnly = value;
+                if (readOnlyDelegate != null)
+                    readOnlyDelegate(value);
+            }
         }
 
         [Category("Fensavan.Display")]
         public string ToolTipText
         {
             get { return toolTipText; }
-            set { toolTipText = value ?? ""; applyToolTipText((string)null); }
+            set
+            {
+                toolTipText = value ?? "";
+                applyToolTipText((string)null);
+            }
         }
 
         #endregion
@@ -935,17 +1003,65 @@ namespace Fensavan
             needsTripLogSetting = value;
         }
 
-        [Category("Fensavan.Display"), Description("a value above this shows the high warning colours")]
-        public double ThresholdHighWarn { get; set; } = MAX_THRESHOLD;
-        [Category("Fensavan.Display"), Description("a value below this shows the low warning colours")]
-        public double ThresholdLowWarn { get; set; } = -MAX_THRESHOLD;
-        [Category("Fensavan.Display"), Description("a text value equal to this shows the high warning colours")]
-        public string ThresholdMatch { get; set; } = "";
-        [Category("Fensavan.Display")] public BlinkMode Blink { get; set; }
-        [Category("Fensavan.Display")] public int BlinkIntensity { get; set; } = 50;
-        [Category("Fensavan.Display"), Description("blink period in msec")] public int BlinkInterval { get; set; } = 500;
-        [Category("Fensavan.Display")] public int BlinkSlot { get; set; }
-        [Category("Fensavan.Display")] public int NumberBlinkSlots { get; set; } = 2;
+        [Category("Fensavan.Display"),
+            Description("a value above this shows the high warning colours")]
+        public double ThresholdHighWarn
+        {
+            get;
+            set;
+        } = MAX_THRESHOLD;
+
+        [Category("Fensavan.Display"),
+            Description("a value below this shows the low warning colours")]
+        public double ThresholdLowWarn
+        {
+            get;
+            set;
+        } = -MAX_THRESHOLD;
+
+        [Category("Fensavan.Display"),
+            Description("a text value equal to this shows the high warning colours")]
+        public string ThresholdMatch
+        {
+            get;
+            set;
+        } = "";
+
+        [Category("Fensavan.Display")]
+        public BlinkMode Blink
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public int BlinkIntensity
+        {
+            get;
+            set;
+        } = 50;
+
+        [Category("Fensavan.Display"),
+            Description("blink period in msec")]
+        public int BlinkInterval
+        {
+            get;
+            set;
+        } = 500;
+
+        [Category("Fensavan.Display")]
+        public int BlinkSlot
+        {
+            get;
+            set;
+        }
+
+        [Category("Fensavan.Display")]
+        public int NumberBlinkSlots
+        {
+            get;
+            set;
+        } = 2;
 
         #endregion
 
