@@ -138,6 +138,14 @@ namespace Fensavan
                 bit.BitValue = 0;
                 bit.BitOnColor = bitOnBackCol;
                 bit.BitOffColor = bitOffBackCol;
+                if ((rValue & ((long)Math.Pow(2, i + sBit))) > 0)
+                {
+                    bit.BitValue = 1;
+                }
+                if (edit)
+                {
+                    bit.MouseClick += new MouseEventHandler(FensavanMouseClick);
+                }
 
                 Label bitNum = new Label();
                 bitNum.Font = new Font(FontFamily.GenericMonospace, (float) 6, FontStyle.Regular);
@@ -684,8 +692,8 @@ namespace Fensavan
                 return;
 
             edit = mode;
-            // Handlers are attached only to the bits that exist now. Bits rebuilt later by
-            // UpdateBitRegister do not receive them.
+            // Handlers are attached here to the bits that exist now. Bits rebuilt later by
+            // UpdateBitRegister receive them in InitBits.
             foreach (RegisterBitLabel bit in bitList)
             {
                 if (edit) {
