@@ -50,8 +50,8 @@ namespace Fensavan
                 // height is 1000 - 600 = 400.
                 if (cScaleX < cScaleY)
                 {
-                    // With ARRANGE_CENTER, the 400 is halved to 200, and offsetY becomes 200 + 200
-                    // = 400.
+                    // With ARRANGE_CENTER, the 400 is halved to 200; offsetY centres the image at
+                    // 200.
                     printY = pageY - sizeY * cScaleX;
                     if (printScreenPosition == FensavanConst.ARRANGE_CENTER)
                         printY = printY / 2;
@@ -68,8 +68,8 @@ namespace Fensavan
             if (cScaleX < cScaleY)
                 cScaleY = cScaleX;
             cScale = cScaleY;                       // aspect ratio is maintained
-            offsetX = (pageX - sizeX * cScale) / 2 + printX;
-            offsetY = (pageY - sizeY * cScale) / 2 + printY;
+            offsetX = (pageX - sizeX * cScale) / 2;
+            offsetY = (pageY - sizeY * cScale) / 2;
             // Translates before scaling, so the offset is in page units and is not multiplied by
             // cScale.
             g.TranslateTransform(areaX + offsetX, areaY + offsetY);
