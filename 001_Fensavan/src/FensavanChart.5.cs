@@ -90,6 +90,7 @@ namespace Fensavan
             Point pt = new Point((int)(r.X + charW * 1.5), (int)(r.Y + h * 5 / 12));
             if (!smooth) drawLegendIcon(g, brush, pen, f, pt, mode);
             g.DrawString(txt, f, brush, r.X + lineW + 2, r.Top);
+            f.Dispose(); brush.Dispose(); pen.Dispose();
         }
         /// <summary>
         /// Putting the legend in the frame also turns the legend box off. lgdInFrame is set first
