@@ -876,8 +876,8 @@ namespace Fensavan
             {
                 return (((hDisplay < n_display) && (histo[hDisplay] != null)) ? histo[hDisplay].getPlotDataMax(true) : 0.0);
             }
-            // The seed is slightly below zero rather than the lowest double, so an all-negative
-            // set of maxima still returns -1E-30.
+            // The seed is slightly below zero rather than the lowest double. It is returned only
+            // when no series exist, since the first series always replaces it.
             double num = -1E-30;
             for (int i = 0; i < n_display; i++)
             {
@@ -886,7 +886,7 @@ namespace Fensavan
                     break;
                 }
                 double num2 = histo[i].getPlotDataMax(true);
-                if (num2 > num)
+                if ((i == 0) || (num2 > num))
                 {
                     num = num2;
                 }
