@@ -156,9 +156,7 @@ namespace Fensavan
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public int SecondaryYTicksFine
 		{
-			// The getter always returns 1 whatever was last set, so reading this property never
-			// reflects the stored fine-tick state; SecondaryYFineTicks reads the real value.
-			get { return 1; }
+			get { return sca[2].nFineTicks; }
 			// Hidden from the designer and editor but still settable, so serialized forms that
 			// assign an int keep loading; the int is passed to setSecondaryYFineTicks as is.
 			set { setSecondaryYFineTicks(value); }
