@@ -80,7 +80,8 @@ namespace Fensavan.FensavanChartUtil
                 {
                     if (ci + half_size < n_points)
                     {
-                        q_array[ci] = (float)(x_array[ci] * Math.Cos(x_array[ci + half_size]));
+                        q_array[ci] = (float)(ci > 0 ? x_array[ci] * Math.Cos(x_array[ci + half_size])
+                                                     : x_array[ci]);
                         // Bin 0 has no imaginary slot, because index half_size would overwrite the
                         // real part at Nyquist.
                         if (ci > 0)
@@ -88,6 +89,10 @@ namespace Fensavan.FensavanChartUtil
                             q_array[ci + half_size] =
                                 (float)(x_array[ci] * Math.Sin(x_array[ci + half_size]));
                         }
+                    }
+                    else
+                    {
+                        q_array[ci] = (float)x_array[ci];
                     }
                 }
             }
