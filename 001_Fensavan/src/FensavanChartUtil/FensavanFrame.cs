@@ -83,6 +83,11 @@ namespace Fensavan.FensavanChartUtil
                         xright = this.histRect.Width - (ax - ax / 2) - w;
                     }
                 }
+                else
+                {
+                    xleft = 0;
+                    xright = this.histRect.Width;
+                }
             }
             else
             {
