@@ -341,7 +341,7 @@ public class FensavanHisto
 		// row-major index is kk*dimens + column.
 		if ( dimens == 2 ) 
 			pOut[0] = (matrix[0]*matrix[3]-matrix[1]*matrix[2]);
-		else {
+		else if ( dimens == 3 ) {
 			for ( j = 0; j < dimens; j++ ) {
 				i1 = j;
 				i2 = dimens-j-1;
@@ -358,6 +358,34 @@ public class FensavanHisto
 				determinant += (prod1 - prod2);
 			}
 			pOut[0] = determinant  ;
+		}
+		else {
+			// Larger matrices use elimination with row pivoting on a copy. Each row swap flips the
+			// sign.
+			double[] m = (double[])matrix.Clone();
+			determinant = 1;
+			for ( j = 0; j < dimens; j++ ) {
+				i1 = j;
+				for ( kk = j+1; kk < dimens; kk++ )
+					if ( Math.Abs(m[kk*dimens+j]) > Math.Abs(m[i1*dimens+j]) )
+						i1 = kk;
+				if ( i1 != j ) {
+					for ( i2 = 0; i2 < dimens; i2++ ) {
+						prod1 = m[j*dimens+i2];
+						m[j*dimens+i2] = m[i1*dimens+i2];
+						m[i1*dimens+i2] = prod1;
+					}
+					determinant = -determinant;
+				}
+				determinant *= m[j*dimens+j];
+				if ( determinant == 0 ) break;
+				for ( kk = j+1; kk < dimens; kk++ ) {
+					prod2 = m[kk*dimens+j]/m[j*dimens+j];
+					for ( i2 = j; i2 < dimens; i2++ )
+						m[kk*dimens+i2] -= prod2*m[j*dimens+i2];
+				}
+			}
+			pOut[0] = determinant;
 		}
 
 		return 0;
@@ -629,6 +657,11 @@ public class FensavanHisto
 			dIntercept = p[1];
 
 			if ( success != 0 )  return success;
+			// The log-based seeds come from data lifted by fitOffset, so the refinement runs on the
+			// same lifted values. y is overwritten by the fitted curve below.
+			if ( fitOffset > 0 )
+				for ( i = 0; i < npoints; i++ )
+					y[i] += fitOffset;
 			if ( flag == FensavanConst.FFT_LINE_FIT ) {
 				for ( i = 0; i < npoints; i++ )
 					y[i] = dSlope*x[i] + dIntercept;
@@ -1173,6 +1206,18 @@ public class FensavanHisto
 		needsPruning = value;
 	}
 
+	// Adds sign*saveXShift to the x values that a curve fit shifts back, skipping the slots
+	// first..end-1 (wrapped) when they were just written.
+	private void shiftUntouchedX( int first, int end, bool written, int sign )
+	{
+		if ( fitType < FensavanConst.FFT_LINE_FIT || fitType > FensavanConst.FFT_POLYNORM_QUARTIC_FIT
+			|| Math.Abs( saveXShift ) <= FensavanConst.zero_check )
+			return;
+		for ( int i = 0; i < npoints; i++ )
+			if ( !written || ( ( i < first || i >= end ) && i >= end - npoints ) )
+				x[i] += sign * saveXShift;
+	}
+
 	/* ========================================================================
 		* Helper function support counting the number of visible data points
 		* ========================================================================= */
@@ -1299,7 +1344,7 @@ public class FensavanHisto
 				// String destinations receive the x labels, or the point index when no labels are
 				// set.
 				if ( Xarray is string[] ) {
-					for ( i = start; i < temp; i++ ) {
+					for ( i = start; i < temp && i - start < ((string[])Xarray).Length; i++ ) {
 						int j = i - start ;
 						idx = (i < npoints ? i : i - npoints);   
 
@@ -1310,7 +1355,7 @@ public class FensavanHisto
 					}
 				}
 				else
-                       copyArray(  x, Xarray, start, temp, npoints, 0);
+                       copyArray(  x, Xarray, start, inputArray_length, npoints, 0);
 		}
 
 		return (temp-start) ;
@@ -1674,7 +1719,9 @@ public class FensavanHisto
 		
 		if ( (fitType > FensavanConst.FFT_RI_INVERSE) && 		/* curve fit */
 			  (fitType != FensavanConst.FFT_SP_INVERSE) ) {
+			shiftUntouchedX( t1, t2, xflowqt != 0, 1 );
 			err = drawChanges( fitType );
+			if ( err != 0 ) shiftUntouchedX( t1, t2, xflowqt != 0, -1 );
 		}
 
 		if ( !fensavan.aFrame.drawFlag && ( fensavan.m_lock == 0 ) ) 
@@ -2424,7 +2471,8 @@ public class FensavanHisto
 		saveXScale = fensavan.xScaleFactor;
 		// The saved factors combine both levels. With yShift 1, yScale 2 and the chart's 0 and 1,
 		// appended raw values are shifted by 1 and scaled by 2.
-		saveYShift = fensavan.yShiftFactor + yShift;
+		saveYShift = yShift + ( Math.Abs( yScale ) > FensavanConst.zero_check ? 
+			fensavan.yShiftFactor / yScale : fensavan.yShiftFactor );
 		saveYScale = fensavan.yScaleFactor * yScale;
 		saveInvert = fensavan.invert;
 		saveGanttBitDisplayBase = fensavan.ganttBitDisplayBase;
@@ -2614,9 +2662,9 @@ public class FensavanHisto
 		}
 	    string listBoxAppendMsg = "";
 
-		// Points are visited in display order starting at wrapindex, so the step logic compares
+		// A full remap visits points in display order starting at wrapindex, so the step logic compares
 		// each point with its on-screen predecessor.
-		for ( i = t1, pos = wrapindex; i < t2; i++, pos++ ) {
+		for ( i = t1, pos = ( index < 0 ? wrapindex : t1 ); i < t2; i++, pos++ ) {
 			if ( pos >= npoints ) 
 			    pos = 0;
 
@@ -3606,7 +3654,7 @@ public class FensavanHisto
 							}
 						}
 						a.DrawString( plotSymbol, SYMBOL_FONT,
-							penBrush, ix[ index ] - xoffset, iy[ index ] - yoffset );
+							penFillBrush, ix[ index ] - xoffset, iy[ index ] - yoffset );
 					}
 				}
 				break;	
