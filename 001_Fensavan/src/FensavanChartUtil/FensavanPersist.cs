@@ -105,7 +105,7 @@ namespace Fensavan.FensavanChartUtil
                 double scaleX = fensavan.XScale;
                 double shiftX = fensavan.XShift;
                 numCurves++;
-                position++;
+                position = numCurves - 1;
                 // Persistence is switched off during Draw so the new curve does not start a
                 // persistence chain of its own. X scale and shift are reset so the stored x values
                 // are drawn unchanged.
@@ -124,15 +124,18 @@ namespace Fensavan.FensavanChartUtil
                 fensavan.ForegroundColor = fg;
                 // A negative id means Draw failed, and the method falls through to reuse the ring.
                 if (ids[position] >= 0) return position;
+                ids[position] = -1;
+                numCurves--;
+                position--;
             }
             if (copyMemory)
             {
                 // With copyMemory each slot takes the data of the next one, so older traces move
                 // back one slot.
-                for (int i = 1; i < size; i++)
+                for (int i = 1; i < numCurves; i++)
                 {
-                    fensavan.histo[ids[i - 1]].y = fensavan.histo[ids[i]].y;
-                    fensavan.histo[ids[i - 1]].x = fensavan.histo[ids[i]].x;
+                    fensavan.histo[ids[i - 1]].y = (double[])fensavan.histo[ids[i]].y.Clone();
+                    fensavan.histo[ids[i - 1]].x = (double[])fensavan.histo[ids[i]].x.Clone();
                     fensavan.histo[ids[i - 1]].npoints = fensavan.histo[ids[i]].npoints;
                     fensavan.histo[ids[i - 1]].penColor = persistentColor;
                     fensavan.histo[ids[i - 1]].stroke = persistentPen;
@@ -141,7 +144,7 @@ namespace Fensavan.FensavanChartUtil
             }
             // Ring buffer: the oldest slot gets the new data and the foreground pen. With size 4
             // and position 3 it wraps to 0.
-            position = (position + 1) % size;
+            position = copyMemory ? numCurves - 1 : (position + 1) % numCurves;
             fensavan.histo[ids[position]].penColor = foreColor;
             fensavan.histo[ids[position]].stroke = forePen;
             fensavan.histo[ids[position]].updateScreen(false, Yarray, -1, -1, null, endlessFlag);
