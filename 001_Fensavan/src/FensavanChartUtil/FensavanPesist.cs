@@ -158,6 +158,7 @@ namespace Fensavan.FensavanChartUtil
             // over rather than erased.
             if (endlessFlag) fensavan.repainHisto = true;
             fensavan.histo[ids[position]].penColor = foreColor;
+            if (forePen != null && fensavan.histo[ids[position]].stroke == persistentPen) fensavan.histo[ids[position]].stroke = forePen;
             fensavan.histo[ids[position]].updateScreen(false, Yarray, -1, -1, null);
             if (endlessFlag) fensavan.repainHisto = false;
             return position;
