@@ -110,9 +110,9 @@ namespace Fensavan{
 		}//applyCheckState
 
 		public void applyErrorStatus(string sts, bool applyToTTT){
-			// Saves the current colour for the later restore; a second error in a row would save
-			// red.
-			tmpColor = checkBox.ForeColor;
+			// Saves the current colour for the later restore; only the first error in a row saves
+			// it.
+			if (!hasLnkError) tmpColor = checkBox.ForeColor;
 			checkBox.ForeColor = Color.Red;
 			if (applyToTTT) applyToolTipText(sts);
 		}
