@@ -163,11 +163,7 @@ namespace Fensavan
         /// </summary>
         public class LinkContextConverter : StringConverter
         {
-            /// <summary>
-            /// Read once when the converter is created. The other converters fetch the instance on
-            /// every list request.
-            /// </summary>
-            private FensavanComponent myFensavan = GetInstance();
+            private FensavanComponent myFensavan;
 
             public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
             {
@@ -181,6 +177,8 @@ namespace Fensavan
 
             public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
             {
+                myFensavan = GetInstance();
+
                 return new StandardValuesCollection(new List<string>(FensavanLink.GetContextList(myFensavan.linkProt)) { "$FIRST" }.ToArray());
             }
         }
@@ -1234,7 +1232,7 @@ namespace Fensavan
 
                 string[] devStrings = FensavanLink.GetDeviceList(linkProt, linkCtx, linkSubsystem, linkSrv, linkProp);
 
-                if (devStrings != null && devStrings[0] != null)
+                if (devStrings != null && devStrings.Length > 0 && devStrings[0] != null)
                 {
                     // The cache key includes the property only when the property selects the
                     // device list. Otherwise it uses "$ANY", so one entry serves all properties.
@@ -1442,7 +1440,7 @@ namespace Fensavan
 
             string[] prpStrings = FensavanLink.GetPropertyList(linkProt, linkCtx, linkSubsystem, linkSrv, linkDev);
 
-            if (prpStrings != null && prpStrings[0] != null)
+            if (prpStrings != null && prpStrings.Length > 0 && prpStrings[0] != null)
             {
                 // This works like the device cache: the device is part of the key only when it
                 // selects the property list. Otherwise the key uses "$ANY".
@@ -1630,7 +1628,7 @@ namespace Fensavan
                         DataIn = linkInputValue;
                 }
             }
-            return Attach(FensavanLink.GetOutputDataObject(linkAddr, linkProp, null, this.autoLinkCapacity), DataIn, flags, FensavanLink.GetDefaultInterval(), null);
+            return Attach(FensavanLink.GetOutputDataObject(linkAddr, linkProp, null, this.autoLinkCapacity), DataIn, flags, this.defaultInterval, null);
         }
 
         public int Attach(Object reference)
@@ -1657,7 +1655,7 @@ namespace Fensavan
                 }
             }
 
-            return Attach(FensavanLink.GetOutputDataObject(linkAddr, linkProp, null, this.autoLinkCapacity), DataIn, flags, FensavanLink.GetDefaultInterval(), reference);
+            return Attach(FensavanLink.GetOutputDataObject(linkAddr, linkProp, null, this.autoLinkCapacity), DataIn, flags, this.defaultInterval, reference);
         }
 
         public int Attach(Object DataOut, Object DataIn, int Flags, int interval, Object reference)
@@ -2439,15 +2437,20 @@ namespace Fensavan
 
                 // The typed event wins. The default updater runs only when no handler is
                 // subscribed.
-                if (fensavanLinkUpdate != null)
+                try
                 {
-                    fensavanLinkUpdate(this, Link.GetLink(lnk));
+                    if (fensavanLinkUpdate != null)
+                    {
+                        fensavanLinkUpdate(this, Link.GetLink(lnk));
+                    }
+
+                    else if (updater != null)
+                        updater(lnk);
                 }
-
-                else if (updater != null)
-                    updater(lnk);
-
-                this.insideNotify = false;
+                finally
+                {
+                    this.insideNotify = false;
+                }
             }
         }
 
