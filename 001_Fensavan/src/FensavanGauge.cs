@@ -504,6 +504,7 @@ namespace Fensavan
 			}
 				
 			valueLabel.Text = sval;
+			valueLabel.ForeColor = Color.Empty;
 			try
 			{
 				// A non-numeric string leaves actValue unchanged, so the needle stays at the last
@@ -644,6 +645,10 @@ namespace Fensavan
 				e.Graphics.DrawImageUnscaled(bm,5,25);
 			else
 				e.Graphics.DrawImageUnscaled(bm,0,0);
+
+			g.Dispose();
+			bm.Dispose();
+			scalePen.Dispose();
 		}
 
 		/// <summary>
