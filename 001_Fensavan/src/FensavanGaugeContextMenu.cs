@@ -67,7 +67,7 @@ namespace Fensavan
 		  // Tag holds the slot index 0..3 set in the constructor.
 		  int i = (int)((MenuItem)sender).Tag;
 // --> invoke the new process if it is defined.
-		  if( gauge.ctrlApps != null && gauge.ctrlApps.Length > 0)
+		  if( gauge.ctrlApps != null && gauge.ctrlApps.Length > 0 && gauge.ctrlApp[i].Trim().Length > 0)
 		  {
 // --> do not invoke other control panels if one is already active
             if( !gauge.allowMultipleControlPanels && ctrlProcessActive)
