@@ -185,6 +185,9 @@ namespace Fensavan
         //Right
         if (bounds.Width - (NewRectangle.Width / 2) > (textRect.X + textRect.Width + 2))
           g.DrawLine(pen, textRect.X + textRect.Width + 2, offset - 1, bounds.Width - (NewRectangle.Width / 2), offset - 1);
+        //Top, left of the caption
+        if (textRect.X - 2 > bounds.Left + (NewRectangle.Width / 2))
+          g.DrawLine(pen, bounds.Left + (NewRectangle.Width / 2), offset - 1, textRect.X - 2, offset - 1);
         g.DrawLine(pen, bounds.Width - thick, offset - 1 + (NewRectangle.Height / 2), bounds.Width - thick, bounds.Height - (NewRectangle.Height / 2));
       }
     }
