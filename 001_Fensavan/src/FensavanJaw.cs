@@ -305,8 +305,8 @@ namespace Fensavan
             jawCoupling = value;
         }
         /// <summary>
-        /// Reports whether a jaw takes part in the current coupling mode. It is used only for the
-        /// status message.
+        /// Reports whether a jaw takes part in the current coupling mode. It is used for the
+        /// status message and to decide whether setGap shares a gap.
         /// </summary>
         private bool isCoupled(MoveableJaw jaw)
         {
@@ -673,6 +673,9 @@ namespace Fensavan
                 }
                 return;
             }
+
+            // only jaws of a coupled orientation share their gap
+            if (!isCoupled(jaw)) return;
 
             // if the vertical and horizontal jaws are jointly coupled then adjust them too
             foreach (MoveableJaw j in jaws)
