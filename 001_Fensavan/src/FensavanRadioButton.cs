@@ -81,7 +81,7 @@ namespace Fensavan
 
         /// <summary>
         /// Buttons are thrown away and rebuilt from the current count, size, orientation and
-        /// descriptions. Each caller changes one of these first. Check alignment is not applied to
+        /// descriptions. Each caller changes one of these first. Check alignment is reapplied to
         /// the rebuilt buttons.
         /// </summary>
         internal void UpdateRadioGroup()
@@ -89,6 +89,7 @@ namespace Fensavan
             RemoveRadioButtons();
             CreateRadioButtons(radioBtnCount);
             SetRadioDescription();
+            SetRadioCheckAlign(align);
             AddRadioButtons();
         }
 
