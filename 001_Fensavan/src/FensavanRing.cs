@@ -106,10 +106,10 @@ namespace Fensavan
 		]
 		public RingOctant NorthRight
 		{
-			// Stores the object as given. SetOctant, SetRing and SetName are not called here.
+			// Stores the object and attaches it to this ring at its index.
 			set
 			{
-				octants[0] = value;
+				SetOctantAt(0, value);
 			}
 			get
 			{
@@ -125,7 +125,7 @@ namespace Fensavan
 		{
 			set
 			{
-				octants[1] = value;
+				SetOctantAt(1, value);
 			}
 			get
 			{
@@ -141,7 +141,7 @@ namespace Fensavan
 		{
 			set
 			{
-				octants[2] = value;
+				SetOctantAt(2, value);
 			}
 			get
 			{
@@ -157,7 +157,7 @@ namespace Fensavan
 		{
 			set
 			{
-				octants[3] = value;
+				SetOctantAt(3, value);
 			}
 			get
 			{
@@ -171,7 +171,7 @@ namespace Fensavan
 		]
 		public RingOctant SouthRight
 		{
-			set { octants[4] = value; }
+			set { SetOctantAt(4, value); }
 			get { return octants[4]; }
 		}
 
@@ -181,7 +181,7 @@ namespace Fensavan
 		]
 		public RingOctant WestLeft
 		{
-			set { octants[5] = value; }
+			set { SetOctantAt(5, value); }
 			get { return octants[5]; }
 		}
 
@@ -191,7 +191,7 @@ namespace Fensavan
 		]
 		public RingOctant WestRight
 		{
-			set { octants[6] = value; }
+			set { SetOctantAt(6, value); }
 			get { return octants[6]; }
 		}
 
@@ -201,7 +201,7 @@ namespace Fensavan
 		]
 		public RingOctant NorthLeft
 		{
-			set { octants[7] = value; }
+			set { SetOctantAt(7, value); }
 			get { return octants[7]; }
 		}
 
@@ -836,8 +836,8 @@ namespace Fensavan
 				}
 				for (int i = 0; i < nRows; i++)
 				{
-					innerCells[i] = new RingOctantCell(this, i, 2);
-					outerCells[i] = new RingOctantCell(this, i, 1);
+					if (innerCells[i] == null) { innerCells[i] = new RingOctantCell(this, i, 2); }
+					if (outerCells[i] == null) { outerCells[i] = new RingOctantCell(this, i, 1); }
 				}
 			}
 
@@ -1039,6 +1039,16 @@ namespace Fensavan
 			this.ringWidth = value;
 
 			this.Invalidate();
+		}
+
+		private void SetOctantAt(int i, RingOctant value)
+		{
+			octants[i] = value;
+			value.SetOctant(i);
+			value.SetRing(this);
+			value.SetName(names[i]);
+			SetOctantVisible(i, value.visible);
+			SetOctantColor(i, value.color);
 		}
 
 		internal void CallOctantHover(object sender, RingOctant octant)
