@@ -286,10 +286,10 @@ namespace Fensavan
                             gpaux.AddRectangle(bounds);
                             pathGradientBrush = new PathGradientBrush(gpaux);
                             // Style 5 shades from c at CenterPoint out to o on the outline of the
-                            // bounds rectangle. CenterPoint takes integer halves of the size, so a
-                            // width of 25 gives 12.
-                            pathGradientBrush.CenterPoint = new PointF((float)(bounds.Width / 2),
-                                                    (float)(bounds.Height / 2));
+                            // bounds rectangle. CenterPoint sits in the middle of bounds using
+                            // integer halves of the size, so a width of 25 puts it 12 from the left.
+                            pathGradientBrush.CenterPoint = new PointF((float)(bounds.X + bounds.Width / 2),
+                                                    (float)(bounds.Y + bounds.Height / 2));
                             pathGradientBrush.CenterColor = c;
                             pathGradientBrush.SurroundColors = new Color[] { o };
                             graphics.FillPath(pathGradientBrush, path);
@@ -387,10 +387,12 @@ namespace Fensavan
                 return r;
 
             // The C# remainder keeps the sign, so -30 stays -30 and 450 becomes 90. Angles above
-            // 180 are then folded, so 300 is treated as 60.
+            // 180 or below -180 are then folded, so 300 is treated as -60.
             angle = angle % 360;
             if (angle > 180)
-                angle = 360 - angle;
+                angle = angle - 360;
+            else if (angle < -180)
+                angle = angle + 360;
 
             // From here on, angle holds radians, and the branch tests below compare it against
             // radian limits.
@@ -1811,8 +1813,8 @@ namespace Fensavan
                         // Style 5 here uses the ellipse itself as the gradient outline, so o lands
                         // on the rim instead of at the rectangle corners.
                         pathGradientBrush = new PathGradientBrush(path);
-                        pathGradientBrush.CenterPoint = new PointF((float)(bounds.Width / 2),
-                                                (float)(bounds.Height / 2));
+                        pathGradientBrush.CenterPoint = new PointF((float)(bounds.X + bounds.Width / 2),
+                                                (float)(bounds.Y + bounds.Height / 2));
                         pathGradientBrush.CenterColor = c;
                         pathGradientBrush.SurroundColors = new Color[] { o };
                         graphics.FillEllipse(pathGradientBrush, bounds);
