@@ -45,6 +45,7 @@ namespace Fensavan
         private colorMapEnum cMap = colorMapEnum.NONE;
 
         private Bitmap oImage = null;
+        private Bitmap zoomedShown = null;
         private Pen grayPen = new Pen(Color.Gray, 0.5f);
         private Pen redPen = new Pen(Color.Red, 0.5f);
         private Pen linePen = new Pen(Color.Black, 0.5f);
@@ -453,10 +454,19 @@ namespace Fensavan
          if (oImage == null)
              return;
 
+         Bitmap prevZoom = zoomedShown;
          if (isZoomed == true)
-             imageBox.Image = ZoomImage(oImage);
+         {
+             zoomedShown = ZoomImage(oImage);
+             imageBox.Image = zoomedShown;
+         }
          else
+         {
+             zoomedShown = null;
              imageBox.Image = oImage;
+         }
+         if (prevZoom != null)
+             prevZoom.Dispose();
 
          imageBox.Refresh();
 
@@ -473,7 +483,16 @@ namespace Fensavan
 
          float xRef = (float)img.Width / (float)imageBox.Width;
          float yRef = (float)img.Height / (float)imageBox.Height;
-         Rectangle positionRect = new Rectangle((int)(posRect.X * xRef), (int)(posRect.Y * yRef), (int)(posRect.Width * xRef), (int)(posRect.Height * yRef));
+         int offX = 0, offY = 0;
+         if (keepARatio == true)
+         {
+             Size shown = GetPictureBoxImageSize(img.Size);
+             offX = (imageBox.ClientSize.Width - shown.Width) / 2;
+             offY = (imageBox.ClientSize.Height - shown.Height) / 2;
+             xRef = (float)img.Width / (float)shown.Width;
+             yRef = (float)img.Height / (float)shown.Height;
+         }
+         Rectangle positionRect = new Rectangle((int)((posRect.X - offX) * xRef), (int)((posRect.Y - offY) * yRef), (int)(posRect.Width * xRef), (int)(posRect.Height * yRef));
 
          Bitmap zoomedImage = new Bitmap(img.Width, img.Height);
          Rectangle zoomRect = new Rectangle(0, 0, zoomedImage.Width, zoomedImage.Height);
@@ -761,11 +780,11 @@ namespace Fensavan
              // 640 wide 8bpp gives w = 640.
              int w = data.Width * ppixel;
 
-             xPoints = new PointF[w];
+             xPoints = new PointF[data.Width];
              yPoints = new PointF[h];
 
              long lcount = 0;
-             long[] xSum = new long[w];
+             long[] xSum = new long[data.Width];
              long[] ySum = new long[h];
              int pos = 0;
              int pix;
@@ -853,16 +872,15 @@ namespace Fensavan
         }
 
         /// <summary>
-        /// Returns the size the image takes up inside the box in Zoom mode, after letterboxing. It
-        /// needs imageBox.Image to be set. Example: a 400x400 box with a 640x480 image has box
+        /// Returns the size an image of size tgSize takes up inside the box in Zoom mode, after
+        /// letterboxing. Example: a 400x400 box with a 640x480 image has box
         /// ratio 1 &gt; 0.75, which gives 400x300.
         /// </summary>
-        private Size GetPictureBoxImageSize()
+        private Size GetPictureBoxImageSize(Size tgSize)
         {
             Size pbSize = imageBox.ClientSize;
             double pbRatio = (double)pbSize.Height / pbSize.Width;
 
-            Size tgSize = imageBox.Image.Size;
             double tgRatio = (double)tgSize.Height / tgSize.Width;
 
             Size actualImageSize = new Size();
@@ -1014,6 +1032,7 @@ namespace Fensavan
          // The shown image is disposed here, so it must not be used again after ClearScreen.
          imageBox.Image.Dispose();
          imageBox.Image = null;
+         oImage = null;
         }
 
         private void Painting(object sender, PaintEventArgs e)
