@@ -418,7 +418,7 @@ namespace Fensavan
                 this.pointLb.Location = new Point(this.xLocation, digitYPos);
                 this.pointLb.Text = this.decimalSeparator;
                 this.xLocation += this.digitXSize;
-                this.sbFormat.Append(this.decimalSeparator);
+                this.sbFormat.Append(".");
 
                 // Fractional labels follow the integer labels in the same list. Indices digits to
                 // digits+fractionalDigits-1 are after the point, and the chain runs on across the
@@ -533,6 +533,9 @@ namespace Fensavan
                 this.BeginInvoke(new DigitsUpdateDelegate(setDigitValue), new object[] { value });
                 return;
             }
+            this.isNegValue = false;
+            this.signLb.Text = "+";
+            this.signLb.Visible = false;
 
             // Each digit character fills the next label from the left. If the formatted value has
             // more digits than there are labels, indexing past the end throws and the catch below
@@ -551,8 +554,8 @@ namespace Fensavan
                     if (ch == '.' || ch == ',')
                         continue;
                     // A sign only shows up in the string for negative values, because the format
-                    // has no explicit '+'. For positive values signLb keeps whatever text it held
-                    // before.
+                    // has no explicit '+'. For positive values signLb keeps the hidden "+" set
+                    // before the loop.
                     if (ch == '+' || ch == '-') {
                         if (ch == '-') {
                             this.isNegValue = true;
@@ -732,8 +735,8 @@ namespace Fensavan
             if (value < this.thresholdLow)
                 value = this.thresholdLow;
 
-            // isNegValue is only ever set here, never cleared. A later positive value keeps the
-            // flag until the up button passes zero in holdTimerEvent.
+            // isNegValue is set here for negative values. setDigitValue clears it again for a
+            // later non-negative value.
             if (value < 0.0)
                 this.isNegValue = true;
          
@@ -1305,7 +1308,7 @@ namespace Fensavan
                     // The sync colour compares the readback label text with the digits' default
                     // ToString output. Different formatting, such as "12.300000" against "12.3",
                     // shows out of sync even when the values are equal.
-                    if (this.rbvValueLabel.Text.CompareTo(this.getDigitValue().ToString()) != 0)
+                    if (this.hasRangeError || this.rbvValueLabel.Text.CompareTo(this.getDigitValue().ToString()) != 0)
                         this.setDigitsInsync(false);
                     else
                         this.setDigitsInsync(true);
