@@ -234,7 +234,7 @@ namespace Fensavan
             Link[] Lks = null;
             // The cached table is reused only when the transport returns the very array recorded
             // in lnkTbl and an entry for this control exists.
-            if (Object.ReferenceEquals(lnks,lnkTbl)
+            if (lnks != null && Object.ReferenceEquals(lnks,lnkTbl)
                 && tbl.TryGetValue(x, out Lks))
             {
                 return Lks;
@@ -252,6 +252,7 @@ namespace Fensavan
                 tbl[x] = Lks;
             else
                 tbl.Add(x, Lks);
+            lnkTbl = lnks;
             return Lks;
         }
 
