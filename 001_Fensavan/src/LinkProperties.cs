@@ -288,7 +288,8 @@ namespace Fensavan
                 {
                     // Only the first display settings entry is used for the info tooltip, the MCA
                     // flag and later the table row count.
-                    dspSettings = FensavanLink.GetDisplaySettings(protocol, addrStr, property)[0];
+                    DisplaySettings[] ds = FensavanLink.GetDisplaySettings(protocol, addrStr, property);
+                    if (ds != null && ds.Length != 0) dspSettings = ds[0];
                     SetInfoLabelTT(dspSettings);
                     // new Color() is Color.Empty, which clears the lime MCA indicator.
                     MCALabel.BackColor = isMca() ? Color.Lime : new Color();
@@ -372,8 +373,8 @@ namespace Fensavan
 
                 // The axis list is padded to the number of address entries with "left". For
                 // example, "right;" with 3 entries gives right, left, left. Longer lists are kept,
-                // and with no entries a single "left" remains.
-                if (ya.Length < listItemCount)
+                // and with no entries the list is left empty.
+                if (ya.Length < listItemCount || listItemCount == 0)
                     Array.Resize(ref ya, listItemCount);
                 for (int i = 0; i < ya.Length; i++)
                     if (ya[i] == null) ya[i] = "left";
@@ -386,7 +387,7 @@ namespace Fensavan
                 var clist = colorList.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
                 // Colours are padded the same way with "Black" so every entry has a pen colour.
-                if (clist.Length < listItemCount) Array.Resize(ref clist, listItemCount);
+                if (clist.Length < listItemCount || listItemCount == 0) Array.Resize(ref clist, listItemCount);
                 for (int i = 0; i < clist.Length; i++)
                     if (clist[i] == null) clist[i] = "Black";
                 foreach (var k in clist) plotColor.Add(Color.FromName(k));
@@ -394,7 +395,7 @@ namespace Fensavan
                 // stored and written back by name.
                 foreach (KnownColor k in Enum.GetValues(typeof(KnownColor)))
                     colorPaletteCombo.Items.Add(k.ToString());
-                colorPaletteCombo.Text = clist[0];
+                colorPaletteCombo.Text = clist.Length > 0 ? clist[0] : "Black";
             }
             TrendDepthTextBox.Visible = isTrend;
             TrendDepthLabel.Visible = isTrend;
@@ -1075,11 +1076,11 @@ namespace Fensavan
             // segments from a leading or doubled slash are dropped, so "/a/b" gives two segments.
             string[] s = ((string)e.Data.GetData(DataFormats.StringFormat)).Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
             int x = s.Length;
-            if (x > 0) ProtocolLabel.Text = s[0];
-            if (x > 1) ContextLabel.Text = s[1];
-            if (x > 2) ServerLabel.Text = s[2];
-            if (x > 3) DeviceLabel.Text = s[3];
-            if (x > 4) PropertyLabel.Text = s[4];
+            if (x > 0) ProtocolCombo.Text = s[0];
+            if (x > 1) ContextCombo.Text = s[1];
+            if (x > 2) ServerCombo.Text = s[2];
+            if (x > 3) DeviceCombo.Text = s[3];
+            if (x > 4) PropertyCombo.Text = s[4];
         }
 
         public void AddrDragEnter(object sender, DragEventArgs e)
@@ -1104,7 +1105,7 @@ namespace Fensavan
 
 			if(org != null && org.Length > 0 && this.SubsystemCombo.Items.Contains(org))
 				this.SubsystemCombo.Text = org;
-			else
+			else if (this.SubsystemCombo.Items.Count > 0)
 				this.SubsystemCombo.SelectedIndex = 0;
 
 			// Assigning ServerCombo text raises ServerChanged, which refills the device list; that
@@ -1135,11 +1136,11 @@ namespace Fensavan
 		{
 			if (!hasInitialized) return;
 			subsystem = this.SubsystemCombo.Text;
-			// Unlike the context refresh, this server list has no "$FIRST" entry appended.
+			// As in the context refresh, this server list has a "$FIRST" entry appended.
 			if (!control.BrowsingServiceAvailable) return;
 			string org = this.ServerCombo.Text;
 			this.ServerCombo.Items.Clear();
-			List<string> latinStudies = new List<string>(FensavanLink.GetServerList(protocol, context, subsystem));
+			List<string> latinStudies = new List<string>(FensavanLink.GetServerList(protocol, context, subsystem)) { "$FIRST" };
 			string[] s = latinStudies.ToArray();
 			if(s != null) foreach(string ls in s) ServerCombo.Items.Add(ls);
 			if(org != null && org.Length > 0 && ServerCombo.Items.Contains(org))
