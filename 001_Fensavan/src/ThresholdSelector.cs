@@ -266,6 +266,7 @@ namespace Fensavan
                 String[] bounds = current.Split(new char[] { ':' });
                 ThresholdLow.Text  = bounds[0];
                 ThresholdHigh.Text = bounds[1];
+                ThresholdMatch.Text = "";
             } else {
                 ThresholdMatch.Text = current;
                 ThresholdLow.Text   = "";
