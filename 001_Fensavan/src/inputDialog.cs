@@ -74,6 +74,7 @@ namespace Fensavan
             cancelBtn.Click += new EventHandler(ApplyCancelClick);
 
             Controls.Add(inputReg);
+            Controls.Add(lockCheck);
             Controls.Add(setBtn);
             Controls.Add(cancelBtn);
 
