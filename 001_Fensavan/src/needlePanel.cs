@@ -122,6 +122,8 @@ namespace Fensavan
             drawNeedles(g);
 
             e.Graphics.DrawImageUnscaled(b, 0, 0);
+            g.Dispose();
+            b.Dispose();
         }
 
         private void drawNeedles(Graphics g)
