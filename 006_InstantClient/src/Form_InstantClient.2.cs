@@ -11,8 +11,8 @@ namespace Instant_Client {
             subsystem = Cb_Subsystem.Text;
             // The first matching entry reloads the dependent lists and stops. Each non-matching
             // entry before it clears the dependent boxes.
-            foreach (string x in context_list) {
-                if (context == x) {
+            foreach (string x in subsystem_list) {
+                if (subsystem == x) {
                     Cb_Reload(3, 0, 0);
                     return;
                 } else {
@@ -390,7 +390,9 @@ namespace Instant_Client {
             setValidDisplay();
             // properties for struct treatment
             if (Cb_InputDatatype.SelectedItem.ToString() == "STRUCT" && protocol == "LANRONIA") {
-                GetStructInfo(Cb_InfoTable.Text);
+                if (!GetStructInfo(Cb_InfoTable.Text)) {
+                    return;
+                }
                 fensavanLink1.LinkContext = context;
                 fensavanLink1.LinkProtocol = protocol;
                 fensavanLink1.LinkSubSystem = subsystem;
@@ -688,7 +690,7 @@ namespace Instant_Client {
                 // The data transfer menu is then checked to match.
                 if (info.Length > 1) {
                     int i;
-                    for (i = 0; i < optionsToolStripMenuItem.DropDownItems.Count; i++) {
+                    for (i = 0; i < dataTransferToolStripMenuItem.DropDownItems.Count; i++) {
                         if (((ToolStripMenuItem)dataTransferToolStripMenuItem.DropDownItems[i]).Text == "WRITE") {
                             ((ToolStripMenuItem)dataTransferToolStripMenuItem.DropDownItems[i]).Checked = true;
                         }
