@@ -489,7 +489,7 @@ namespace Instant_Client
         /// <param name="e"></param>
         private void Rb_Cr_CheckedChanged(object sender, EventArgs e)
         {
-            postfix = "\n";
+            postfix = "\r";
         }
         /// <summary>
         /// Lf
@@ -498,7 +498,7 @@ namespace Instant_Client
         /// <param name="e"></param>
         private void Rb_Lf_CheckedChanged(object sender, EventArgs e)
         {
-            postfix = "\r";
+            postfix = "\n";
         }
         /// <summary>
         /// Lf/Cr
