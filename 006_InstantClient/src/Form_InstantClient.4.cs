@@ -120,7 +120,7 @@ namespace Instant_Client
 
                 // This menu item was already set from showsystemstamp above. This later assignment
                 // decides its final state.
-                showSystemToolStripMenuItem.Checked = json.showdatastamp;
+                showSystemToolStripMenuItem.Checked = json.showsystemstamp;
                 showLinesNumbersInTextModeToolStripMenuItem.Checked = json.showlinenumber;
                 keepInputSettingsToolStripMenuItem.Checked = json.keepinput;
                 clone = json.clone;
