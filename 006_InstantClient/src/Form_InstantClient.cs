@@ -77,6 +77,7 @@ namespace Instant_Client
 
         private bool skip_defaultload = false;
         private bool skip_settingload = false;
+        private bool inputPanelWidthRemoved = false;
         private bool load = false;
         private bool polling = false;
         private bool clone = false;
@@ -259,6 +260,10 @@ namespace Instant_Client
                             // "protocol": and "LANRONIA," becomes "LANRONIA",.
                             temparg1 = str_arg.Replace(":", "\":").Replace(",", "\",");
                             read = read + "\"" + temparg1;
+                            if (!str_arg.EndsWith(":") && !str_arg.EndsWith(","))
+                            {
+                                read += "\"";
+                            }
                         }
                     }
                     json_read(false, null, read);
@@ -372,7 +377,7 @@ namespace Instant_Client
                 ChB_check();
                 ChB_inputpanel.Checked = false;
                 Pn_input.Visible = false;
-                this.Width -= Pn_input.Width;
+                if (!inputPanelWidthRemoved) { this.Width -= Pn_input.Width; inputPanelWidthRemoved = true; }
                 load = true;
             }
         } //load default setting, called before user load
@@ -386,7 +391,7 @@ namespace Instant_Client
                 ChB_check();
                 ChB_inputpanel.Checked = false;
                 Pn_input.Visible = false;
-                this.Width -= Pn_input.Width;
+                if (!inputPanelWidthRemoved) { this.Width -= Pn_input.Width; inputPanelWidthRemoved = true; }
                 load = true;
             }
         } //load user setting, called after default load
@@ -401,8 +406,8 @@ namespace Instant_Client
             if (ChB_inputpanel.Checked) { Pn_input.Visible = true; }
             else { Pn_input.Visible = false; }
 
-            // Subtracts the panel width on every call, whatever the checkbox state.
-            this.Width -= Pn_input.Width;
+            // Subtracts the panel width once per form, whatever the checkbox state.
+            if (!inputPanelWidthRemoved) { this.Width -= Pn_input.Width; inputPanelWidthRemoved = true; }
         } //check all checkboxes in load
         private void normal_load()
         {
