@@ -306,7 +306,7 @@ namespace Instant_Client
                     if (Cb_InputDatatype.Items[i].ToString().Equals(datatype_input, StringComparison.InvariantCultureIgnoreCase))
                     {
                         Cb_InputDatatype.SelectedIndex = i;
-                        Cb_InputDatatype.Text = Cb_Datatype.Text;
+                        Cb_InputDatatype.Text = Cb_InputDatatype.Items[i].ToString();
                         return;
                     }
                 }
@@ -531,7 +531,7 @@ namespace Instant_Client
                 structOutData = fensavanLink1.GetOutputDataObject(prop_num);
                 fensavanLink1.Execute(structOutData, input, flags, 1000);
                 string[] vStr = fensavanLink1.GetOutputDataAsStringArray();
-                int len = TbL_struct.NumberRows + 1;
+                int len = TbL_struct.NumberRows;
 
                 // Bounded by both the table size and the returned strings, so a short reply fills
                 // fewer rows without indexing past either array.
