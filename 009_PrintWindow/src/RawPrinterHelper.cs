@@ -76,21 +76,23 @@ namespace PrintWindow
         public static bool SendFileToPrinter(string szPrinterName, string szFileName)
         {
             //Open the file
-            FileStream fs = new FileStream(szFileName, FileMode.Open);
+            using (FileStream fs = new FileStream(szFileName, FileMode.Open, FileAccess.Read, FileShare.Read))
             //Create a binary reader
-            BinaryReader br = new BinaryReader(fs);
-            // Not used; content holds the file data.
-            Byte[] bytes = new Byte[fs.Length + 1];
-            Byte[] content = br.ReadBytes((Int32)fs.Length);
+            using (BinaryReader br = new BinaryReader(fs))
+            {
+                // Not used; content holds the file data.
+                Byte[] bytes = new Byte[fs.Length + 1];
+                Byte[] content = br.ReadBytes((Int32)fs.Length);
 
-            // Unmanaged copy because WritePrinter takes a raw pointer; it is freed once sending
-            // has finished.
-            IntPtr pUnMContent = Marshal.AllocCoTaskMem((Int32)fs.Length);
-            Marshal.Copy(content, 0, pUnMContent, (Int32)fs.Length);
+                // Unmanaged copy because WritePrinter takes a raw pointer; it is freed once sending
+                // has finished.
+                IntPtr pUnMContent = Marshal.AllocCoTaskMem((Int32)fs.Length);
+                Marshal.Copy(content, 0, pUnMContent, (Int32)fs.Length);
 
-            Boolean success = SendBytesToPrinter(szFileName, szPrinterName, pUnMContent, (Int32)fs.Length);
-            Marshal.FreeCoTaskMem(pUnMContent);
-            return success;
+                Boolean success = SendBytesToPrinter(szFileName, szPrinterName, pUnMContent, (Int32)fs.Length);
+                Marshal.FreeCoTaskMem(pUnMContent);
+                return success;
+            }
         }
 
         public static object SendStringToPrinter(string documentName, string szPrinterName, string szString)
