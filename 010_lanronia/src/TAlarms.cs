@@ -194,7 +194,8 @@ namespace lanronia
             bool includeTerminated, bool acquireAll)
         {
             TLink nalmsLnk = getNumAlarmsLink(context, server, alarmDevice, start, stop, severity, includeTerminated, acquireAll);
-            nalmsLnk.Execute(500);
+            if (nalmsLnk.Execute(500) != TStatus.Ok)
+                return -1;
 
             int[] nalms = (int[])nalmsLnk.GetOutputDataType().GetDataObject();
             // Only the count in the first element is returned.
