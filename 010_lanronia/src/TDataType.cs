@@ -380,6 +380,7 @@ namespace lanronia
 
         public static double[] GetXAxis(Object data)
         {
+            if (GetLanroniaType(data) == Formats.Spectrum) return GetXAxis((DSPECTRUM)data);
             if (!(data is Array)) return null;
             return GetXAxis(data, ((Array)data).GetLength(0));
         }
@@ -2151,7 +2152,15 @@ namespace lanronia
             tdts.dTag = new Char[16];
             if (t == Formats.Struct)
             {
-                tdts.data = GetLanroniaDataPtr(data);
+                if (data is TTaggedStruct[])
+                {
+                    // A read puts a new TTaggedStruct in place, so the buffer is pinned and held here.
+                    gchDataObject = ((TTaggedStruct[])data)[0].GetStructByteArray();
+                    gchData = GCHandle.Alloc(gchDataObject, GCHandleType.Pinned);
+                    tdts.data = gchData.AddrOfPinnedObject();
+                }
+                else
+                    tdts.data = GetLanroniaDataPtr(data);
                 System.Type type = data.GetType();
                 String cname = getStructName(data);
                 if (cname == null) return;  // unsupported structtype()
@@ -2554,6 +2563,17 @@ namespace lanronia
 
                 case Formats.AChar:
                     if (((Array)data).Rank != 1) return Errors.ILLPAR;
+                    if (data is sbyte[])
+                    {
+                        char[] sc = new char[length];
+                        if (offset != 0)
+                            ret = native.GetValuesAsStringEx(ref tdts, sc, 4, length, 0);
+                        else
+                            ret = native.GetValuesAsStringEx(ref tdts, sc, Formats.AChar + 512, length, 0);
+                        for (int ix = 0; ix < length; ix++)
+                            ((sbyte[])data)[offset + ix] = (sbyte)sc[ix];
+                        break;
+                    }
                     if (offset != 0)
                     {
                         char[] cd = new char[length];
@@ -2589,9 +2609,17 @@ namespace lanronia
                     break;
 
                 case Formats.LLong:
-                    IntPtr pLongData = GetLanroniaDataPtr(data);
-                    // 518 is 512 plus the LLong format, with 8 bytes per element.
-                    ret = native.GetValuesAsAny(ref tdts, pLongData, 518, 8, length, offset);
+                    GCHandle hLong = PinData(data);
+                    try
+                    {
+                        IntPtr pLongData = GetLanroniaDataPtr(data);
+                        // 518 is 512 plus the LLong format, with 8 bytes per element.
+                        ret = native.GetValuesAsAny(ref tdts, pLongData, 518, 8, length, offset);
+                    }
+                    finally
+                    {
+                        if (hLong.IsAllocated) hLong.Free();
+                    }
                     break;
 
                 case Formats.Float:
@@ -2642,7 +2670,7 @@ namespace lanronia
                                     TTaggedStruct opt = ((Array)data).GetValue((ix + offset) % length) as TTaggedStruct;
                                     if (opt == null || opt.GetClassName() == null) break;
                                     obj = opt.GetStructObject();
-                                    Marshal.PtrToStructure(source, obj.GetType());
+                                    ((Array)data).SetValue(new TTaggedStruct(Marshal.PtrToStructure(source, obj.GetType())), (ix + offset) % length);
                                 }
                                 else
                                 {
@@ -2681,12 +2709,26 @@ namespace lanronia
                     return 0;
                 default:
                     int size = Formats.GetSizeInBytes(t);
-                    IntPtr ptr = GetLanroniaDataPtr(data);
-                    return native.GetValuesAsAny(ref tdts, ptr, (short)(512 + t), size, length,
-                        offset);
+                    GCHandle hAny = PinData(data);
+                    try
+                    {
+                        IntPtr ptr = GetLanroniaDataPtr(data);
+                        return native.GetValuesAsAny(ref tdts, ptr, (short)(512 + t), size, length,
+                            offset);
+                    }
+                    finally
+                    {
+                        if (hAny.IsAllocated) hAny.Free();
+                    }
             }
             return ret;
         }
+        private static GCHandle PinData(Object data)
+        {
+            try { return GCHandle.Alloc(data, GCHandleType.Pinned); }
+            catch (ArgumentException) { return default(GCHandle); }
+        }
+
         public int PutData(DIMAGE data)
         {
             // Only replaces the held object; no native memory is touched.
@@ -2802,9 +2844,17 @@ namespace lanronia
                     if (data is Array)
                     {
                         if (((Array)data).Rank != 1) return Errors.ILLPAR;
-                        IntPtr pLongData = GetLanroniaDataPtr(data);
-                        // 518 is 512 plus the LLong format, with 8 bytes per element.
-                        ret = native.PutValuesFromAny(ref tdts, pLongData, 518, 1, 8, length, offset);
+                        GCHandle hLong = PinData(data);
+                        try
+                        {
+                            IntPtr pLongData = GetLanroniaDataPtr(data);
+                            // 518 is 512 plus the LLong format, with 8 bytes per element.
+                            ret = native.PutValuesFromAny(ref tdts, pLongData, 518, 1, 8, length, offset);
+                        }
+                        finally
+                        {
+                            if (hLong.IsAllocated) hLong.Free();
+                        }
                     }
                     break;
 
@@ -2891,8 +2941,16 @@ namespace lanronia
                     if (data is Array)
                     {
                         if (((Array)data).Rank != 1) return Errors.ILLPAR;
-                        IntPtr ptr = GetLanroniaDataPtr(data);
-                        ret = native.PutValuesFromAny(ref tdts, ptr, (short)(512 + t), 1, size, length, offset);
+                        GCHandle hAny = PinData(data);
+                        try
+                        {
+                            IntPtr ptr = GetLanroniaDataPtr(data);
+                            ret = native.PutValuesFromAny(ref tdts, ptr, (short)(512 + t), 1, size, length, offset);
+                        }
+                        finally
+                        {
+                            if (hAny.IsAllocated) hAny.Free();
+                        }
                     }
                     else
                     {
@@ -3038,6 +3096,7 @@ namespace lanronia
         {
             // All 16 slots are cleared first so that a shorter tag leaves no trailing chars from
             // the previous one. Passing null leaves the tag empty.
+            if (tdts.dTag == null) tdts.dTag = new char[16];
             for (int i = 0; i < 16; i++)
             {
                 tdts.dTag[i] = '\0';
