@@ -432,10 +432,10 @@ namespace lanronia {
 
 			values[4] = MaxOverRange;
 			// The payload length tells the server which fields are present. It is 1 element for
-			// level only, 2 when a delay is set, and 5 when MaxOverRange is positive. A positive
-			// MaxOverRange always sends the delay and range fields too, even when they are zero.
+			// level only, 2 when a delay is set, and 5 when MaxOverRange is positive or a range is
+			// set. The 5-element form always sends the delay and range fields too, even when they are zero.
 			int sz = TriggerTime == 0 ? 1 : 2;
-			int n = MaxOverRange <= 0 ? sz : 5;
+			int n = (MaxOverRange <= 0 && RangeStart == 0 && RangeStop == 0) ? sz : 5;
 			Array.Resize(ref values, n);
 
 			TLink l = new TLink(dev, "TRIGGER", new TDataType(results), new TDataType(values), 130);
