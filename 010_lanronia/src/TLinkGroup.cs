@@ -19,18 +19,21 @@ namespace lanronia
 
         /// <summary>
         /// Returns the existing group whose callback equals lcb, otherwise creates and registers a
-        /// new one; the lookup and insert take no lock, so concurrent calls can both create a
-        /// group.
+        /// new one; the lookup and insert run under one lock on the group table, so concurrent
+        /// calls share a single group.
         /// </summary>
         public static TLinkGroup GetGroup(TLink.TLinkCallback lcb)
         {
-            foreach (TLinkGroup g in grpTbl)
-                if (g.lcb == lcb)
-                    return g;
+            lock (grpTbl)
+            {
+                foreach (TLinkGroup g in grpTbl)
+                    if (g.lcb == lcb)
+                        return g;
 
-            TLinkGroup grp = new TLinkGroup(lcb);
-            grpTbl.AddLast(grp);
-            return grp;
+                TLinkGroup grp = new TLinkGroup(lcb);
+                grpTbl.AddLast(grp);
+                return grp;
+            }
         }
 
         public TLinkGroup(TLink.TLinkCallback lcb)
