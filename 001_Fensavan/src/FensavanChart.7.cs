@@ -669,7 +669,7 @@ namespace Fensavan
         /// There is no way to apply a sub-tick grid vertically
         /// </summary>
         [Category("Fensavan.Display.Axes"),Browsable(false),EditorBrowsable(EditorBrowsableState.Never) ,Description("If non-zero: make vertical (Y-axis) sub (fine) tick marks visible on the display frame.")]
-        public int YTicksFine { get { return (1); } set { setYFineTicks(value);} }
+        public int YTicksFine { get { return (sca[1].nFineTicks); } set { setYFineTicks(value);} }
         /// <summary>
         /// Turn on the Y fine ticks
         /// </summary>
