@@ -25,11 +25,11 @@ namespace Instant_Client
             subsystem = Cb_Subsystem.Text;
 
 
-            // The subsystem combo is reloaded when the context is in the context list; otherwise
+            // The server combo is reloaded when the subsystem is in the subsystem list; otherwise
             // the lower combos are reset.
-            foreach (String p in context_list)
+            foreach (String p in subsystem_list)
             {
-                if (context == p)
+                if (subsystem == p)
                 {
                     Cb_Reload(AddrHierarchy.subsystem, 0, 0);
                     return;
