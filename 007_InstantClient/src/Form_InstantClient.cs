@@ -114,9 +114,12 @@ namespace Instant_Client
                         {
                             // A bare token such as key:value,key2:value becomes
                             // "key":value","key2":value"; the quote before the key is added below,
-                            // and the quote after each value comes from the comma that follows it.
+                            // and the quote after each value comes from the comma that follows it,
+                            // or is added here for a last value that has none.
                             string argument = arg.Replace(":", "\":").Replace(",", "\",");
                             cmd_line = cmd_line + "\"" + argument;
+                            if (!arg.EndsWith(":") && !arg.EndsWith(","))
+                                cmd_line = cmd_line + "\"";
                         }
                     }
                     // The first argument false marks the text as command-line JSON rather than a
