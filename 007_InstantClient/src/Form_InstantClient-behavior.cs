@@ -448,16 +448,15 @@ namespace Instant_Client
 
 		private void Rb_None_CheckedChanged(object sender, EventArgs e)
 		{
-			// The radio button names and the strings differ: Cr gives "\n" and Lf gives "\r".
 			this.postfix = "";
 		}
 		private void Rb_Cr_CheckedChanged(object sender, EventArgs e)
 		{
-			this.postfix = "\n";
+			this.postfix = "\r";
 		}
 		private void Rb_Lf_CheckedChanged(object sender, EventArgs e)
 		{
-			this.postfix = "\r";
+			this.postfix = "\n";
 		}
 		private void Rb_LfCr_CheckedChanged(object sender, EventArgs e)
 		{
