@@ -261,7 +261,7 @@ namespace Instant_Client {
                 for (int i = 0; i < Cb_InputDatatype.Items.Count; i++) {
                     if (Cb_InputDatatype.Items[i].ToString().Equals(datatype_input, StringComparison.InvariantCultureIgnoreCase)) {
                         Cb_InputDatatype.SelectedIndex = i;
-                        Cb_InputDatatype.Text = Cb_Datatype.Text;
+                        Cb_InputDatatype.Text = Cb_InputDatatype.Items[i].ToString();
                         return;
                     }
                 }
