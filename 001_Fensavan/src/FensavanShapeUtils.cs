@@ -1052,8 +1052,8 @@ namespace Fensavan
                         GraphicsPath gpaux = new GraphicsPath();
                         gpaux.AddRectangle(bounds);
                         pathGradientBrush = new PathGradientBrush(gpaux);
-                        pathGradientBrush.CenterPoint = new PointF((float)(bounds.Width / 2),
-                                                (float)(bounds.Height / 2));
+                        pathGradientBrush.CenterPoint = new PointF((float)(bounds.X + bounds.Width / 2),
+                                                (float)(bounds.Y + bounds.Height / 2));
                         pathGradientBrush.CenterColor = c;
                         pathGradientBrush.SurroundColors = new Color[] { o };
                         graphics.FillPath(pathGradientBrush, path);
@@ -1265,8 +1265,8 @@ namespace Fensavan
                     GraphicsPath gpaux = new GraphicsPath();
                     gpaux.AddRectangle(bounds);
                     pathGradientBrush = new PathGradientBrush(gpaux);
-                    pathGradientBrush.CenterPoint = new PointF((float)(bounds.Width / 2),
-                                            (float)(bounds.Height / 2));
+                    pathGradientBrush.CenterPoint = new PointF((float)(bounds.X + bounds.Width / 2),
+                                            (float)(bounds.Y + bounds.Height / 2));
                     pathGradientBrush.CenterColor = c;
                     pathGradientBrush.SurroundColors = new Color[] { o };
                     graphics.FillPath(pathGradientBrush, path);
@@ -1405,8 +1405,8 @@ namespace Fensavan
                         GraphicsPath gpaux = new GraphicsPath();
                         gpaux.AddRectangle(bounds);
                         pathGradientBrush = new PathGradientBrush(gpaux);
-                        pathGradientBrush.CenterPoint = new PointF((float)(bounds.Width / 2),
-                                                (float)(bounds.Height / 2));
+                        pathGradientBrush.CenterPoint = new PointF((float)(bounds.X + bounds.Width / 2),
+                                                (float)(bounds.Y + bounds.Height / 2));
                         pathGradientBrush.CenterColor = c;
                         pathGradientBrush.SurroundColors = new Color[] { o };
                         graphics.FillPath(pathGradientBrush, path);
@@ -1459,8 +1459,8 @@ namespace Fensavan
                         GraphicsPath gpaux = new GraphicsPath();
                         gpaux.AddRectangle(bounds);
                         pathGradientBrush = new PathGradientBrush(gpaux);
-                        pathGradientBrush.CenterPoint = new PointF((float)(bounds.Width / 2),
-                                                (float)(bounds.Height / 2));
+                        pathGradientBrush.CenterPoint = new PointF((float)(bounds.X + bounds.Width / 2),
+                                                (float)(bounds.Y + bounds.Height / 2));
                         pathGradientBrush.CenterColor = c;
                         pathGradientBrush.SurroundColors = new Color[] { o };
                         graphics.FillPie(pathGradientBrush, bounds, startAngle, sweepAngle);
@@ -1877,8 +1877,8 @@ namespace Fensavan
                             GraphicsPath gpaux = new GraphicsPath();
                             gpaux.AddRectangle(bounds);
                             pathGradientBrush = new PathGradientBrush(gpaux);
-                            pathGradientBrush.CenterPoint = new PointF((float)(bounds.Width / 2),
-                                                    (float)(bounds.Height / 2));
+                            pathGradientBrush.CenterPoint = new PointF((float)(bounds.X + bounds.Width / 2),
+                                                    (float)(bounds.Y + bounds.Height / 2));
                             pathGradientBrush.CenterColor = c;
                             pathGradientBrush.SurroundColors = new Color[] { o };
                             graphics.FillPath(pathGradientBrush, path);
