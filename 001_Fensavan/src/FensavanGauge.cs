@@ -914,6 +914,7 @@ namespace Fensavan
 				RectangleF rect = new RectangleF((float)p1, 1, (float)p2 - (float)p1 - xStart + 3, //+ offset for border
 				                                bHeight - 3);
 				g.FillRectangle(b,rect);
+				b.Dispose();
 			}
 
 			if (roi2.Visible)
@@ -941,6 +942,7 @@ namespace Fensavan
 				RectangleF rect = new RectangleF((float)p1, 1, (float)p2 - (float)p1 - xStart + 3, //+ offset for border
 				                                bHeight - 3);
 				g.FillRectangle(b,rect);
+				b.Dispose();
 			}
 			
 			checkRegionChanged(actValue,oldValue);

@@ -926,6 +926,7 @@ namespace Fensavan
              {
                  g.DrawLine(gridPen, new Point(x, 0), new Point(x, xPanel.Height));
              }
+             gridPen.Dispose();
          }
 
          if (IsDesignMode()) return;
@@ -955,6 +956,7 @@ namespace Fensavan
              {
                  g.DrawLine(gridPen, new Point(x, 0), new Point(x, yPanel.Height));
              }
+             gridPen.Dispose();
          }
 
          if (IsDesignMode()) return;
@@ -1051,6 +1053,7 @@ namespace Fensavan
 
              for (int x = 0; x < imageBox.Width; x += gSize)
                     g.DrawLine(gridPen, new Point(x, 0), new Point(x, imageBox.Height));
+             gridPen.Dispose();
 
          }
 
@@ -1089,6 +1092,7 @@ namespace Fensavan
              cPen.DashStyle = DashStyle.Dash;
              g.DrawLine(cPen, 0, cursorPos.Y, imageBox.Width, cursorPos.Y);
              g.DrawLine(cPen, cursorPos.X, 0, cursorPos.X, imageBox.Height);
+             cPen.Dispose();
          };
 
          //outline

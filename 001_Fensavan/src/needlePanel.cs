@@ -149,6 +149,7 @@ namespace Fensavan
                 PointF[] triangle = { point1, point2, point3 };
 
                 g.FillPolygon(refbrush, triangle, mode);
+                refbrush.Dispose();
             }
 
             //draw Rbv
@@ -164,6 +165,7 @@ namespace Fensavan
                 point3 = new PointF((float)xpos - 4, bHeight);
                 PointF[] triangle = { point1, point2, point3 };
                 g.FillPolygon(rbvBrush, triangle, mode);
+                rbvBrush.Dispose();
             }
         }
     }
