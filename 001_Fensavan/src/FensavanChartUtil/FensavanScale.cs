@@ -231,6 +231,7 @@ namespace Fensavan.FensavanChartUtil
                 else
                     g.DrawString(AxisLabel, font, brush, labelRect.X + (labelRect.Width - sz.Width) / 2, Math.Max(0, r.Y - sz.Height - 2));
             }
+            if (!lc.IsEmpty) brush.Dispose();
         }
     }
 }
