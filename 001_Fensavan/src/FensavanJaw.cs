@@ -367,18 +367,19 @@ namespace Fensavan
             string devName = "/" + LinkContext + "/" + LinkServer + "/" + linkDevi;
 
             // get the scaling for the jaw readback
-            FensavanTransport.DisplaySettings display = FensavanControl.FensavanLink.GetDisplaySettings(LinkProtocol, devName, linkProp)[0];
+            FensavanTransport.DisplaySettings[] ds = FensavanControl.FensavanLink.GetDisplaySettings(LinkProtocol, devName, linkProp);
+            FensavanTransport.DisplaySettings display = (ds != null && ds.Length != 0) ? ds[0] : null;
 
             // if not set by the user then get the limits from the device descriptor
             // determine the extent of the op -- i.e. the jaw positions
             // in the actual units of the jaw --i.e as found in the ds
-            if ((j.FullyClosed == 0.0) && (j.FullyOpened == 0.0))
+            if (display != null && (j.FullyClosed == 0.0) && (j.FullyOpened == 0.0))
             {
                 j.FullyClosed = display.GetYMaximum();
                 j.FullyOpened = display.GetYMinimum();
             }
             // Units from the device apply only when none were entered.
-            if (j.Units.Length == 0)
+            if (display != null && j.Units.Length == 0)
                 j.Units = display.GetYUnits();
 
             // now establish the output
