@@ -72,7 +72,7 @@ namespace Fensavan
             bool result;
 
             // if an exe is constructed to be used for the control panel
-            if ((label.ctrlApps != null) && (label.ctrlApps.Length > 0))
+            if ((label.ctrlApps != null) && (label.ctrlApps.Length > 0) && (label.ctrlApp[i].Trim().Length > 0))
             {
                 // Checked only on the external program path; built-in forms are not limited by
                 // this flag.
