@@ -554,6 +554,7 @@ namespace lanronia
         {
             int tlen;
             if (data == null) return null;
+            if (data is DSPECTRUM || data is DGSPECTRUM) return GetYAxis(data);
             if (!(data is Array)) return null;
             if (Formats.IsSimpleString(GetLanroniaFormat(data))) return null;
             if (data is double[])
