@@ -188,6 +188,21 @@ namespace Tests
                 Assert.Equal(3, r[1], 6);
                 Assert.Equal(2, r[2], 6);
             });
+            // a cubic fit solves a 4x4 system
+            OnChart(c =>
+            {
+                c.Fitting = FensavanChart.FensavanFitStyle.CUBIC_FIT;
+                int h = c.Draw(Enumerable.Range(0, 20).Select(i => 0.5 * i * i * i - 2.0 * i * i + 3 * i + 1).ToArray());
+                double[] r = c.GetCurveFitResults(h);
+                Assert.Equal(new[] { 0.5, -2, 3, 1 }, r.Skip(1).Take(4).Select(v => Math.Round(v, 6)));
+            });
+            // the inverse of a spectrum (magnitudes, then phases) gives the signal back
+            OnChart(c =>
+            {
+                c.Fitting = FensavanChart.FensavanFitStyle.FFT_SP_INVERSE;
+                int h = c.Draw(new double[] { 2, 0, 0, 0, 1, 0, 0, 0 });
+                Assert.Equal(new double[] { 3, 1, 3, 1, 3, 1, 3, 1 }, c.GetDrawnYData(h).Select(v => Math.Round(v, 4)));
+            });
         }
 
         [Fact]

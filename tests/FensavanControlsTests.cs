@@ -48,6 +48,9 @@ namespace Tests
                 using (var c = new FensavanComponent { LinkProtocol = "LANRONIA", LinkAddress = Sine + "SINEDEV_3", LinkProperty = "Numbers" })
                     Assert.Equal(0, c.Execute(new int[16], new[] { 5 }, "WRITE", 1000));
                 Assert.True(Ui.Pump(() => f.BitRegister.GetRegisterValue() == 5), "bit register " + f.BitRegister.GetRegisterValue());
+                // rebuilt bits show the value
+                f.BitRegister.DisplayedLength = 4;
+                Assert.Equal(5, f.BitRegister.GetRegisterValue());
             });
         }
 
@@ -62,6 +65,11 @@ namespace Tests
                 Assert.Equal(7.0, Read("SINEDEV_1", "Amplitude"), 1);
                 f.Button.Controls.OfType<Button>().First().PerformClick();
                 Assert.Equal(2.0, Read("SINEDEV_2", "Frequency"), 3);
+                // a positive value after a negative one is positive
+                var w = new FensavanWheelSwitch();
+                w.WheelSwitchValue = -2;
+                w.WheelSwitchValue = 5;
+                Assert.Equal(5.0, w.WheelSwitchValue, 3);
             });
         }
 
@@ -176,6 +184,21 @@ namespace Tests
                 f.Button.Controls.OfType<Button>().First().PerformClick();
                 Assert.Equal(2.0, f.Oval.ValueOffset);
             });
+        }
+
+        [Fact]
+        public void FC6_FirstDeviceOfAPropertyNoDeviceHasIsEmptyAndTheNextIsFound()
+        {
+            using (var c = new FensavanComponent { LinkProtocol = "LANRONIA", LinkContext = "TEST", LinkServer = "SineServer", LinkProperty = "NoSuchProperty" })
+            {
+                c.LinkDevice = "$FIRST";
+                Assert.Equal("", c.LinkDevice);
+            }
+            using (var c = new FensavanComponent { LinkProtocol = "LANRONIA", LinkContext = "TEST", LinkServer = "SineServer", LinkProperty = "Amplitude" })
+            {
+                c.LinkDevice = "$FIRST";
+                Assert.Equal("SINEDEV_0", c.LinkDevice);
+            }
         }
 
         [Fact]

@@ -101,6 +101,10 @@ namespace Tests
             Get<CheckBox>("ChB_StockPro").Checked = true;
             Assert.Contains("DEVICES", Get<ComboBox>("Cb_Property").Items.Cast<string>());
             Assert.Contains("Sine", Get<ComboBox>("Cb_Property").Items.Cast<string>());
+            // a typed subsystem that is not listed clears the boxes below it
+            Get<ComboBox>("Cb_Subsystem").Text = "NOSUB";
+            Call("Cb_Subsystem_KeyDown", f, new KeyEventArgs(Keys.Enter));
+            Assert.Equal("", Text("Cb_Server"));
         }
 
         [Fact]
@@ -254,6 +258,9 @@ namespace Tests
                 Assert.True(Get<CheckBox>(clone, "ChB_inputpanel").Checked);
                 Assert.Equal(f.Width, clone.Width);
             }
+            // typed on the command line, the last value has no comma
+            using (var typed = Open("{", "clone:", "true,", "protocol:", "LANRONIA,", "context:", "TEST,", "subsystem:", "TST,", "server:", "SineServer,", "property:", "Sine,", "device:", "SINEDEV_2", "}"))
+                Assert.Equal("SINEDEV_2", Get<ComboBox>(typed, "Cb_Device").Text);
         }
 
         [Fact]

@@ -86,6 +86,11 @@ namespace Tests
             var text = new char[64];
             Assert.Equal(0, new TLink(Dev + 3, "Description", new TDataType(text), null, Read).Execute());
             Assert.Equal("sine three", new string(text).TrimEnd('\0'));
+            var sdt = new TDataType(new sbyte[64]);
+            Assert.Equal(0, new TLink(Dev + 3, "Description", sdt, null, Read).Execute());
+            var signed = new sbyte[64];
+            Assert.Equal(0, sdt.GetData(signed, 64, 0));
+            Assert.Equal("sine three", new string(signed.Select(c => (char)c).ToArray()).TrimEnd('\0'));
             Assert.Equal(0, Put(Dev + 3, "Labels", new[] { "x", "why", "zed" }));
             var labels = new string[4];
             Assert.Equal(0, new TLink(Dev + 3, "Labels", new TDataType(labels), null, Read).Execute());
@@ -139,6 +144,7 @@ namespace Tests
             double t0 = TKernel.GetUtcNow();
             Assert.Equal(0, Put(Dev + 1, "Amplitude", new[] { 20f }));
             Assert.Equal(1, TAlarms.GetNumberOfAlarms("TEST", "CAS", "ALL", -60, -1, 0, true, true));
+            Assert.Equal(-1, TAlarms.GetNumberOfAlarms("TEST", "CAS", "NOSUCHDEV", -60, -1, 0, true, true));
             var ams = TAlarms.GetAlarms("TEST", 0, 0, 0);
             Assert.Equal("SINEDEV_1", ams.Single().GetDevice());
             Assert.Single(TAlarms.GetCollapsedAlarms("TEST/SineServer", 0, 0, 0));
