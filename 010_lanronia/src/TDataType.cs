@@ -35,14 +35,18 @@ namespace lanronia
         {
             // The cache is matched by object reference, not by value. Asking again for the same
             // object returns the block allocated the first time, and the dataSize passed on later
-            // calls is ignored.
-            MemMgr m = memLst.Find(delegate (MemMgr mem) { return mem.mmRef == data; });
-            if (m == null)
+            // calls is ignored. The lookup and insert run under one lock, as links of several
+            // threads ask at once.
+            lock (memLst)
             {
-                m = new MemMgr(data, dataSize);
-                memLst.Add(m);
+                MemMgr m = memLst.Find(delegate (MemMgr mem) { return mem.mmRef == data; });
+                if (m == null)
+                {
+                    m = new MemMgr(data, dataSize);
+                    memLst.Add(m);
+                }
+                return m.umRef;
             }
-            return m.umRef;
         }
 
         public static byte GetLanroniaFormat(Object data)
