@@ -7,8 +7,9 @@ using Fensavan.FensavanChartUtil;
 namespace Fensavan
 {
     /// <summary>
-    /// The private get/set methods behind the chart's public properties (FensavanChart.7/.8): each
-    /// setter stores the value where the drawing code reads it and redraws what it changes.
+    /// The private get/set methods behind the chart's public properties (FensavanChart.properties
+    /// and .enums): each setter stores the value where the drawing code reads it and redraws what
+    /// it changes.
     /// </summary>
     public partial class FensavanChart : FensavanUserComponent, INotifyPropertyChanged
     {
