@@ -64,7 +64,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AF1_PipeAttachShowsRepliesAndDebugOutput()
+        public void PipeAttachShowsRepliesAndDebugOutput()
         {
             var form = Attach(Pipe);
             try
@@ -81,7 +81,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AF2_StreamAttachAnswersAndClosesOnExit()
+        public void StreamAttachAnswersAndClosesOnExit()
         {
             var form = Attach(Server);
             var watch = Attach(Pipe);
@@ -114,7 +114,7 @@ namespace Tests
         static extern int XTestFakeKeyEvent(IntPtr display, uint keycode, bool press, UIntPtr delay);
 
         [Fact]
-        public void AF3_NoNameEmptyAnswerShowsUsageAndEnds()
+        public void NoNameEmptyAnswerShowsUsageAndEnds()
         {
             var run = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, "AttachFec.exe") + "\"") { UseShellExecute = false });
             IntPtr display = XOpenDisplay(null);
@@ -139,7 +139,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AF4_TypedCommandsAndHistory()
+        public void TypedCommandsAndHistory()
         {
             var form = Attach(Pipe);
             try
@@ -163,7 +163,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AF5_QueryAndDebugLevelButtons()
+        public void QueryAndDebugLevelButtons()
         {
             var form = Attach(Server);
             try

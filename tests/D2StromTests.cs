@@ -57,7 +57,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DS1_TracesFollowTheBeamAndTheControlsAct()
+        public void TracesFollowTheBeamAndTheControlsAct()
         {
             string started = Path.Combine(Path.GetTempPath(), "d2strom-" + Guid.NewGuid());
             OnPanel(d =>

@@ -12,7 +12,7 @@ using Mode = Fensavan.FensavanChart.FensavanPlotMode;
 
 namespace Tests
 {
-    /// <summary>FensavanChart (FC4) on a FensavanForm, linked as the ControlPanel example links its controls.</summary>
+    /// <summary>FensavanChart on a FensavanForm, linked as the ControlPanel example links its controls.</summary>
     public class FensavanChartTests
     {
         private static readonly double[] Wave = Enumerable.Range(0, 100).Select(i => 50 * Math.Sin(i / 5.0)).ToArray();
@@ -78,7 +78,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_PlotModesAndLinkedTrace()
+        public void PlotModesAndLinkedTrace()
         {
             OnChart(c =>
             {
@@ -97,7 +97,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_LogScalePutsADecadeMidway()
+        public void LogScalePutsADecadeMidway()
         {
             OnChart(c =>
             {
@@ -116,13 +116,13 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_Histogram()
+        public void Histogram()
         {
             OnChart(c => Assert.True(Drawn(c, Mode.histogram) > 3 * Drawn(c, Mode.polyline)));
         }
 
         [Fact]
-        public void FC4_ZoomByCallAndByMouse()
+        public void ZoomByCallAndByMouse()
         {
             OnChart(c =>
             {
@@ -147,7 +147,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_ContextMenuAutoScalesAndOpensProperties()
+        public void ContextMenuAutoScalesAndOpensProperties()
         {
             OnChart(c =>
             {
@@ -171,7 +171,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_FftAndFit()
+        public void FftAndFit()
         {
             OnChart(c =>
             {
@@ -206,7 +206,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_PersistenceKeepsThePreviousTrace()
+        public void PersistenceKeepsThePreviousTrace()
         {
             OnChart(c =>
             {
@@ -220,7 +220,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_TripIsLoggedOnceAndCleared()
+        public void TripIsLoggedOnceAndCleared()
         {
             int before = 0;
             OnChart(c =>
@@ -235,7 +235,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_TrendOfALink()
+        public void TrendOfALink()
         {
             OnChart(c =>
             {
@@ -247,7 +247,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_SettingsOnTheRunningLinkedChartTakeEffect()
+        public void SettingsOnTheRunningLinkedChartTakeEffect()
         {
             Ui.OnPanel(f =>
             {
@@ -267,7 +267,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_ReferenceShowsOnTheDefaultBackground()
+        public void ReferenceShowsOnTheDefaultBackground()
         {
             Ui.OnPanel(f =>
             {
@@ -281,7 +281,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_TrendsViewerOpensTheTrendOfItsEntry()
+        public void TrendsViewerOpensTheTrendOfItsEntry()
         {
             Ui.OnSta(() =>
             {
@@ -305,7 +305,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC4_PrintScreenPrintsAPage()
+        public void PrintScreenPrintsAPage()
         {
             OnChart(c =>
             {

@@ -30,7 +30,7 @@ namespace Tests
         private static bool IsNumber(string s) { return double.TryParse(s, out _); }
 
         [Fact]
-        public void FC1_DisplayControlsShowAndFollowTheirProperty()
+        public void DisplayControlsShowAndFollowTheirProperty()
         {
             // the rectangle and the top jaw show these amplitudes, which other tests write
             foreach (string d in new[] { "SINEDEV_0", "SINEDEV_2" })
@@ -55,7 +55,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC2_InputControlsWriteTheirProperty()
+        public void InputControlsWriteTheirProperty()
         {
             Ui.OnPanel(f =>
             {
@@ -74,7 +74,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC2_AfterItsWriteTheSliderFollowsAnotherClientsWrite()
+        public void AfterItsWriteTheSliderFollowsAnotherClientsWrite()
         {
             Ui.OnPanel(f =>
             {
@@ -89,7 +89,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC2_AWriteTheServerRefusesIsReportedAndNotShownAsSet()
+        public void AWriteTheServerRefusesIsReportedAndNotShownAsSet()
         {
             Ui.OnPanel(f =>
             {
@@ -103,7 +103,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC3_FormRescalesItsControlsAndPaintsItsGradient()
+        public void FormRescalesItsControlsAndPaintsItsGradient()
         {
             Ui.OnPanel(f =>
             {
@@ -122,7 +122,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC5_ContextMenusOpenAndAct()
+        public void ContextMenusOpenAndAct()
         {
             Ui.OnPanel(f =>
             {
@@ -167,7 +167,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC6_TargetControlEditorSetsTheTargetTheButtonWrites()
+        public void TargetControlEditorSetsTheTargetTheButtonWrites()
         {
             Ui.OnPanel(f =>
             {
@@ -187,7 +187,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC6_FirstDeviceOfAPropertyNoDeviceHasIsEmptyAndTheNextIsFound()
+        public void FirstDeviceOfAPropertyNoDeviceHasIsEmptyAndTheNextIsFound()
         {
             using (var c = new FensavanComponent { LinkProtocol = "LANRONIA", LinkContext = "TEST", LinkServer = "SineServer", LinkProperty = "NoSuchProperty" })
             {
@@ -202,7 +202,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC6_LinkAddressEditorRelinksTheControlToTheChosenDevice()
+        public void LinkAddressEditorRelinksTheControlToTheChosenDevice()
         {
             Ui.OnPanel(f =>
             {
@@ -218,7 +218,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC6_ARunningGaugeSetToANewAddressIsLinkedToItAlone()
+        public void ARunningGaugeSetToANewAddressIsLinkedToItAlone()
         {
             Ui.OnPanel(f =>
             {
@@ -229,7 +229,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FC6_ARunningVideoSetToANewAddressGetsNoMoreUpdatesOfTheOld()
+        public void ARunningVideoSetToANewAddressGetsNoMoreUpdatesOfTheOld()
         {
             Ui.OnPanel(f =>
             {
