@@ -1140,8 +1140,8 @@ namespace Fensavan
 			if (!control.BrowsingServiceAvailable) return;
 			string org = this.ServerCombo.Text;
 			this.ServerCombo.Items.Clear();
-			List<string> latinStudies = new List<string>(FensavanLink.GetServerList(protocol, context, subsystem)) { "$FIRST" };
-			string[] s = latinStudies.ToArray();
+			List<string> serverList = new List<string>(FensavanLink.GetServerList(protocol, context, subsystem)) { "$FIRST" };
+			string[] s = serverList.ToArray();
 			if(s != null) foreach(string ls in s) ServerCombo.Items.Add(ls);
 			if(org != null && org.Length > 0 && ServerCombo.Items.Contains(org))
 				ServerCombo.Text = org;
@@ -1193,14 +1193,14 @@ namespace Fensavan
 			string org = PropertyCombo.Text;
             PropertyCombo.Items.Clear();
             string[] s = FensavanLink.GetPropertyList(protocol, context, subsystem, server, device);
-			List<String> latinStudies = new List<string>(s);
-			latinStudies.Add("$FIRST");
+			List<String> propertyList = new List<string>(s);
+			propertyList.Add("$FIRST");
 			// A "$FIRST" property selection is replaced by the first real property name, so the
 			// property combo settles on a concrete entry. A count above one guarantees the query
 			// returned at least one name, so s[0] exists.
-			if(FensavanUserComponent.isFIRST(org) && latinStudies.Count > 1)
+			if(FensavanUserComponent.isFIRST(org) && propertyList.Count > 1)
 				org = s[0];
-			s = latinStudies.ToArray();
+			s = propertyList.ToArray();
 			if(s != null) foreach(string ls in s) PropertyCombo.Items.Add(ls);
 			if(!FensavanUserComponent.isFIRST(org) && org.Length > 0 && PropertyCombo.Items.Contains(org))
 			{
