@@ -200,45 +200,45 @@ namespace Fensavan
             property = control.LinkProperty;
 
             // "$DEFAULT" is always offered in addition to the protocols the link layer reports.
-            string[] protocollist = new List<string>(FensavanLink.GetProtocolList()) { "$DEFAULT" }.ToArray();
-            if (protocollist != null)
+            string[] names = new List<string>(FensavanLink.GetProtocolList()) { "$DEFAULT" }.ToArray();
+            if (names != null)
             {
-                foreach (string ls in protocollist) ProtocolCombo.Items.Add(ls);
+                foreach (string ls in names) ProtocolCombo.Items.Add(ls);
             }
             ProtocolCombo.Text = protocol;
 
             if (control.BrowsingServiceAvailable)
             {
                 // Context Combo
-                protocollist = FensavanLink.GetContextList(protocol);
+                names = FensavanLink.GetContextList(protocol);
             }
             else
             {
-                protocollist = new string[] { "<unavailable>", "$FIRST" };
+                names = new string[] { "<unavailable>", "$FIRST" };
             }
-            if (protocollist != null)
+            if (names != null)
             {
-                foreach (string ls in protocollist) ContextCombo.Items.Add(ls);
+                foreach (string ls in names) ContextCombo.Items.Add(ls);
             }
             // A missing, empty or "unavailable" context list switches browsing off on the control
             // itself. All later levels then show only placeholder entries, and the handlers stop
             // querying.
-            if (protocollist == null || protocollist.Length == 0 || FensavanUserComponent.isUNAVAILABLE(protocollist[0]))
+            if (names == null || names.Length == 0 || FensavanUserComponent.isUNAVAILABLE(names[0]))
                 control.BrowsingServiceAvailable = false;
             ContextCombo.Text = context;
 
             if (control.BrowsingServiceAvailable)
             {
                 //ServerCombo
-                protocollist = FensavanLink.GetServerList(protocol, context, subsystem);
+                names = FensavanLink.GetServerList(protocol, context, subsystem);
             }
             else
             {
-                protocollist = new string[] { "<unavailable>", "$FIRST" };
+                names = new string[] { "<unavailable>", "$FIRST" };
             }
-            if (protocollist != null)
+            if (names != null)
             {
-                foreach (string ls in protocollist) ServerCombo.Items.Add(ls);
+                foreach (string ls in names) ServerCombo.Items.Add(ls);
                 if (control.BrowsingServiceAvailable)
                 {
                     // The precedence flags record which level filters the other. Device precedence
@@ -256,15 +256,15 @@ namespace Fensavan
                 var propertyPrecedence = hasPropertyQueryPrecedence ? property : null;
                 // "$FIRST" is appended so it can be chosen even when the query returns no devices;
                 // the property list below gets the same.
-                protocollist = new List<string>(FensavanLink.GetDeviceList(protocol, context, subsystem, server, propertyPrecedence)) { "$FIRST" }.ToArray();
+                names = new List<string>(FensavanLink.GetDeviceList(protocol, context, subsystem, server, propertyPrecedence)) { "$FIRST" }.ToArray();
             }
             else
             {
-                protocollist = new string[] { "<unavailable>", "$FIRST" };
+                names = new string[] { "<unavailable>", "$FIRST" };
             }
-            if (protocollist != null)
+            if (names != null)
             {
-                foreach (string ls in protocollist) DeviceCombo.Items.Add(ls);
+                foreach (string ls in names) DeviceCombo.Items.Add(ls);
             }
             DeviceCombo.Text = device;
 
@@ -272,15 +272,15 @@ namespace Fensavan
             {
                 // Property Combo
                 var devicePrecedence = hasDeviceQueryPrecedence ? device : null;
-                protocollist = new List<string>(FensavanLink.GetPropertyList(protocol, context, subsystem, server, devicePrecedence)) { "$FIRST" }.ToArray();
+                names = new List<string>(FensavanLink.GetPropertyList(protocol, context, subsystem, server, devicePrecedence)) { "$FIRST" }.ToArray();
             }
             else
             {
-                protocollist = new string[] { "<unavailable>", "$FIRST" };
+                names = new string[] { "<unavailable>", "$FIRST" };
             }
-            if (protocollist != null)
+            if (names != null)
             {
-                foreach (string ls in protocollist) PropertyCombo.Items.Add(ls);
+                foreach (string ls in names) PropertyCombo.Items.Add(ls);
 
                 // Format info & mca label
                 string addrStr = "/" + context + "/" + server + "/" + device;
@@ -300,16 +300,16 @@ namespace Fensavan
             if (control.BrowsingServiceAvailable)
             {
                 // Subsystem Combo
-                protocollist = FensavanLink.GetSubSystemList(protocol, context);
+                names = FensavanLink.GetSubSystemList(protocol, context);
             }
             else
             {
-                protocollist = new string[] { "<unavailable>", "$FIRST" };
+                names = new string[] { "<unavailable>", "$FIRST" };
             }
-            if (protocollist != null)
+            if (names != null)
             {
                 // Empty subsystem names are skipped so no blank item appears.
-                foreach (string ls in protocollist) if (ls.Length > 0) SubsystemCombo.Items.Add(ls);
+                foreach (string ls in names) if (ls.Length > 0) SubsystemCombo.Items.Add(ls);
             }
             SubsystemCombo.Text = subsystem;
 
@@ -318,9 +318,9 @@ namespace Fensavan
             // Flags Combo
             IDictionary<string, int> flags = FensavanLink.GetFlagsList(protocol);
             // Without a flags dictionary, "NONE" is the only choice.
-            protocollist = (flags != null) ? flags.Keys.ToArray() : new string[] { "NONE" };
-            if (protocollist != null)
-                foreach (string ls in protocollist) FlagsCombo.Items.Add(ls);
+            names = (flags != null) ? flags.Keys.ToArray() : new string[] { "NONE" };
+            if (names != null)
+                foreach (string ls in names) FlagsCombo.Items.Add(ls);
             FlagsCombo.Text = control.LinkFlags;
 
             // Every combo TextChanged handler returns early until this flag is set. Filling the
