@@ -46,10 +46,10 @@ namespace Instant_Client
         private void Cb_Device_KeyDown(object sender, KeyEventArgs e)
         {
             setGlobalAddressParams();
-            string[] listDevByServer;
-            listDevByServer = FensavanUtils.GetPropertyList(protocol, context, subsystem, server, device);
+            string[] deviceProperties;
+            deviceProperties = FensavanUtils.GetPropertyList(protocol, context, subsystem, server, device);
 
-            if (property_list != listDevByServer)
+            if (property_list != deviceProperties)
                 Cb_Reload(AddrHierarchy.device, 0, 0);
         }
         /// <summary>
