@@ -150,15 +150,15 @@ namespace Fensavan {
             if (dsp == null)
                 return;
             // set label for Y axis -- an be user-suppiled if necessary
-            String foo = FrameCaption;
+            String frameCaption = FrameCaption;
             // Once captionSetAtDesignTime is set, later calls keep replacing the caption with the
             // device description.
-            if (foo == null || foo.Length == 0 || captionSetAtDesignTime) {
+            if (frameCaption == null || frameCaption.Length == 0 || captionSetAtDesignTime) {
                 captionSetAtDesignTime = true;
-                foo = dsp.GetDescription();
+                frameCaption = dsp.GetDescription();
                 if (!LinkGrouped && LinkDevice.Length > 0)
-                    foo += " (" + LinkDevice + ")";
-                setCaption(foo);
+                    frameCaption += " (" + LinkDevice + ")";
+                setCaption(frameCaption);
             }
 
             // configure Y axis using "cooked" range contained in link properties file
