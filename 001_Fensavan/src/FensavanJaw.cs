@@ -387,8 +387,8 @@ namespace Fensavan
             // Short pause after attaching, before the link is looked up and registered under its
             // connection key.
             Thread.Sleep(100);
-            FensavanControl.FensavanLink plu = FensavanControl.FensavanLink.GetFensavanLink(linkProt, devName, linkProp, splLink);
-            FensavanControl.FensavanLink.AddFensavanLink(plu.GetConnectionKey(), plu);
+            FensavanControl.FensavanLink lnk = FensavanControl.FensavanLink.GetFensavanLink(linkProt, devName, linkProp, splLink);
+            FensavanControl.FensavanLink.AddFensavanLink(lnk.GetConnectionKey(), lnk);
         }
 
         private void checkGroupLinks()
@@ -404,8 +404,8 @@ namespace Fensavan
             if (!jaw.Active) return;
             string devName = "/" + LinkContext + "/" + LinkServer + "/" + jaw.GetLinkDevice();
             string linkProp = jaw.GetLinkProperty();
-            FensavanControl.FensavanLink plu = FensavanControl.FensavanLink.GetFensavanLink(linkProt, devName, linkProp, splLink);
-            FensavanControl.FensavanLink.AddFensavanLink(plu.GetConnectionKey(), plu);
+            FensavanControl.FensavanLink lnk = FensavanControl.FensavanLink.GetFensavanLink(linkProt, devName, linkProp, splLink);
+            FensavanControl.FensavanLink.AddFensavanLink(lnk.GetConnectionKey(), lnk);
         }
 
         // starts the jaw links; restarts them if restart is "true"
