@@ -1169,25 +1169,25 @@ namespace Fensavan
         /// </summary>
         private void setTickRectangle(int i)
         {
-            Rectangle antther;
+            Rectangle oppositeRect;
             if (sca[i].leftBottom)
             {
                 sca[i].ticksRect = i == 0 ? xRect : yRect;
-                antther = i == 0 ? titleRect : yAxisRect;
+                oppositeRect = i == 0 ? titleRect : yAxisRect;
             }
             else
             {
                 sca[i].ticksRect = i == 0 ? titleRect : yAxisRect;
-                antther = i == 0 ? xRect : yRect;
+                oppositeRect = i == 0 ? xRect : yRect;
             }
 
             // The secondary y axis always uses the side opposite the primary y axis, for both its
             // ticks and its labels.
             if (i == 1)		                // for Y secondary
             {
-                sca[2].ticksRect = antther;
+                sca[2].ticksRect = oppositeRect;
                 sca[2].labelRect = sca[i].leftBottom != sca[i].leftBottLabel ?
-                    sca[i].ticksRect : antther;
+                    sca[i].ticksRect : oppositeRect;
                 sca[2].leftBottom = sca[i].leftBottom ? false : true;
                 sca[2].leftBottLabel = sca[i].leftBottLabel ? false : true;
             }
@@ -1198,7 +1198,7 @@ namespace Fensavan
                 return;
             }
 
-            sca[i].labelRect = sca[i].leftBottom == sca[i].leftBottLabel ? sca[i].ticksRect : antther;
+            sca[i].labelRect = sca[i].leftBottom == sca[i].leftBottLabel ? sca[i].ticksRect : oppositeRect;
         }
 
         /// <summary>
