@@ -743,15 +743,15 @@ namespace Fensavan
                             {
                                 update_size = cap;
 
-                                string redv = LinkDevice;
+                                string deviceName = LinkDevice;
                                 if (mcaChannelNamesSkip > 0 || mcaChannelNamesTake > 0)
                                 {
-                                    int n = (mcaChannelNamesTake == 0 ? redv.Length : mcaChannelNamesTake);
-                                    n = Math.Min(redv.Length - mcaChannelNamesSkip, n);
-                                    redv = redv.Substring(mcaChannelNamesSkip, n);
+                                    int n = (mcaChannelNamesTake == 0 ? deviceName.Length : mcaChannelNamesTake);
+                                    n = Math.Min(deviceName.Length - mcaChannelNamesSkip, n);
+                                    deviceName = deviceName.Substring(mcaChannelNamesSkip, n);
                                 }
 
-                                int i0 = Array.IndexOf(tmpChan, redv);
+                                int i0 = Array.IndexOf(tmpChan, deviceName);
                                 if (i0 >= 0) tmpChan = tmpChan.Skip(i0).Take(update_size).ToArray();
                                 updChannels = tmpChan;
                             }
