@@ -630,8 +630,8 @@ namespace Instant_Client {
         private void Chart_Caption(double timestamp, int tag) {
             // The timestamp is UTC and is shown in local time. The data tag is added as a second
             // caption line only when the menu item is checked.
-            DateTime menz = FensavanUtils.GetLocalTimefromUtc(timestamp);
-            String x = menz.ToString("HH:mm:ss.fff");
+            DateTime ts = FensavanUtils.GetLocalTimefromUtc(timestamp);
+            String x = ts.ToString("HH:mm:ss.fff");
             if (showSystemToolStripMenuItem.Checked) {
                 string datatagStr = tag.ToString();
                 Chart.FrameCaption = protocol + "/" + context + "/" + server + "/" + device + " " + property +" @ "+ x+"\r\nSystem stamp : "+datatagStr;
