@@ -875,10 +875,10 @@ namespace Instant_Client
 
             if (showSystemToolStripMenuItem.Checked)
             {
-                string ind = tag.ToString();
+                string datatagStr = tag.ToString();
                 // Gives e.g. "proto/ctx/srv/dev prop @ 12:00:01.250", with the system stamp on a
                 // second line when that menu item is checked.
-                Chart.FrameCaption = protocol + "/" + context + "/" + server + "/" + device + " " + property + " @ " + ts.ToString("HH:mm:ss.fff") + "\r\nSystem stamp : " + ind;
+                Chart.FrameCaption = protocol + "/" + context + "/" + server + "/" + device + " " + property + " @ " + ts.ToString("HH:mm:ss.fff") + "\r\nSystem stamp : " + datatagStr;
             }
             else
                 Chart.FrameCaption = protocol + "/" + context + "/" + server + "/" + device + " " + property + " @ " + ts.ToString("HH:mm:ss.fff");
