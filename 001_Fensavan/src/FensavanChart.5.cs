@@ -526,21 +526,21 @@ namespace Fensavan
         /// <summary>
         /// Paint method for <code>FensavanChart</code> class.
         /// </summary>
-        protected void paintComponent(Graphics g2dima)
+        protected void paintComponent(Graphics g2d)
         {
             // Paint order matters: background, frame, caption, plot, zoom ratios, ticks, text and
             // rubber band, then the legend last so it lies on top of the curves.
             Rectangle clientRect = ClientRectangle;
 
-            if (textAntiAliasing) g2dima.TextRenderingHint = TextRenderingHint.AntiAlias;
-            else g2dima.TextRenderingHint = TextRenderingHint.SingleBitPerPixel;
+            if (textAntiAliasing) g2d.TextRenderingHint = TextRenderingHint.AntiAlias;
+            else g2d.TextRenderingHint = TextRenderingHint.SingleBitPerPixel;
 
-            RectangleF clip = g2dima.ClipBounds;
-            backgroundPaint(g2dima, Rectangle.Round(clip), clientRect);
-            DrawBackgroundImage(g2dima);
+            RectangleF clip = g2d.ClipBounds;
+            backgroundPaint(g2d, Rectangle.Round(clip), clientRect);
+            DrawBackgroundImage(g2d);
             if (frameBorderOn)
-                g2dima.DrawRectangle(stroke, 0, 0, clientRect.Width - 1, clientRect.Height - 1);
-            captionPaint(g2dima);
+                g2d.DrawRectangle(stroke, 0, 0, clientRect.Width - 1, clientRect.Height - 1);
+            captionPaint(g2d);
 
             // The frame is scaled only on the first paint. The flag is set to 1 so later paints
             // skip it until something resets it.
@@ -551,33 +551,33 @@ namespace Fensavan
             }
 
             if (clip.IntersectsWith(histRoundRect))
-                g2dima.DrawRectangle(stroke, histRoundRect.X, histRoundRect.Y, histRoundRect.Width, histRoundRect.Height);
+                g2d.DrawRectangle(stroke, histRoundRect.X, histRoundRect.Y, histRoundRect.Width, histRoundRect.Height);
 
-            drawhist(g2dima);
+            drawhist(g2d);
             if (isZoomedFlag && clip.IntersectsWith(aFrame.zoomIcon)) {
-                g2dima.DrawRectangle(stroke, aFrame.zoomIcon.X, aFrame.zoomIcon.Y, aFrame.zoomIcon.Width, aFrame.zoomIcon.Height);
+                g2d.DrawRectangle(stroke, aFrame.zoomIcon.X, aFrame.zoomIcon.Y, aFrame.zoomIcon.Width, aFrame.zoomIcon.Height);
                 // Clip and origin are moved to the zoom icon so the ratio text can be placed in
                 // icon-local coordinates. Both are restored below; the translation must be undone
                 // before the clip is reset.
-                g2dima.SetClip(aFrame.zoomIcon);
-                g2dima.TranslateTransform(aFrame.zoomIcon.X, aFrame.zoomIcon.Y);
+                g2d.SetClip(aFrame.zoomIcon);
+                g2d.TranslateTransform(aFrame.zoomIcon.X, aFrame.zoomIcon.Y);
             // Bit 4 marks an XY zoom, shown as one combined ratio. Otherwise separate Y and X
             // ratios are stacked, at 5/3 and 4/5 of a text height above the icon bottom.
             if ((zooming & 4) != 0) // isXYZoom())
                 {
-                    SizeF txtSz = g2dima.MeasureString(bufferedZoomRatio, aFrame.frameFont);
-                    g2dima.DrawString(bufferedZoomRatio, aFrame.frameFont, aFrame.framBrush, (aFrame.zoomIcon.Width - txtSz.Width) / 2, aFrame.zoomIcon.Height - txtSz.Height);
+                    SizeF txtSz = g2d.MeasureString(bufferedZoomRatio, aFrame.frameFont);
+                    g2d.DrawString(bufferedZoomRatio, aFrame.frameFont, aFrame.framBrush, (aFrame.zoomIcon.Width - txtSz.Width) / 2, aFrame.zoomIcon.Height - txtSz.Height);
                 }
                 else
                 {
-                    SizeF txtSz = g2dima.MeasureString(yZoomRatio, aFrame.frameFont);
-                    g2dima.DrawString(yZoomRatio, aFrame.frameFont, aFrame.framBrush, (aFrame.zoomIcon.Width - txtSz.Width) / 2, aFrame.zoomIcon.Height - txtSz.Height *5/3);
-                    txtSz = g2dima.MeasureString(xZoomRatio, aFrame.frameFont);
-                    g2dima.DrawString(xZoomRatio, aFrame.frameFont, aFrame.framBrush, (aFrame.zoomIcon.Width - txtSz.Width) / 2, aFrame.zoomIcon.Height - txtSz.Height *4/5);
+                    SizeF txtSz = g2d.MeasureString(yZoomRatio, aFrame.frameFont);
+                    g2d.DrawString(yZoomRatio, aFrame.frameFont, aFrame.framBrush, (aFrame.zoomIcon.Width - txtSz.Width) / 2, aFrame.zoomIcon.Height - txtSz.Height *5/3);
+                    txtSz = g2d.MeasureString(xZoomRatio, aFrame.frameFont);
+                    g2d.DrawString(xZoomRatio, aFrame.frameFont, aFrame.framBrush, (aFrame.zoomIcon.Width - txtSz.Width) / 2, aFrame.zoomIcon.Height - txtSz.Height *4/5);
                 }
 
-                g2dima.TranslateTransform(-aFrame.zoomIcon.X, -aFrame.zoomIcon.Y);
-                g2dima.SetClip(clip);
+                g2d.TranslateTransform(-aFrame.zoomIcon.X, -aFrame.zoomIcon.Y);
+                g2d.SetClip(clip);
             }
 
 
@@ -596,19 +596,19 @@ namespace Fensavan
                     {
                         // Axes 0 and 1 always get ticks; axis 2 only when it is switched on.
                         if (i != 2 || sca[i].OnFlag)
-                        sca[i].drawTicks(g2dima, histo[m_histstart]);
+                        sca[i].drawTicks(g2d, histo[m_histstart]);
                     }
                 }
             }
 
-            drawtext(g2dima);
+            drawtext(g2d);
             if (zoomFlag && clip.IntersectsWith(zoomRect))
             {
                 ControlPaint.DrawReversibleFrame(theRectangle, Color.DarkGray, FrameStyle.Dashed);
             }
             if (showLegend)
             {
-                applyLegend(g2dima);
+                applyLegend(g2d);
             }
         }
 
