@@ -21,7 +21,7 @@ namespace Fensavan
 		/// Owning gauge; every setter repaints it, so it must be non-null before any property is
 		/// set.
 		/// </summary>
-		private FensavanGauge	gauger;
+		private FensavanGauge	gauge;
 //
 		public RegionOfInterest(FensavanGauge ag)
 		{
@@ -29,32 +29,32 @@ namespace Fensavan
 		  regionColor		= Color.Yellow;
 		  regionMin			= 0;
 		  regionMax			= 100;
-		  gauger            = ag;
+		  gauge             = ag;
 		}
 
 // -->seting = property set
 		private void setRegionVisible(bool value)
 		{
 			isRegionVisible	= value;
-			gauger.Refresh();
+			gauge.Refresh();
 		}
 // -->seting = property set
 		private void setRegionColor(Color value)
 		{
 			regionColor		= value;
-			gauger.Refresh();
+			gauge.Refresh();
 		}
 // --> setting property
 		private void setMinValue(double value)
 		{
 			regionMin		= value;
-			gauger.Refresh();
+			gauge.Refresh();
 		}
 // --> setting property
 		private void setMaxValue(double value)
 		{
 			regionMax		= value;
-			gauger.Refresh();
+			gauge.Refresh();
 		}
 
 		[Category("Fensavan.Display")]
