@@ -1474,7 +1474,7 @@ public class FensavanHisto
 		double xpos_1 = 0, xpos_2 = 0, xpos_t;
 		double yVal_1 = 0;
 		double xlast =  0 ;
-		int xflowqt = 0;
+		int xWritten = 0;
 		bool xleft, xright, yabove, ybelow;
 		int iy_n;
 		double[] copy_y, copy_x;
@@ -1712,16 +1712,16 @@ public class FensavanHisto
 					xlast = x[index] + (gaps)*FensavanConst.timeScale[ fensavan.sca[0].time_scale ];
 				}
 			}
-			xflowqt = 1;
+			xWritten = 1;
 		}
 		xMaxSetting = fensavan.sca[0].max;
 		xMinSetting = fensavan.sca[0].min;
 		
 		if ( (fitType > FensavanConst.FFT_RI_INVERSE) && 		/* curve fit */
 			  (fitType != FensavanConst.FFT_SP_INVERSE) ) {
-			shiftUntouchedX( t1, t2, xflowqt != 0, 1 );
+			shiftUntouchedX( t1, t2, xWritten != 0, 1 );
 			err = drawChanges( fitType );
-			if ( err != 0 ) shiftUntouchedX( t1, t2, xflowqt != 0, -1 );
+			if ( err != 0 ) shiftUntouchedX( t1, t2, xWritten != 0, -1 );
 		}
 
 		if ( !fensavan.aFrame.drawFlag && ( fensavan.m_lock == 0 ) ) 
@@ -1930,7 +1930,7 @@ public class FensavanHisto
 						// xaryFlag 0 means ascending x and 1 means descending. A new point that
 						// runs against that direction promotes the curve to 2, the mixed order,
 						// and the repaint band then uses the min and max.
-						if ( xflowqt != 0 && xaryFlag <= 1 && found == 1 ) {
+						if ( xWritten != 0 && xaryFlag <= 1 && found == 1 ) {
 							if ( xaryFlag == 1 ) {
 								if ( xpos_t < xpos ) 
 	                                xaryFlag = 2 ;
@@ -1979,7 +1979,7 @@ public class FensavanHisto
 							if ( xaryFlag == 1 ? xpos_t < xpos : xpos_t > xpos )
 								xpos = xpos_t;
 						}
-						if ( xflowqt != 0 && xaryFlag <= 1 && found == 1 ) {
+						if ( xWritten != 0 && xaryFlag <= 1 && found == 1 ) {
 							if ( xaryFlag == 1 ) {
 								if ( xpos_t < xpos ) 
 	                                xaryFlag = 2 ;
