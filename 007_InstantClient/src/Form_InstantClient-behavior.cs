@@ -287,9 +287,9 @@ namespace Instant_Client
 			protocol_list = FensavanUtils.GetProtocolList();
 			protocol = default_protocol = FensavanUtils.GetDefaultProtocol();
 			Cb_Protocol.Items.Clear();
-			foreach (string provocol in protocol_list)
+			foreach (string protocolName in protocol_list)
 			{
-				Cb_Protocol.Items.Add(provocol);
+				Cb_Protocol.Items.Add(protocolName);
 			}
 			Cb_Protocol.Text = protocol;
 
