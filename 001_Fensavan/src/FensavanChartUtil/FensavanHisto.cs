@@ -1800,7 +1800,7 @@ public class FensavanHisto
 			int last_y =  0 ;
 			double mini = 0, maxi = 0;
 			double tmp_min = 0, tmp_max = 0, tmp_xpos = 0 ;
-			int tmq1 = 0;
+			int saved_xposf = 0;
 
 			pT[0] = iloop; 
 			// A range that wraps past the buffer end is split into two segments, npoints
@@ -2002,7 +2002,7 @@ public class FensavanHisto
 					tmp_min = mini;
 					tmp_max = maxi;
 					tmp_xpos = xpos;
-					tmq1 = tmp_xposf;
+					saved_xposf = tmp_xposf;
 				}
 			} /* for iloopend */
 
@@ -2016,7 +2016,7 @@ public class FensavanHisto
 					mini = tmp_min;
 					maxi = tmp_max;
 					xpos = tmp_xpos;
-					tmp_xposf = tmq1;
+					tmp_xposf = saved_xposf;
 				}
 
 				if ( xaryFlag <= 1 )
