@@ -2572,7 +2572,7 @@ namespace lanronia
                     {
                         char[] sc = new char[length];
                         if (offset != 0)
-                            ret = native.GetValuesAsStringEx(ref tdts, sc, 4, length, 0);
+                            ret = native.GetValuesAsStringEx(ref tdts, sc, Formats.AChar, length, 0);
                         else
                             ret = native.GetValuesAsStringEx(ref tdts, sc, Formats.AChar + 512, length, 0);
                         for (int ix = 0; ix < length; ix++)
@@ -2584,7 +2584,7 @@ namespace lanronia
                         char[] cd = new char[length];
                         // The offset path passes format 4 rather than 512 + AChar, unlike the
                         // direct path below.
-                        ret = native.GetValuesAsStringEx(ref tdts, cd, 4, length, 0);
+                        ret = native.GetValuesAsStringEx(ref tdts, cd, Formats.AChar, length, 0);
                         Array.Copy(cd, 0, (char[])data, offset, length);
                     }
                     else
@@ -2618,8 +2618,8 @@ namespace lanronia
                     try
                     {
                         IntPtr pLongData = GetLanroniaDataPtr(data);
-                        // 518 is 512 plus the LLong format, with 8 bytes per element.
-                        ret = native.GetValuesAsAny(ref tdts, pLongData, 518, 8, length, offset);
+                        // 8 bytes per element.
+                        ret = native.GetValuesAsAny(ref tdts, pLongData, 512 + Formats.LLong, 8, length, offset);
                     }
                     finally
                     {
@@ -2785,9 +2785,8 @@ namespace lanronia
                             cdata = (char[])data;
                         }
                         String str = new String(cdata);
-                        // Characters are sent as one string with format 516, which is 512 plus the
-                        // AChar format.
-                        ret = native.PutValuesFromString(ref tdts, str, 516, length, offset);
+                        // Characters are sent as one string.
+                        ret = native.PutValuesFromString(ref tdts, str, Formats.AChar + 512, length, offset);
                     }
                     break;
 
@@ -2853,8 +2852,8 @@ namespace lanronia
                         try
                         {
                             IntPtr pLongData = GetLanroniaDataPtr(data);
-                            // 518 is 512 plus the LLong format, with 8 bytes per element.
-                            ret = native.PutValuesFromAny(ref tdts, pLongData, 518, 1, 8, length, offset);
+                            // 8 bytes per element.
+                            ret = native.PutValuesFromAny(ref tdts, pLongData, 512 + Formats.LLong, 1, 8, length, offset);
                         }
                         finally
                         {
