@@ -202,7 +202,7 @@ namespace lanronia
             uint originalOutDataSize = dout.GetDataArrayLength();
 
             // Bit 16384 is always added to the caller's access for these synchronous calls.
-            int cc = native.ExecLink(devName, devProperty, dout, din, (short)(access | 16384), (ushort)timeout);
+            int cc = native.ExecLink(devName, devProperty, dout, din, (short)(access | Access.MUTABLE), (ushort)timeout);
 
             // Read after the call, because the native side may shrink the array length to what was
             // actually received.
