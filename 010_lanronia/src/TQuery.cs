@@ -60,7 +60,7 @@ namespace lanronia
         public static string GetServerOS(string context, string server)
         {
             char[] os = new char[64];
-            if (new TLink("/" + context + "/" + server + "/#0", "SERVEROS", new TDataType(os), null, 1).Execute(500) != 0) return "";
+            if (new TLink("/" + context + "/" + server + "/#0", "SERVEROS", new TDataType(os), null, Access.READ).Execute(500) != 0) return "";
             return new string(os);
         }
     }
