@@ -397,7 +397,7 @@ namespace lanronia
                 NAME8[] arr;
                 outDataType = new TDataType((arr = new NAME8[num_files]));
 
-                TLink queryFileLnk = new TLink(arDevice, "QUERY.FILES", outDataType, inDataType, 1);
+                TLink queryFileLnk = new TLink(arDevice, "QUERY.FILES", outDataType, inDataType, Access.READ);
 
                 // Allows 3000 ms instead of 1000 ms when more than 5000 files are listed.
                 uint timeout = (num_files > 5000 ? 3000u : 1000u);
