@@ -365,7 +365,7 @@ namespace Fensavan
         {
             // -1e100 is the "no low limit" sentinel, so passing it leaves the previous low limit
             // in place.
-            if (value != -1e100)
+            if (value != -MAX_THRESHOLD)
             {
                 tripThresholdLow = value;
                 setNeedsTripLog(true);
