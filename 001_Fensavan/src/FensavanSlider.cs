@@ -48,8 +48,8 @@ namespace Fensavan
         /// These sentinels mean "no limit given yet"; applyScaleText does nothing until both are
         /// replaced.
         /// </summary>
-        double thresholdHigh = 1e+100;
-        double thresholdLow = -1e+100;
+        double thresholdHigh = MAX_THRESHOLD;
+        double thresholdLow = -MAX_THRESHOLD;
         double sliderFactor = 1.0;
 
         public FensavanSlider()
