@@ -76,8 +76,8 @@ namespace Fensavan
 
         private System.Timers.Timer holdTimer = new System.Timers.Timer();
 
-        private double thresholdHigh = 1e+100;
-        private double thresholdLow = -1e+100;
+        private double thresholdHigh = FensavanUserComponent.MAX_THRESHOLD;
+        private double thresholdLow = -FensavanUserComponent.MAX_THRESHOLD;
         private int digits = 4;
         private int fractionalDigits = 1;
 
@@ -690,7 +690,7 @@ namespace Fensavan
             // -1e+100 is the "unset" marker for the lower limit, matching the field default and
             // the DefaultValue attribute. Assigning it is ignored for the same reason as for the
             // upper limit.
-            if (value != -1e+100)
+            if (value != -FensavanUserComponent.MAX_THRESHOLD)
                 this.thresholdLow = value;
         }
 
@@ -1375,7 +1375,7 @@ namespace Fensavan
                 // limits are kept.
                 if (this.thresholdHigh == FensavanUserComponent.MAX_THRESHOLD)
                     this.thresholdHigh = disp.GetYMaximum();
-                if (this.thresholdLow == -1e+100)
+                if (this.thresholdLow == -FensavanUserComponent.MAX_THRESHOLD)
                     this.thresholdLow = disp.GetYMinimum();
 
                 // Equal limits would allow only a single value. The upper limit is then opened to
@@ -1427,7 +1427,7 @@ namespace Fensavan
         }
 
         [
-            DefaultValue(-1e+100),
+            DefaultValue(-FensavanUserComponent.MAX_THRESHOLD),
             Category("Fensavan.Display"),
             Description("The minimum setting value")
         ]
