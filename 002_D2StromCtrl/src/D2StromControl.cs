@@ -102,9 +102,9 @@ namespace D2StromCtrl {
         bool paused;
 
         CurrentDisplay[] displays;
-        float[] eff = new float[1116];
-        float[] id05_av = new float[1116], il123_av = new float[1116], il119_av = new float[1116], eff_av = new float[1116];
-        float[] idm = new float[1116], ipm = new float[1116], idrms = new float[1116];
+        float[] eff = new float[CurrentDisplay.ARRAY_SIZE];
+        float[] id05_av = new float[CurrentDisplay.ARRAY_SIZE], il123_av = new float[CurrentDisplay.ARRAY_SIZE], il119_av = new float[CurrentDisplay.ARRAY_SIZE], eff_av = new float[CurrentDisplay.ARRAY_SIZE];
+        float[] idm = new float[CurrentDisplay.ARRAY_SIZE], ipm = new float[CurrentDisplay.ARRAY_SIZE], idrms = new float[CurrentDisplay.ARRAY_SIZE];
         int depth_av = 10;
         int iav = 5;
         float idmav = 0, ipmav = 0;
@@ -314,7 +314,7 @@ namespace D2StromCtrl {
         /// </summary>
         private void updateAves() {
             float[] val = cycleFast ? new float[] { 0, 0 } : new float[] { 0 };
-            int n = 1116;
+            int n = CurrentDisplay.ARRAY_SIZE;
             // collect mean values for 60 cycles
             // 
             // note, the 60 cycle mean value actually plotted
