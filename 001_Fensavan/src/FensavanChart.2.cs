@@ -173,7 +173,7 @@ namespace Fensavan
             FensavanControl.FensavanLink lnk = GetAttachedLink();
             // Redraw every link bound to this chart. When no table exists, fall back to the single
             // attached link.
-            FensavanControl.FensavanLink[] lnks = (FensavanControl.FensavanLink[])FensavanControl.FensavanLink.GetFensavanLinkTable(this);
+            FensavanControl.FensavanLink[] lnks = FensavanControl.FensavanLink.GetFensavanLinkTable(this);
             if (lnks == null && lnk != null) lnks = new FensavanControl.FensavanLink[] { lnk };
 
             if (lnks != null)
@@ -931,7 +931,7 @@ namespace Fensavan
                     }
                     else // linked (including group)
                     {
-                        FensavanControl.FensavanLink[] lnkTable = (FensavanControl.FensavanLink[])FensavanControl.FensavanLink.GetFensavanLinkTable(this);
+                        FensavanControl.FensavanLink[] lnkTable = FensavanControl.FensavanLink.GetFensavanLinkTable(this);
 
                         checkUdpLists(lnkTable.Length);
 
