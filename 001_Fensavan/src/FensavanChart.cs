@@ -49,7 +49,7 @@ namespace Fensavan {
                 return;
             if (!autoTrend)
                 return;
-            FensavanLink[] fensavanLinkTable = FensavanLink.GetFensavanLinkTable((Component)this);
+            FensavanLink[] fensavanLinkTable = FensavanLink.GetFensavanLinkTable(this);
             if (fensavanLinkTable == null || fensavanLinkTable.Length == 0)
                 return;
             foreach (FensavanLink fensavanLink in fensavanLinkTable) {
@@ -307,7 +307,7 @@ namespace Fensavan {
                     if (!AutoTrendUpdate)
                         applyXAxisDisplaySettings(dsp, ref fensavanChartLabels);
                 } else {
-                    FensavanLink[] alnks = FensavanLink.GetFensavanLinkTable((Component)this);
+                    FensavanLink[] alnks = FensavanLink.GetFensavanLinkTable(this);
                     if (alnks == null || alnks.Length == 0)
                         return;
                     // The array is reallocated only when too short; a longer existing array keeps
@@ -447,7 +447,7 @@ namespace Fensavan {
             if (!SecondaryYAxis)
                 return;
             DisplaySettings dsp = null;
-            foreach (FensavanLink alink in FensavanLink.GetFensavanLinkTable((Component)this)) {
+            foreach (FensavanLink alink in FensavanLink.GetFensavanLinkTable(this)) {
                 dspHash.TryGetValue(alink, out dsp);
                 if (dsp != null) {
                     double dmax = dsp.GetYMaximum();
