@@ -946,13 +946,13 @@ namespace FensavanControl
         public int GetImage(ref Bitmap bt, ref string header)
         {
             if (alnk == null) throw new System.Exception("link target does nor exist or is not yet initialized");
-            return ((FensavanTransport.FensavanLink)alnk).GetImage(ref bt, ref header);
+            return alnk.GetImage(ref bt, ref header);
         }
 
         public int GetTraceData(ref FensavanTrace tData)
         {
             if (alnk == null) throw new System.Exception("link target does nor exist or is not yet initialized");
-            return ((FensavanTransport.FensavanLink)alnk).GetTraceData(ref tData);
+            return alnk.GetTraceData(ref tData);
         }
 
 
