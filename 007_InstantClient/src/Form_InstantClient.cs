@@ -333,7 +333,7 @@ namespace Instant_Client
 
             prop_info = GetPropertyInformation(default_protocol, default_context, default_subsystem, default_server, default_device, default_property);
 
-            default_datasize = (int)prop_info[0].GetCapacity();
+            default_datasize = prop_info[0].GetCapacity();
 
             // The type reported by the property overrides the first entry of the protocol's type
             // list set just above.
@@ -751,7 +751,7 @@ namespace Instant_Client
         /// </summary>
         void FigClear()
         {
-            ((FensavanUserComponent)Chart).Reset(true);
+            Chart.Reset(true);
             Tb_textbox.ResetText();
             Chart.ClearScreen();
             Video.ClearScreen();
