@@ -153,7 +153,7 @@ namespace lanronia
             int[] outArr = new int[3];
             outArr[0] = (int)start;
             outArr[1] = (int)stop;
-            outArr[2] = (int)severity;
+            outArr[2] = severity;
 
             TDataType outDataType, inDataType;
             int[] nalmsRequest ;
@@ -414,7 +414,7 @@ namespace lanronia
                 int srv_alarmSystem = 0;
                 for (int i = 0; i < arr.Length; i++)
                 {
-                    ams = (AMS[])GetArchivedAlarmsFromCAS(context, extension, arr[i].GetName(), "#0", acquireAll);
+                    ams = GetArchivedAlarmsFromCAS(context, extension, arr[i].GetName(), "#0", acquireAll);
                     if (ams != null)
                     {
                         Array.Sort<AMS>(ams, (AMS x, AMS y) => { return y.timestamp.CompareTo(x.timestamp); });
