@@ -159,7 +159,7 @@ namespace Fensavan
 		{
 			// The caption index picks the value to write; it only advances after a successful
 			// write, so a failed click retries the same value.
-			object vl = (object)setValues[setValuesIndex];
+			object vl = setValues[setValuesIndex];
 			// An empty set value is sent as null rather than as an empty string, so an
 			// unconfigured button writes no data.
 			if (((String)vl).Length == 0) vl = null;
