@@ -589,7 +589,7 @@ namespace Fensavan
             FensavanControl.FensavanLink lnk = null;
             if (hasTargetComponent())
             {
-                ob = (object)GetSliderValue();
+                ob = GetSliderValue();
             }
             else
             {
