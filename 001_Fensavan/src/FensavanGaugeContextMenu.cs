@@ -50,7 +50,7 @@ namespace Fensavan
 			  ctrl[j].Click        += new System.EventHandler(showControlPanel);
 			  // The slot index is stored in Tag so the shared Click handler knows which panel to
 			  // open.
-			  ctrl[j].Tag         = (object)j;
+			  ctrl[j].Tag         = j;
 			  this.MenuItems.Add(ctrl[j]);
 			}
 		}
@@ -130,7 +130,7 @@ namespace Fensavan
 			  gauge.ctrlFrm[i].StartPosition = FormStartPosition.CenterParent;
               // The form gets the link address through Tag, or an empty string when there is no
               // link.
-              gauge.ctrlFrm[i].Tag = (object)(lnk != null ? lnk.GetAddress() : "");
+              gauge.ctrlFrm[i].Tag = (lnk != null ? lnk.GetAddress() : "");
               gauge.ctrlFrm[i].Text = GetType().ToString() + " Control : " + name;
               gauge.ctrlFrm[i].Show();
               return;
