@@ -1543,7 +1543,7 @@ namespace Fensavan
             Object propertyArg = null;
 
             if (instance > 0)
-                propertyArg = (Object)new FensavanTransport.PropertyOverload(instance);
+                propertyArg = new FensavanTransport.PropertyOverload(instance);
 
             return FensavanLink.GetOutputDataObject(this.linkAddr, this.linkProp, propertyArg, this.autoLinkCapacity);
         }
