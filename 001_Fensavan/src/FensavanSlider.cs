@@ -565,8 +565,7 @@ namespace Fensavan
 
         private double getValueFromSlider()
         {
-            double x = thresholdLow + (Slider.Value * sliderFactor);
-            return x;
+            return thresholdLow + (Slider.Value * sliderFactor);
         }
 
         public void SetSliderValue(double v)
