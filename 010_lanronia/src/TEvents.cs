@@ -375,8 +375,7 @@ namespace lanronia {
 		/// <param name="context">The context.</param>
 		/// <returns></returns>
 		public static string[] GetArchiveContexts(string context) {
-			string[] reply = TQuery.GetSystemDevices(context, "EVENTSTORE");
-			return reply;
+			return TQuery.GetSystemDevices(context, "EVENTSTORE");
 
 		}
 
@@ -505,8 +504,7 @@ namespace lanronia {
 			values[0] = 1;
 
 			TLink l = new TLink(dev, "STOP", new TDataType(results), new TDataType(values), 130);
-			int res = l.Execute(500);
-			return res;
+			return l.Execute(500);
 		}
 
 
