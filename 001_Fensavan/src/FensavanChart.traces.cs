@@ -173,7 +173,7 @@ namespace Fensavan
             FensavanControl.FensavanLink lnk = GetAttachedLink();
             // Redraw every link bound to this chart. When no table exists, fall back to the single
             // attached link.
-            FensavanControl.FensavanLink[] lnks = (FensavanControl.FensavanLink[])FensavanControl.FensavanLink.GetFensavanLinkTable(this);
+            FensavanControl.FensavanLink[] lnks = FensavanControl.FensavanLink.GetFensavanLinkTable(this);
             if (lnks == null && lnk != null) lnks = new FensavanControl.FensavanLink[] { lnk };
 
             if (lnks != null)
@@ -365,7 +365,7 @@ namespace Fensavan
         {
             // -1e100 is the "no low limit" sentinel, so passing it leaves the previous low limit
             // in place.
-            if (value != -1e100)
+            if (value != -MAX_THRESHOLD)
             {
                 tripThresholdLow = value;
                 setNeedsTripLog(true);
@@ -931,7 +931,7 @@ namespace Fensavan
                     }
                     else // linked (including group)
                     {
-                        FensavanControl.FensavanLink[] lnkTable = (FensavanControl.FensavanLink[])FensavanControl.FensavanLink.GetFensavanLinkTable(this);
+                        FensavanControl.FensavanLink[] lnkTable = FensavanControl.FensavanLink.GetFensavanLinkTable(this);
 
                         checkUdpLists(lnkTable.Length);
 

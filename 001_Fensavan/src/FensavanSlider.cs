@@ -48,8 +48,8 @@ namespace Fensavan
         /// These sentinels mean "no limit given yet"; applyScaleText does nothing until both are
         /// replaced.
         /// </summary>
-        double thresholdHigh = 1e+100;
-        double thresholdLow = -1e+100;
+        double thresholdHigh = MAX_THRESHOLD;
+        double thresholdLow = -MAX_THRESHOLD;
         double sliderFactor = 1.0;
 
         public FensavanSlider()
@@ -565,8 +565,7 @@ namespace Fensavan
 
         private double getValueFromSlider()
         {
-            double x = thresholdLow + (Slider.Value * sliderFactor);
-            return x;
+            return thresholdLow + (Slider.Value * sliderFactor);
         }
 
         public void SetSliderValue(double v)
@@ -589,7 +588,7 @@ namespace Fensavan
             FensavanControl.FensavanLink lnk = null;
             if (hasTargetComponent())
             {
-                ob = (object)GetSliderValue();
+                ob = GetSliderValue();
             }
             else
             {
