@@ -38,8 +38,8 @@ namespace Fensavan
 		private double minValue;
 		private double actValue;
 		private double oldValue;
-		private double thresholdHigh = 1E100;
-		private double thresholdLow = -1E100;
+		private double thresholdHigh = MAX_THRESHOLD;
+		private double thresholdLow = -MAX_THRESHOLD;
 		private double refValue = -1E100;
 		
 		private int xStart = 20;
@@ -357,7 +357,7 @@ namespace Fensavan
 		private void setThresholdLow(double value)
 		{
 			// -1E100 acts as the unset sentinel for the minimum, in the same way as the maximum.
-			if (value != -1E100)
+			if (value != -MAX_THRESHOLD)
 			{
 				thresholdLow = value;
 				minValue = value;
@@ -557,7 +557,7 @@ namespace Fensavan
 			// Maximum/MinimumValue has been set.
 			if (thresholdHigh == MAX_THRESHOLD)
 				maxValue = displaySettings.GetYMaximum();
-			if (thresholdLow == (-1E100))
+			if (thresholdLow == -MAX_THRESHOLD)
 				minValue = displaySettings.GetYMinimum();
 			// An equal minimum and maximum is widened to a span of 100, which keeps
 			// calcPosFromValue from dividing by zero.
@@ -1123,7 +1123,7 @@ namespace Fensavan
 		/// </summary>
 		[Category("Fensavan.Display")]
 		[Description("The maximum setting value")]
-		[DefaultValue(1E100)]
+		[DefaultValue(MAX_THRESHOLD)]
 		public double MaximumValue
 		{
 			get {return thresholdHigh;}
@@ -1135,7 +1135,7 @@ namespace Fensavan
 		/// </summary>
 		[Category("Fensavan.Display")]
 		[Description("The minimum setting value")]
-		[DefaultValue(-1E100)]
+		[DefaultValue(-MAX_THRESHOLD)]
 		public double MinimumValue
 		{
 			get {return thresholdLow;}
