@@ -834,11 +834,6 @@ namespace Fensavan
 					txt = (outerCellText[i] != null) ? outerCellText[i] : i.ToString();
 					outerCells[i] = new RingOctantCell(this, i, 1, txt, outCellBackColor);
 				}
-				for (int i = 0; i < nRows; i++)
-				{
-					if (innerCells[i] == null) { innerCells[i] = new RingOctantCell(this, i, 2); }
-					if (outerCells[i] == null) { outerCells[i] = new RingOctantCell(this, i, 1); }
-				}
 			}
 
 			public void callClick(object sender, MouseEventArgs e)

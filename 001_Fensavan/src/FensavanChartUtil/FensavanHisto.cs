@@ -1210,8 +1210,7 @@ public class FensavanHisto
 	// first..end-1 (wrapped) when they were just written.
 	private void shiftUntouchedX( int first, int end, bool written, int sign )
 	{
-		if ( fitType < FensavanConst.FFT_LINE_FIT || fitType > FensavanConst.FFT_POLYNORM_QUARTIC_FIT
-			|| Math.Abs( saveXShift ) <= FensavanConst.zero_check )
+		if ( !FensavanConst.IsFit( fitType ) || Math.Abs( saveXShift ) <= FensavanConst.zero_check )
 			return;
 		for ( int i = 0; i < npoints; i++ )
 			if ( !written || ( ( i < first || i >= end ) && i >= end - npoints ) )
