@@ -105,16 +105,14 @@ namespace Fensavan
 
             if (histo[didTrace[0]].displayON == DISPLAY_ON) RefreshScreen(traceData, didTrace[0]);
 
-            // When sequences are hidden, the reference curve is not refreshed either, because the
-            // method returns before reaching it.
-            if (!tc.ShowSequence) return;
-
             //TRACE SEQUENCE
-            for (int i = 0; i < tData.TraceSequence.Length; i++)
-            {
-                traceData = tData.TraceSequence[i];
-                if (histo[didTrace[i + 1]].displayON == DISPLAY_ON) RefreshScreen(traceData, didTrace[i + 1]);
-            }
+            // Only the sequence curves that DrawTraceData drew are refreshed.
+            if (tc.ShowSequence && tData.TraceSequence != null)
+                for (int i = 0; i < tData.TraceSequence.Length && i + 1 < didTrace.Length; i++)
+                {
+                    traceData = tData.TraceSequence[i];
+                    if (didTrace[i + 1] >= 0 && histo[didTrace[i + 1]].displayON == DISPLAY_ON) RefreshScreen(traceData, didTrace[i + 1]);
+                }
 
             //TRACE REFERENCE
             if (didReferenceTrace >= 0)
@@ -536,8 +534,8 @@ namespace Fensavan
                 // Serialized mode; is it the whole group?
                 if (!lateInitializationDone)
                 {
-                    // Before late initialization, a grouped update goes on only if no group member
-                    // is attached. In every other case it returns here.
+                    // Before late initialization, an update goes on unless the chart is grouped and
+                    // a group member is attached.
                     bool doUpdate = true;
                     if (lnk.GetStatus() == 0)
                         earlyRespondingLink = lnk;
@@ -549,7 +547,7 @@ namespace Fensavan
                                 if (acli.IsAttached())
                                     doUpdate = false;
                     }
-                    if (doUpdate)
+                    if (!doUpdate)
                         return;
                 }
 
@@ -787,8 +785,10 @@ namespace Fensavan
 
                                 y = lnkj.GetOutputYAxis();
 
+                                // After the first draw update_size is 0: the data is then
+                                // reversed over its length, up to the capacity.
                                 if (ismca && isReverseMca)
-                                    Array.Reverse(y, 0, update_size);
+                                    Array.Reverse(y, 0, update_size > 0 ? update_size : Math.Min(y.Length, cap > 0 ? cap : y.Length));
 
                                 updValuesList[k] = y;
 
@@ -879,11 +879,11 @@ namespace Fensavan
                             if (autoScaleUpdate == AutoScaleMode.once) 
                                 AutoScale(false, false, true, true);
 
+                            dsp_id = lnk.GetDisplayId();
                             if (needLegend)
                             {
                                 string ldesc = getDescription();
                                 if (ldesc.Length == 0) ldesc = LinkProperty;
-                                dsp_id = lnk.GetDisplayId();
                                 AddLegendItem(dsp_id, ldesc);
                             }
                         }
@@ -977,7 +977,7 @@ namespace Fensavan
                                 else
                                 {
                                     if (NeedsPruning(dsp_id)) 
-                                        pruneTrendDisplay(lnkj);
+                                        dsp_id = pruneTrendDisplay(lnkj);
 
                                     AppendScreen(lnkj.GetOutputYAxis()[0], dsp_id, FensavanUserComponent.getUtcNow());
                                 }
