@@ -316,15 +316,14 @@ namespace Fensavan {
                         if (alnks.Length != 0)
                             updUnits = new string[alnks.Length];
                     }
-                    string firstProperty = alnks[0].GetProperty();
                     bool dup;
                     for (int i = 0; i < alnks.Length; i++) {
                         // notice that this is an artifact of FensavanChart rendundancy -- duplicate traces from different
                         // devices are not allowed; hence we need only inspect the monitor property of this trace
                         dup = true;
-                        // A link with the same property as the first one reuses the previous dsp
+                        // A link with the same property as the one before it reuses that link's dsp
                         // instead of issuing a new request.
-                        if (i == 0 || !alnks[i].GetProperty().Equals(firstProperty, StringComparison.CurrentCultureIgnoreCase))
+                        if (i == 0 || !alnks[i].GetProperty().Equals(alnks[i - 1].GetProperty(), StringComparison.CurrentCultureIgnoreCase))
                             dup = false;
 
                         if (!dup) {
@@ -649,13 +648,12 @@ namespace Fensavan {
                 return;
             int length = hdata[1].Length;
             for (int i = 0; i < length; i++) {
-                // Timestamps below 1000 count as invalid; each one is removed by shifting the next
-                // pair down and shortening the length.
+                // Timestamps below 1000 count as invalid; each one is removed by shifting the pairs
+                // after it down and shortening the length.
                 if (hdata[1][i] < 1000) {
-                    // This moves only one element, not the whole tail, so the shift is partial.
                     if (i < length - 1) {
-                        hdata[0][i] = hdata[0][i + 1];
-                        hdata[1][i] = hdata[1][i + 1];
+                        Array.Copy(hdata[0], i + 1, hdata[0], i, length - i - 1);
+                        Array.Copy(hdata[1], i + 1, hdata[1], i, length - i - 1);
                     }
                     // Index i is checked again because a new pair has moved into it.
                     i--;
