@@ -260,7 +260,6 @@ namespace Fensavan
                     try
                     {
                         double lv = (double)getSettingFromControlProperty(getTargetComponent());
-                        SetSliderValue(lv);
                         if (MaximumValue == MAX_THRESHOLD)
                         {
                             // With no configured maximum, the range spans one decade either side
@@ -269,6 +268,7 @@ namespace Fensavan
                             MaximumValue = (lv > 0.0) ? (lv * 10.0) : (lv / 10.0);
                             MinimumValue = (lv > 0.0) ? (lv / 10.0) : (lv * 10.0);
                         }
+                        SetSliderValue(lv);
                     }
                     catch(Exception)
                     { 
