@@ -197,8 +197,8 @@ namespace Fensavan
         if (noInvalidate) // incremental draw
         {
           // An incremental draw of one slot falls back to a full repaint when drawOneHist reports
-          // that it could not draw.
-          if (min+1 == max && drawOneHist(min) == false)
+          // that it could not draw; all slots are repainted at once.
+          if (min+1 != max || drawOneHist(min) == false)
             repaintHisto();
         }
         else if ((int)rescaleFlag > 0 || drawTicks)           // complete draw
@@ -802,7 +802,9 @@ namespace Fensavan
             // later Draw calls.
             PlotMode = save_mode;
             histo[hDisplay].keepIndex = histPartnerIndex;
-            histo[histPartnerIndex].isRefreshing = true;
+            // A failed Draw gives a negative code and no partner slot; the next refresh tries again.
+            if (histPartnerIndex >= 0)
+              histo[histPartnerIndex].isRefreshing = true;
           }
           else
           {
