@@ -63,19 +63,18 @@ namespace Fensavan
         /// <param name="value">the error state</param>
         private void setError(bool value)
         {
-            // error is updated before marshalling. A cross-thread call therefore returns early on
-            // the UI thread, since the value is unchanged, and the Invalidate below never runs for
-            // it.
-            if (value == error)
-                return;
-            error = value;
-
+            // A cross-thread call is marshalled first, so error changes and the label is
+            // invalidated on the UI thread.
             if (this.InvokeRequired)
             {
                 IAsyncResult ar = BeginInvoke(
                  new ErrorDelegate(setError), new object[] { value });
                 return;
             }
+            if (value == error)
+                return;
+            error = value;
+
             this.Invalidate();
         }
       
