@@ -95,7 +95,7 @@ namespace AttachFec
 				sa.lpSecurityDescriptor = 0;
 				sa.nLength = Strings.Len(sa);
 				
-				pipeHandle = Module1.CreateFile(PipeName, Module1.EFileAccess.GenericRead | Module1.EFileAccess.GenericWrite, Module1.EFileShare.FILE_SHARE_NONE, IntPtr.Zero, Module1.ECreationDisposition.OPEN_EXISTING, Module1.EFileAttributes.FILE_FLAG_OVERLAPPED, (IntPtr) 0);
+				pipeHandle = Module1.CreateFile(PipeName, Module1.EFileAccess.GenericRead | Module1.EFileAccess.GenericWrite, Module1.EFileShare.FILE_SHARE_NONE, IntPtr.Zero, Module1.ECreationDisposition.OPEN_EXISTING, Module1.EFileAttributes.FILE_ATTRIBUTE_NORMAL, (IntPtr) 0);
 				if (pipeHandle.IsInvalid)
 				{
 					statusLabel.Text = "invalid pipeHandle " + Conversion.Str(Marshal.GetLastWin32Error());

@@ -38,7 +38,7 @@ namespace AttachFec
 
 		public enum EFileAttributes : uint
 		{
-			FILE_FLAG_OVERLAPPED = 0x40000000
+			FILE_ATTRIBUTE_NORMAL = 0x80
 		}
 
 		[DllImport("kernel32.dll", CharSet = CharSet.Ansi, SetLastError = true)]
