@@ -44,8 +44,8 @@ namespace FensavanControl
 
             /// <summary>
             /// When called off the UI thread, this spins until no marshalled call is outstanding,
-            /// then re-enters itself through Invoke. The flag is cleared only after the marshalled
-            /// call has run.
+            /// then re-enters itself through Invoke. The flag is cleared once the marshalled call
+            /// has run or failed.
             /// </summary>
             public void callback(FensavanTransport.FensavanConnection lnk)
             {
@@ -62,8 +62,17 @@ namespace FensavanControl
                         }
                         cbInvokedDelegate = new callbackDelegate(callback);
                         // Invoke is synchronous, so the transport thread blocks here until the UI
-                        // thread has run the handler.
-                        uc.Invoke(cbInvokedDelegate, new object[] { lnk });
+                        // thread has run the handler. When a subscriber throws, or the control is
+                        // gone, the flag is cleared here.
+                        try
+                        {
+                            uc.Invoke(cbInvokedDelegate, new object[] { lnk });
+                        }
+                        catch
+                        {
+                            cbInvokedDelegate = null;
+                            throw;
+                        }
                         return;
                     }
                 }
@@ -774,12 +783,15 @@ namespace FensavanControl
             if (alnk == null) throw new System.Exception("link target does not exist or is not yet initialized");
 
             lid = -1;// invalidate anyway
-            // The removal happens outside the lnkTbl lock, unlike AddFensavanLink and RmvFensavanLink.
+            // The removal happens under the lnkTbl lock, as in AddFensavanLink and RmvFensavanLink.
             string key = GetConnectionKey();
-            if (key != null)
-                lnkTbl.Remove(key);
+            lock (lnkTbl)
+            {
+                if (key != null)
+                    lnkTbl.Remove(key);
 
-            markAsStale(this);
+                markAsStale(this);
+            }
 
             FensavanLink[] links = GetFensavanLinkTable(GetFensavanControl());
             // The control's list may still be the cached one if the rebuild kept the old array. In
