@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Drawing.Printing;
 using System.Runtime.InteropServices;
 using System.IO;
+using System.Security;
 using PrintWindow;
 
 namespace Printing
@@ -106,9 +107,9 @@ namespace Printing
 
             string severityString = ToSeverityString(severity);
 
-            // Field values are concatenated into the XML as given, without escaping.
+            // Field values are escaped for XML; the title stays as given for the job name.
             string logEntry = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + Environment.NewLine + "<entry>" + Environment.NewLine +
-                "<author>" + author + "</author>" + Environment.NewLine + "<title>" + title + "</title>" + Environment.NewLine + "<keywords>Software</keywords>" + Environment.NewLine;
+                "<author>" + SecurityElement.Escape(author) + "</author>" + Environment.NewLine + "<title>" + SecurityElement.Escape(title) + "</title>" + Environment.NewLine + "<keywords>Software</keywords>" + Environment.NewLine;
 
             // An unknown severity value maps to null, and then the severity element is left out.
             if (severityString != null)
@@ -130,7 +131,7 @@ namespace Printing
 
             if (logMessage != null)
             {
-                logEntry = logEntry + "<text>" + logMessage + "</text>" + Environment.NewLine;
+                logEntry = logEntry + "<text>" + SecurityElement.Escape(logMessage) + "</text>" + Environment.NewLine;
             }
 
             logEntry = logEntry + "</entry>";
@@ -182,13 +183,6 @@ namespace Printing
                             objPrintDialog.PrinterSettings = myPrinterSettings;
                         }
 
-                        objPrintDialog.PrinterSettings.DefaultPageSettings.Margins.Left = leftMargin;
-                        objPrintDialog.PrinterSettings.DefaultPageSettings.Margins.Top = topMargin;
-                        objPrintDialog.PrinterSettings.DefaultPageSettings.Margins.Right = rightMargin;
-                        objPrintDialog.PrinterSettings.DefaultPageSettings.Margins.Bottom = bottomMargin;
-
-                        objPrintDialog.PrinterSettings.DefaultPageSettings.Landscape = landscape;
-
                         // Cancelling the dialog ends the call without printing. The screenshot
                         // taken above stays in memory until the next capture or Dispose.
                         if (objPrintDialog.ShowDialog(formToPrint) != DialogResult.OK)
@@ -200,6 +194,15 @@ namespace Printing
                         // opens with the same printer and page choices.
                         myPrinterSettings = objPrintDialog.PrinterSettings;
                         objPrintDocumentToPrint.PrinterSettings = myPrinterSettings;
+
+                        // Margins and orientation go onto the page settings the document prints
+                        // with, after the printer is set.
+                        objPrintDocumentToPrint.DefaultPageSettings.Margins.Left = leftMargin;
+                        objPrintDocumentToPrint.DefaultPageSettings.Margins.Top = topMargin;
+                        objPrintDocumentToPrint.DefaultPageSettings.Margins.Right = rightMargin;
+                        objPrintDocumentToPrint.DefaultPageSettings.Margins.Bottom = bottomMargin;
+
+                        objPrintDocumentToPrint.DefaultPageSettings.Landscape = landscape;
                     }
                     else
                     {

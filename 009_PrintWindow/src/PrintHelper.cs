@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.Drawing.Printing;
 using System.Threading;
 using System.IO;
+using System.Security;
 
 namespace PrintWindow
 {
@@ -244,10 +245,10 @@ namespace PrintWindow
 
             //content print to logbook
             string severity = ToSeverityString(LogbookSeverity_ENUM.Info);
-            // Author and title are inserted as given, with no XML escaping.
+            // Author and title are escaped for XML; the title stays as given for the job name.
             string outMsg = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + Environment.NewLine + "<entry>" + Environment.NewLine;
-            outMsg += "<author>" + author + "</author>" + Environment.NewLine;
-            outMsg += "<title>" + title + "</title>" + Environment.NewLine;
+            outMsg += "<author>" + SecurityElement.Escape(author) + "</author>" + Environment.NewLine;
+            outMsg += "<title>" + SecurityElement.Escape(title) + "</title>" + Environment.NewLine;
             outMsg += "<keywords>Software</keywords>" + Environment.NewLine;
             outMsg += "<severity>" + severity + "</severity>" + Environment.NewLine;
             outMsg += "<image>" + Convert.ToBase64String(imgStream.ToArray()) + "</image>" + Environment.NewLine;
