@@ -563,6 +563,8 @@ namespace Instant_Client
 
                 ////Meta Property
                 property_list = FensavanUtils.GetPropertyList(protocol, context, "META", server, device);
+                if (property_list == null || property_list.Length == 0)
+                    property_list = new string[] { "<unavailable>" };
 
                 ////Property List
                 property = property_list[0];

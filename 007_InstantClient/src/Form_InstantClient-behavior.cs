@@ -501,7 +501,7 @@ namespace Instant_Client
 			else if (ChB_MetaPro.Checked && !ChB_StockPro.Checked)
 			{
 				// META only: the list holds META properties alone.
-				property_list = Fensavan.FensavanUtils.GetPropertyList(protocol, context, "META", server, device);
+				property_list = getNonEmptyList(Fensavan.FensavanUtils.GetPropertyList(protocol, context, "META", server, device));
 
 				property = property_list[0];
 				//必要な分だけをリストアップ
