@@ -239,11 +239,27 @@ namespace Tests
         {
             OnChart(c =>
             {
+                // the first update already refers to the trace it drew
+                Assert.True(Ui.Pump(() => c.GetNumberDrawnData(0) > 0), "no first sample");
+                Assert.Equal(c.GetAttachedLink().GetDisplayId(), typeof(FensavanChart).GetField("hUpdDisplay", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c));
                 Assert.True(Ui.Pump(() => c.GetNumberDrawnData(0) > 3), "no trend");
                 Assert.Equal(FensavanChart.FensavanGraphStyle.TIME_LIN, c.GraphStyle);
                 double now = FensavanUserComponent.getUtcNow();
                 Assert.True(Math.Abs(c.GetDrawnXData(0).Last() - now) < 10);
             }, "Value", c => c.AutoTrendUpdate = true);
+        }
+
+        [Fact]
+        public void AGroupedChartTakesTheSettingsOfEachLinksProperty()
+        {
+            OnChart(c =>
+            {
+                var dsp = (System.Collections.IDictionary)typeof(FensavanChart).GetField("dspHash", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c);
+                Assert.True(Ui.Pump(() => dsp.Count == 3), "no settings");
+                // Sine, Amplitude, then Sine again
+                var links = FensavanControl.FensavanLink.GetFensavanLinkTable(c);
+                Assert.Equal(new[] { 256, 1, 256 }, links.Select(l => ((FensavanTransport.DisplaySettings)dsp[l]).GetCapacity()));
+            }, "Sine", c => { c.LinkGrouped = true; c.LinkList = "/TEST/SineServer/SINEDEV_1[Amplitude];/TEST/SineServer/SINEDEV_2[Sine]"; });
         }
 
         [Fact]

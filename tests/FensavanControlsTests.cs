@@ -74,6 +74,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ASliderOnATargetWithNoMaximumStartsAtTheTargetsValue()
+        {
+            Ui.OnPanel(f =>
+            {
+                f.Oval.ValueOffset = 5;
+                var s = new FensavanSlider();
+                s.Target = new TargetControlEditorValue("FensavanOval.ValueOffset", s);
+                f.Controls.Add(s);
+                Assert.True(Ui.Pump(() => s.MaximumValue == 50), "range");
+                Assert.InRange(s.GetSliderValue(), 4.5, 5.5);
+            });
+        }
+
+        [Fact]
         public void AfterItsWriteTheSliderFollowsAnotherClientsWrite()
         {
             Ui.OnPanel(f =>

@@ -95,15 +95,28 @@ namespace Tests
             {
                 Form frm = form;
                 var printForm = new PrintForm(ref frm);
-                int jobs = CompletedJobs("PDF");
-                var start = DateTime.Now.AddSeconds(-1);
-                printForm.Print(true, landscape: true);
-                WaitForJobs("PDF", jobs + 1);
-                Thread.Sleep(1000);
-                var pdf = new DirectoryInfo(Environment.GetEnvironmentVariable("HOME") + "/PDF").GetFiles("*.pdf").Single(f => f.LastWriteTime > start);
-                // A landscape page is wider than high: the MediaBox of the first new PDF.
-                var box = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(pdf.FullName), @"/MediaBox\s*\[\s*0 0 ([\d.]+) ([\d.]+)");
-                Assert.True(double.Parse(box.Groups[1].Value) > double.Parse(box.Groups[2].Value), "landscape page expected");
+                // without a dialog, then through the print dialog confirmed with its OK
+                var timer = new System.Windows.Forms.Timer { Interval = 500 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(d => d != form && d.AcceptButton != null);
+                    if (dialog == null) return;
+                    timer.Stop();
+                    dialog.AcceptButton.PerformClick();
+                };
+                foreach (bool useDefaultSettings in new[] { true, false })
+                {
+                    int jobs = CompletedJobs("PDF");
+                    var start = DateTime.Now.AddSeconds(-1);
+                    if (!useDefaultSettings) timer.Start();
+                    printForm.Print(useDefaultSettings, landscape: true);
+                    WaitForJobs("PDF", jobs + 1);
+                    Thread.Sleep(1000);
+                    var pdf = new DirectoryInfo(Environment.GetEnvironmentVariable("HOME") + "/PDF").GetFiles("*.pdf").Single(f => f.LastWriteTime > start);
+                    // A landscape page is wider than high: the MediaBox of the first new PDF.
+                    var box = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(pdf.FullName), @"/MediaBox\s*\[\s*0 0 ([\d.]+) ([\d.]+)");
+                    Assert.True(double.Parse(box.Groups[1].Value) > double.Parse(box.Groups[2].Value), "landscape page expected");
+                }
                 printForm.Dispose();
             }
         }
@@ -135,21 +148,21 @@ namespace Tests
         public void PrintToLogBookSendsTheXmlEntryRaw()
         {
             string spool = Path.Combine(Path.GetTempPath(), "winspool");
-            using (var form = ShowForm("Logbook form"))
+            using (var form = ShowForm("Logbook & form"))
             {
                 form.BackColor = Color.White;
                 Pump(300);
                 Form frm = form;
                 var printForm = new PrintForm(ref frm);
                 var before = Directory.Exists(spool) ? Directory.GetFiles(spool) : new string[0];
-                printForm.PrintToLogBook(@"\\adprint\testlog", "tester", PrintForm.LogbookSeverity_ENUM.Warning, null, "message text", true, true, false);
+                printForm.PrintToLogBook(@"\\adprint\testlog", "tester", PrintForm.LogbookSeverity_ENUM.Warning, null, "message <text>", true, true, false);
                 string job = Directory.GetFiles(spool).Single(f => !before.Contains(f));
                 Assert.EndsWith(".raw", job);
                 var entry = System.Xml.Linq.XDocument.Load(job).Root;
                 Assert.Equal("tester", entry.Element("author").Value);
-                Assert.Equal("Logbook form", entry.Element("title").Value);
+                Assert.Equal("Logbook & form", entry.Element("title").Value);
                 Assert.Equal("WARN", entry.Element("severity").Value);
-                Assert.Equal("message text", entry.Element("text").Value);
+                Assert.Equal("message <text>", entry.Element("text").Value);
                 using (var image = new Bitmap(new MemoryStream(Convert.FromBase64String(entry.Element("image").Value))))
                 {
                     Assert.Equal(form.ClientSize, image.Size);
