@@ -218,7 +218,7 @@ namespace Fensavan
                 {
                     c.nonGuiUpdater(item.Value);
                     if (c.IsHandleCreated && !c.IsDisposed)
-                        c.BeginInvoke(new Action<FensavanControl.FensavanLink>(c.runUpdaters), item.Value);
+                        c.BeginInvoke(new Action<FensavanControl.FensavanLink>(c.runAttachedUpdaters), item.Value);
                 }
                 catch (Exception ex)
                 {
@@ -751,8 +751,15 @@ namespace Fensavan
                 nonGuiQueue.Add(new KeyValuePair<FensavanUserComponent, FensavanControl.FensavanLink>(this, lnk));
                 return;
             }
-            if (InvokeRequired) { BeginInvoke(new Action<FensavanControl.FensavanLink>(runUpdaters), lnk); return; }
-            runUpdaters(lnk);
+            if (InvokeRequired) { BeginInvoke(new Action<FensavanControl.FensavanLink>(runAttachedUpdaters), lnk); return; }
+            runAttachedUpdaters(lnk);
+        }
+
+        /// <summary>An update still on its way when its link was detached (a new address) is
+        /// dropped.</summary>
+        private void runAttachedUpdaters(FensavanControl.FensavanLink lnk)
+        {
+            if (lnk.IsAttached()) runUpdaters(lnk);
         }
 
         private void runUpdaters(FensavanControl.FensavanLink lnk)
