@@ -101,6 +101,13 @@ namespace Tests
             Get<CheckBox>("ChB_StockPro").Checked = true;
             Assert.Contains("DEVICES", Get<ComboBox>("Cb_Property").Items.Cast<string>());
             Assert.Contains("Sine", Get<ComboBox>("Cb_Property").Items.Cast<string>());
+            // a server whose devices have no properties, then META alone on it
+            Get<CheckBox>("ChB_StockPro").Checked = false;
+            Pick("Cb_Subsystem", "ALM");
+            Pick("Cb_Server", "CAS.ARCHIVE");
+            Assert.Equal("unavailable", Text("Cb_Property"));
+            Get<CheckBox>("ChB_MetaPro").Checked = true;
+            Assert.Equal("unavailable", Text("Cb_Property"));
             // a typed subsystem that is not listed clears the boxes below it
             Get<ComboBox>("Cb_Subsystem").Text = "NOSUB";
             Call("Cb_Subsystem_KeyDown", f, new KeyEventArgs(Keys.Enter));

@@ -688,6 +688,10 @@ namespace Instant_Client
                     break;
             }
 
+            // As for a property, an address with no property information (a server whose devices
+            // have no properties) stops here instead of indexing past the end.
+            if (prop_info == null || prop_info.Length == 0)
+                return;
             Init_TB_Datasize(k, 0);
             Init_TB_Description(k);
             Init_CB_Datatype(k, p);
